@@ -1,0 +1,51 @@
+using DALMELIO.Themes.Controls.MessageBox;
+
+namespace DALMELIO.Controls.MessageBox
+{
+    /// <summary>
+    /// Fail.xaml 的交互逻辑
+    /// </summary>
+    public partial class Fail : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Bound as DataContext, so the XAML's {Binding Message} shows the text passed in.
+        /// </summary>
+        private MessageModel mode;
+        private System.Windows.Threading.DispatcherTimer dTimer;
+        public Fail(string message)
+        {
+            this.InitializeComponent();
+            mode = new MessageModel(message);
+            this.DataContext = mode;
+        }
+        private void UserControl_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
+        {
+            this.Close();
+        }
+        /// <summary>
+        /// Starts a 3-second timer that detaches the panel. Touching it first detaches it earlier.
+        /// </summary>
+        private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            dTimer = new System.Windows.Threading.DispatcherTimer();
+            //设置提示信息显示时间 3s
+            dTimer.Interval = new System.TimeSpan(0, 0, 3);
+            // The timer is never stopped, so it keeps ticking every 3 s after the panel is gone.
+            // Each tick calls Close again, which finds no host.
+            dTimer.Tick += new System.EventHandler(this.dispatcherTimer_Tick);
+            dTimer.Start();
+        }
+        private void dispatcherTimer_Tick(object sender, System.EventArgs e)
+        {
+            this.Close();
+        }
+        public class MessageModel
+        {
+            public MessageModel(string info)
+            {
+                Message = info;
+            }
+            public string Message { get; set; }
+        }
+    }
+}

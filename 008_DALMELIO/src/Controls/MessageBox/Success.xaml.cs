@@ -1,0 +1,48 @@
+using DALMELIO.Themes.Controls.MessageBox;
+
+namespace DALMELIO.Controls.MessageBox
+{
+    /// <summary>
+    /// Success.xaml 的交互逻辑
+    /// </summary>
+    public partial class Success : System.Windows.Controls.UserControl
+    {
+        private MessageModel mode;
+        private System.Windows.Threading.DispatcherTimer dTimer;
+        /// <summary>
+        /// Auto-closing notice: it detaches itself after 3 s or on touch.
+        /// </summary>
+        public Success(string message)
+        {
+            this.InitializeComponent();
+            mode = new MessageModel(message);
+            this.DataContext = mode;
+        }
+        private void UserControl_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
+        {
+            this.Close();
+        }
+        private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // A new timer is created on every Loaded event. If the control is re-attached, earlier
+            // timers keep running.
+            dTimer = new System.Windows.Threading.DispatcherTimer();
+            //设置提示信息显示时间 3s
+            dTimer.Interval = new System.TimeSpan(0, 0, 3);
+            dTimer.Tick += new System.EventHandler(this.dispatcherTimer_Tick);
+            dTimer.Start();
+        }
+        private void dispatcherTimer_Tick(object sender, System.EventArgs e)
+        {
+            this.Close();
+        }
+        public class MessageModel
+        {
+            public MessageModel(string info)
+            {
+                Message = info;
+            }
+            public string Message { get; set; }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using DALMELIO.Framework;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DALMELIO.Bidder
+{
+    /// <summary> 
+    /// NewBidSolution.xaml 的交互逻辑
+    /// </summary>
+    public partial class NewBidSolution : UserControl
+    {
+        public NewBidSolutionPageModel Model { get; set; }
+        /// <summary>
+        /// OnlyNew makes Cancel quit the application instead of going back to the start page.
+        /// </summary>
+        public NewBidSolution(bool OnlyNew = false)
+        {
+            InitializeComponent();
+            Model = new NewBidSolutionPageModel(OnlyNew: OnlyNew);
+            DataContext = Model;
+        }
+    }
+}

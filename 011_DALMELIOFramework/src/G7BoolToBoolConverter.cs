@@ -1,0 +1,31 @@
+using System;
+using System.Windows.Data;
+
+namespace DALMELIO.Framework {
+    [ValueConversion(typeof(bool), typeof(bool))]
+    public class G7BoolToBoolConverter : IValueConverter {
+        #region IValueConverter Members
+
+        public object Convert(object value, Type targetType, object parameter, 
+            System.Globalization.CultureInfo culture) {
+            // A null source shows as false. Any value that is not a g7bool throws.
+            if (value == null) return false;
+            if (!(value is g7bool)) throw new InvalidOperationException("The value must be a g7bool");
+            var re = (bool) (value as g7bool);
+            return re;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, 
+            System.Globalization.CultureInfo culture) {
+            // The target type must be exactly g7bool. A null bool maps back to null rather than to
+            // a g7bool.
+            if (targetType != typeof(g7bool)) throw new InvalidOperationException("The target must be a g7bool");
+            if (value == null) return null;
+            if (!(value is bool)) throw new InvalidOperationException("The value must be a bool");
+            var convertedValue = (g7bool) (bool) value;
+            return convertedValue;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+using System.Windows;
+using System.Windows.Controls;
+using DALMELIO.Framework;
+
+namespace DALMELIO.Framework
+{
+    /// <summary>
+    /// IssuancePage.xaml 的交互逻辑
+    /// </summary>
+    public partial class IssuancePage : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// Empty grid page; the constructor only loads the XAML.
+        /// </summary>
+        public IssuancePage()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DALMELIO.Framework
+{
+    public partial class ServiceManager
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.CompilerServices;
+using Microsoft.Win32;
+
+namespace DALMELIO.Framework
+{
+    public partial class ServiceManager
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System.Windows;
+
+namespace DALMELIO.Framework
+{
+    /// <summary>
+    /// frmWarning.xaml 的交互逻辑
+    /// </summary>
+    public partial class frmWarning : Window
+    {
+        /// <summary>
+        /// Single-button warning window. The text sits in a read-only TextBox so it can be selected
+        /// and copied.
+        /// </summary>
+        public frmWarning(string msg)
+        {
+            InitializeComponent();
+            this.txt_Msg.Text = msg;
+        }
+
+        private void btn_OK_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DALMELIO.Core.AutoUpdateHelper
+{
+    using System.Collections.Generic;
+
+    public class UpdateFileList : List<LocalFile>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace DALMELIO.Core.Controls.LiteTreeView
+{
+    using System.Collections;
+
+    
+    public interface IHaveChildren
+    {
+        IEnumerable Children { get; }
+        
+    }
+}

@@ -1,0 +1,62 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DALMELIO.Core.Controls.MessageBox
+{
+    /// <summary>
+    /// Success.xaml 的交互逻辑
+    /// </summary>
+    public partial class Success : UserControl
+    {
+        MessageModel mode;
+
+
+        public Success(string message)
+        {
+            InitializeComponent();
+            mode = new MessageModel(message);
+            this.DataContext = mode;
+        }
+
+        /// <summary>
+        /// Touching dismisses the notice, but only while this instance is still the shown pad.
+        /// </summary>
+        private void UserControl_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
+        {
+            if (GEB7ServiceManager.WorkBenchService.MessageBoxPad == this) {
+                GEB7ServiceManager.WorkBenchService.MessageBoxPad = null;
+            }
+        }
+        private System.Windows.Threading.DispatcherTimer dTimer;
+
+        /// <summary>
+        /// A three-second timer starts on each load. The tick clears the pad only if this notice
+        /// has not already been replaced.
+        /// </summary>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            dTimer = new System.Windows.Threading.DispatcherTimer();
+            dTimer.Interval = new System.TimeSpan(0, 0, 3);
+            dTimer.Tick += dispatcherTimer_Tick;
+            dTimer.Start();
+        }
+
+        private void dispatcherTimer_Tick(object sender, System.EventArgs e)
+        {
+            if (GEB7ServiceManager.WorkBenchService.MessageBoxPad == this) {
+                GEB7ServiceManager.WorkBenchService.MessageBoxPad = null;
+            }
+        }
+
+        public class MessageModel
+        {
+            public MessageModel(string info)
+            {
+                Message = info;
+            }
+
+            public string Message { get; set; }
+        }
+
+    }
+}
