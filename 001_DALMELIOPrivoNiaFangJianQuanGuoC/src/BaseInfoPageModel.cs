@@ -11,7 +11,6 @@ using System.Diagnostics;
 using System.Diagnostics.Contracts;
 using System.Windows.Documents;
 using Microsoft.Win32;
-using DALMELIO.工具;
 using System.Windows.Forms;
 using System.Collections;
 

@@ -15,7 +15,6 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
     using DALMELIO.PrivoNia.Common;
     using System.Security.Cryptography;
     using System.Security.AccessControl;
-    using static DALMELIO.Framework.RegionModuleBase;
     using System.Runtime.InteropServices;
     using DALMELIO.Datas;
     using System.Reflection.Emit;
@@ -105,7 +104,7 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             // flag is cleared.
             if(DataModel<Model>.Current.第一次运行存档)
             {
-                GEB7MessageHelper.ShowInfo("本项目企业营业执照、资质证书、南京市建筑业企业信用管理档案挑选数据来源为国家及各类政务信息系统的营业执照、资质证书、南京市建筑业企业信用管理档案信息，不再挑选原有数据，具体要求请查看招标文件投标人须知正文3.5。");
+                GMessageHelper.ShowWarningInfo("本项目企业营业执照、资质证书、南京市建筑业企业信用管理档案挑选数据来源为国家及各类政务信息系统的营业执照、资质证书、南京市建筑业企业信用管理档案信息，不再挑选原有数据，具体要求请查看招标文件投标人须知正文3.5。");
                 DataModel<Model>.Current.第一次运行存档 = false;
             }    
 
@@ -171,7 +170,7 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
                 IcoImage = "导入.png",
                 Command = sender =>
                 {
-                    if (!GEB7MessageHelper.Question("您确认要获取全国公共资源交易平台信息？" + "\r\n" + "如您认为从国家及各类政务信息系统获取企业营业执照、资质证书、信用管理档案信息有误的，请在“资格审查其他扫描件”处上传相应证照原件扫描件。")) return;
+                    if (!GMessageHelper.Question("您确认要获取全国公共资源交易平台信息？" + "\r\n" + "如您认为从国家及各类政务信息系统获取企业营业执照、资质证书、信用管理档案信息有误的，请在“资格审查其他扫描件”处上传相应证照原件扫描件。")) return;
                     // In debug mode, fixed sample names and credit codes overwrite the bidder data
                     // before the lookup. The joint-bid branch assumes the list holds at least two
                     // members.

@@ -5,7 +5,6 @@ using DALMELIO.Framework;
 using System.Xml.Serialization;
 using System.Windows;
 using System.Linq;
-using DALMELIO.PrivoNia.Comm.Controls;
 
 
 namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB

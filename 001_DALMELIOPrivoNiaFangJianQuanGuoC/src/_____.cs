@@ -1,5 +1,4 @@
 using DALMELIO.Framework;
-using DALMELIO.PrivoNia.GongGongKu.BaseInfo;
 using System;
 using System.Diagnostics;
 

@@ -1,5 +1,4 @@
 using DALMELIO.Framework;
-using N_PubLib.GCommand;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

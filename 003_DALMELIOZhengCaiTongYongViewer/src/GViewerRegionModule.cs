@@ -9,7 +9,7 @@ using System.Windows;
 
 namespace DALMELIO.ZhengCai.TongYong.Viewer
 {
-    public class GViewerRegionModule : WELDANIAViewerBase
+    public class GViewerRegionModule : GEBViewerBase
     {
         NavTreeMainPageModel PageModel { get; set; }
 

@@ -1,5 +1,5 @@
 using DALMELIO.Framework;
-using DALMELIO.Framework.GIssuance;
+using static DALMELIO.Framework.GIssuance;
 using System;
 using System.IO;
 using System.Windows;

@@ -126,9 +126,9 @@ namespace DALMELIO.ZhengCai.TongYong.TB
                 if (!result.HasValue || !result.Value)
                     return false;
                 var source = ofp.FileName;
-                var pbar = new ProgressBarTasker("导入答疑文件", 10d)
+                var pbar = new ProgressBarTasker("导入答疑文件", 10)
                 {
-                    ConsumingTime = 10d
+                    ConsumingTime = 10
                 };
                 pbar.StartAsync(() =>
                 {

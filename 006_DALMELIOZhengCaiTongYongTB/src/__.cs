@@ -504,7 +504,7 @@ namespace DALMELIO.ZhengCai.TongYong.TB
             switch (nodeEnum)
             {
                 case ENodeEnum.WordNode:
-                    err += base.SumValidateErrors("UserFile");
+                    err += base.SumValidateErrors(new List<string> { "UserFile" });
                     this.ErrorCount = err;
                     break;
                 case ENodeEnum.HtmlNode:

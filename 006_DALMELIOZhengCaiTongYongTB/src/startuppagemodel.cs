@@ -1,5 +1,4 @@
 using DALMELIO.Framework;
-using DALMELIO.Framework.Concretes;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,5 +1,5 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Resource;
+//TMPRES using DALMELIO.Core.Resource;
 using DALMELIO.Core.Util;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;

@@ -19,6 +19,7 @@ namespace DALMELIO.BidViewer
 
             Model = new PdfModel();
             this.DataContext = Model;
+            this.host.Child = Model.View;
         }
 
         public UserControl OpenFile(string path, bool isReadOnly, bool isShowBookMark)

@@ -1,7 +1,5 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Controls;
-using DALMELIO.Core.Controls.LookPDF;
-using DALMELIO.Core.GuideEdit;
 using DALMELIO.Core.Util;
 using ICSharpCode.Core;
 using Microsoft.Win32;
@@ -14,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Core.GEB7Environment.BidManage;
 using DALMELIO.Core.Documents;
 
 namespace DALMELIO.BidViewer

@@ -4,7 +4,7 @@ namespace DALMELIO.Framework
 {
     internal static class CalculatorHelper
     {
-        public static string Evaluate(string expression, VariableValueEvaluator Evaluator, object[] args)
+        public static string Evaluate(string expression, VariableValueEvaluator Evaluator, params object[] args)
         {
             Calculator calculator = new Calculator();
             calculator._VariableValueEvaluator = Evaluator;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Web;
-using DALMELIO.Dao;
 
 namespace DALMELIO.Framework
 {

@@ -1,3 +1,4 @@
+using System;
 using Microsoft.CSharp.RuntimeBinder;
 using System.Collections.ObjectModel;
 using System.Xml;

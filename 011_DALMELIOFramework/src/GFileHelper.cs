@@ -1,4 +1,3 @@
-using DALMELIO.Controls.Component;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;

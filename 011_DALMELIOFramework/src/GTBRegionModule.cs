@@ -1,4 +1,3 @@
-using DALMELIO.Model;
 
 namespace DALMELIO.Framework
 {

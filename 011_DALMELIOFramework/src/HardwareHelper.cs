@@ -8,9 +8,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
-using Aspose.Words;
 using Newtonsoft.Json;
-using LicenseLibrary.Service;
 using System.Data;
 using static System.Linq.Enumerable;
 

@@ -1,4 +1,3 @@
-using Aspose.Words.Rendering;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -8,7 +8,7 @@ namespace DALMELIO.Framework
         /// <summary>
         /// Uses the default Json.NET settings.
         /// </summary>
-        public static string SerializeObject(object obj)
+        public static string SerializeObject(this object obj)
         {
             return Newtonsoft.Json.JsonConvert.SerializeObject(obj);
         }
@@ -19,7 +19,7 @@ namespace DALMELIO.Framework
             return Newtonsoft.Json.JsonConvert.SerializeObject(obj, type, (Newtonsoft.Json.JsonSerializerSettings)null);
         }
 
-        public static T DeserializeObject<T>(string value)
+        public static T DeserializeObject<T>(this string value)
         {
             return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(value);
         }

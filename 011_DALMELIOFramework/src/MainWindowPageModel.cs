@@ -8,10 +8,8 @@ using System.Windows;
 using Hprose.RPC;
 using MahApps.Metro;
 using DALMELIO.GuxAdapter;
-using DALMELIO.ServiceInterface;
 using HproseRPC;
 using Microsoft.Win32;
-using Place.Net;
 
 namespace DALMELIO.Framework
 {

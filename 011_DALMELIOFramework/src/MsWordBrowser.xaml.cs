@@ -67,7 +67,7 @@ namespace DALMELIO.Framework
             if (this.Browser!= null) {
                 try
                 {
-                    this.Browser.CloseDoc();
+                    this.Browser.CloseDoc(false);
                     return true;
                 }
                 catch (Exception ex)

@@ -48,7 +48,12 @@ namespace DALMELIO.Framework
         {
         }
 
-        public void RaisePropertyChanged(string propertyName)
+        public void RaisePropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            RaisePropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
+        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             var propertyChanged = PropertyChanged;
             if (propertyChanged != null)

@@ -1,4 +1,3 @@
-using DALMELIO.Framework.indexObj;
 using iText.IO;
 using iText.IO.Image;
 using iText.Kernel.Events;

@@ -87,7 +87,7 @@ namespace DALMELIO.Framework
         public override void OnStartPage(PdfWriter writer, Document document)
         {
             base.OnStartPage(writer, document);
-            Rectangle pageSize = document.PageSize;
+            iTextSharp.text.Rectangle pageSize = document.PageSize;
 
             if (Title != string.Empty)
             {
@@ -95,7 +95,7 @@ namespace DALMELIO.Framework
                 // null here.
                 cb.BeginText();
                 cb.SetFontAndSize(bf, 15);
-                cb.SetRGBColorFill(50, 50, 200);
+                cb.SetRgbColorFill(50, 50, 200);
                 // The title is drawn at size 15 in RGB (50,50,200), 18 units in from the left edge
                 // and 24 below the top, at the start of every page.
                 cb.SetTextMatrix(pageSize.GetLeft(18), pageSize.GetTop(24));

@@ -1,4 +1,3 @@
-using DALMELIO.Security;
 using Hprose.Client;
 using System;
 using System.IO;

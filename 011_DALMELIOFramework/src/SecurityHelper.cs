@@ -73,7 +73,7 @@ namespace DALMELIO.Framework
                 return BytesToHex((new MD5CryptoServiceProvider()).ComputeHash(fs));
         }
 
-        public static string MD5FileHash(string file)
+        public static string MD5FileHash(this string file)
         {
             using (System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Open,System.IO.FileAccess.Read,System.IO.FileShare.Read))
                 return BytesToHex((new MD5CryptoServiceProvider()).ComputeHash(fs));
@@ -85,7 +85,7 @@ namespace DALMELIO.Framework
                 return (new MD5CryptoServiceProvider()).ComputeHash(fs);
         }
 
-        public static string MD5StringHash(string value)
+        public static string MD5StringHash(this string value)
         {
             return BytesToHex(MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(value)));
         }

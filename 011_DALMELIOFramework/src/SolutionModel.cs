@@ -1,4 +1,3 @@
-using DALMELIO.Controls.Controls;
 using System;
 using System.Collections.Generic;
 using System.IO;

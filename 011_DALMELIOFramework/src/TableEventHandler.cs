@@ -37,9 +37,9 @@ namespace DALMELIO.Framework
         public TableEventHandler()
         {
             //在指定位置创建一个占位符，以便后面填写页码
-            CurrentPlaceholder = new PdfFormXObject(new Rectangle(0, 0, 20, 20));
+            CurrentPlaceholder = new PdfFormXObject(new iText.Kernel.Geom.Rectangle(0, 0, 20, 20));
             // Both placeholders are 20x20 form XObjects. Text drawn outside that box is clipped.
-            TotalPlaceholder = new PdfFormXObject(new Rectangle(0, 0, 20, 20));
+            TotalPlaceholder = new PdfFormXObject(new iText.Kernel.Geom.Rectangle(0, 0, 20, 20));
         }
 
 

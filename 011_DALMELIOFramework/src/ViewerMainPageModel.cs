@@ -1,7 +1,6 @@
 #pragma warning disable
 
 using System;
-using GEB6.FilesTransfer;
 using Newtonsoft.Json;
 using Point = System.Windows.Point;
 using System.ComponentModel;
@@ -9,9 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.IO;
 using System.Windows;
-using RazorEngine;
-using RazorEngine.Configuration;
-using RazorEngine.Templating;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Windows.Shapes;
@@ -19,11 +15,9 @@ using res = DALMELIO.Framework.Properties.Resources;
 using Microsoft.Win32;
 using System.Diagnostics.Contracts;
 using System.Security.Cryptography;
-using DALMELIO.ServiceInterface;
 using HproseRPC;
 using Hprose.RPC;
 using DALMELIO.GuxAdapter;
-using 工程量清单项目易用;
 
 namespace DALMELIO.Framework
 {

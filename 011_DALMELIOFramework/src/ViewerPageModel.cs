@@ -9,9 +9,7 @@ using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
 using System.Xml.Schema;
 using System.Xml.XPath;
-using DALMELIO.Business;
 using System.Windows.Threading;
-using DALMELIO.ServiceInterface;
 
 namespace DALMELIO.Framework
 {

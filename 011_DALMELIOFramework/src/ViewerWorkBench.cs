@@ -1,4 +1,3 @@
-using DALMELIO.Controls.Metro;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;

@@ -35,7 +35,7 @@ namespace DALMELIO.Framework
                 PdfDocumentEvent docEvent = (PdfDocumentEvent)@event;
                 PdfDocument pdfDoc = docEvent.GetDocument();
                 PdfPage page = docEvent.GetPage();
-                Rectangle pageSize = page.GetPageSize();
+                iText.Kernel.Geom.Rectangle pageSize = page.GetPageSize();
                 // NewContentStreamBefore puts these marks beneath the page's existing content, so
                 // anything already on the page draws over the header, page number and watermark.
                 PdfCanvas pdfCanvas = new PdfCanvas(page.NewContentStreamBefore(), page.GetResources(), pdfDoc);

@@ -17,7 +17,7 @@ namespace DALMELIO.Framework
             // only when a subclass overrides ListenDataChanged.
             if (GetType().GetMethod("ListenDataChanged").DeclaringType != typeof(WpfPageModel))
             {
-                base.DataModel.PropertyChanged += delegate (object sender, PropertyChangedEventArgs e) 
+                DataModel.PropertyChanged += delegate (object sender, PropertyChangedEventArgs e) 
                 {
                     try
                     {

@@ -1,6 +1,3 @@
-using Aspose.Words;
-using Aspose.Words.Lists;
-using Aspose.Words.Tables;
 using System;
 using System.IO;
 using System.Text;

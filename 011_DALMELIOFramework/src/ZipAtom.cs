@@ -32,7 +32,7 @@ namespace DALMELIO.Framework
 
         public virtual void ZipFolder(string folder, string outzip)
         {
-            outzip.FileDelete(5);
+            GFileHelper.FileDelete(outzip, 5);
             ZipHelper.ZipFolder(folder, outzip, "");
         }
 
@@ -45,7 +45,7 @@ namespace DALMELIO.Framework
         {
             //增加文件标识
             var comment = CalcZipComment(folder, sortmark);
-            outname.FileDelete(5);
+            GFileHelper.FileDelete(outname, 5);
             ZipHelper.ZipFolder(folder, outname, comment);
         }
 
@@ -59,7 +59,7 @@ namespace DALMELIO.Framework
         {
             //增加文件标识
             var comment = CalcZipComment(folder, sortmark, FileRemarks);
-            outname.FileDelete(5);
+            GFileHelper.FileDelete(outname, 5);
             ZipHelper.ZipFolder(folder, outname, comment);
         }
 

@@ -15,6 +15,7 @@ namespace DALMELIO.MultipleBQItem
         public WinSelectBQPad(string sinName, string ext)
         {
             InitializeComponent();
+            Ext = ext;
         }
         private void BtnClose_Click(object sender, RoutedEventArgs e)
         {

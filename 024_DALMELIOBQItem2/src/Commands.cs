@@ -5,7 +5,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using DALMELIO.Core.Controls.MessageBox;
-using DALMELIO.Core.GEB7ServiceManager;
+using static DALMELIO.Core.GEB7ServiceManager;
 using DALMELIO.Core.ViewModels;
 
 namespace DALMELIO.BQItem2

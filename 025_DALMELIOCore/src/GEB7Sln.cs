@@ -10,11 +10,9 @@ using Ionic.Zip;
 using System.Windows;
 
 using Newtonsoft.Json.Schema;
-using DALMELIO.Core.Bll;
 using DALMELIO.Core.Controls;
 using System.Text;
 using System.Threading;
-using DALMELIO.Core.Common;
 using DocumentFormat.OpenXml.Wordprocessing;
 using System.Web.UI;
 using System.Xml.XPath;

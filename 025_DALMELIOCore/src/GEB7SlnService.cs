@@ -1,4 +1,3 @@
-using Aspose.Words;
 using DALMELIO.Core.Controls.MessageBox;
 using DALMELIO.Core.Util;
 using Microsoft.Win32;

@@ -201,6 +201,10 @@ namespace DALMELIO.Core
         /// </summary>
         public bool IsMul_Section { get; set; }
         /// <summary>
+        /// 标段划分 of a multi-section tender (分组招标 / 标段招标)
+        /// </summary>
+        public string IsMul_Group { get; set; }
+        /// <summary>
         /// 多标段 招标清单使用
         /// </summary>
         public bool IsMul_Bider_Section { get; set; }

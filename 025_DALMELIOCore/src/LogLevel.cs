@@ -6,12 +6,12 @@ namespace DALMELIO.Core
     /// </summary>
     public enum LogLevel
     {
-        Trace = 0,
+        All = 0,
         Debug = 1,
-        Information = 2,
-        Warning = 3,
+        Info = 2,
+        Warn = 3,
         Error = 4,
-        Critical = 5,
+        Fatal = 5,
         OFF = 6
     }
 }

@@ -1,7 +1,6 @@
 using DALMELIO.Core.Command;
 using System.Windows.Threading;
 using DALMELIO.Core.Util;
-using DALMELIO.Core.Controls.UIEditor;
 using DALMELIO.Core;
 using System.Xml;
 using DALMELIO.Core.ViewModels;

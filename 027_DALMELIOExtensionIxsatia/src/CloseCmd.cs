@@ -6,14 +6,13 @@ using System.Windows.Threading;
 namespace DALMELIO.Extension.Ixsatia
 {
     /// <summary>
-    /// Command that closes text documents by removing their provider.
+    /// Command that removes the document provider LaunchCmd registered (DocType.Aspose).
     /// </summary>
     public class CloseCmd : CommonCommand
     {
         public override void Run()
         {
-            // Removes the provider for DocType.Text, so text documents close together.
-            DocumentHelper.RemoveProvider(DocType.Text);
+            DocumentHelper.RemoveProvider(DocType.Aspose);
         }
     }
 }

@@ -6,14 +6,12 @@ using DALMELIO.Extension.Ixsatia.WorkPad;
 using System.Windows.Controls;
 
 using DALMELIO.Core.Commanding;
-using DALMELIO.Core.Print;
+using DALMELIO.Security.Util;
 using DALMELIO.Core;
 using DALMELIO.Core.ViewModels;
-using DALMELIO.Core.Editing;
 using DALMELIO.Extension.Ixsatia.Plugin.Util;
 using System.Xml;
 using DALMELIO.Core.Util;
-using DALMELIO.Core.Controls.PDFViewer;
 using DALMELIO.Core.Controls.MessageBox;
 
 namespace DALMELIO.Extension.Ixsatia

@@ -2,7 +2,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Command;
 using DALMELIO.Core.Controls.MessageBox;
 using DALMELIO.Core.SyncProtocol;
-using DALMELIO.Core.ViewModels.Handles;
 using DALMELIO.Core.Util;
 
 namespace DALMELIO.Extension.Ixsatia
@@ -15,7 +14,7 @@ namespace DALMELIO.Extension.Ixsatia
             // present. Otherwise the user is told, and startup carries on.
             if (COMHelper.IsRegistered("39E08D82-C8AC-4934-BE07-F6E816FD47A1"))
             {
-                SecurityHelper.SetProvider(new Command.SecurityProvider());
+                SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
                 DocumentHelper.AddProvider(Core.Documents.DocType.Aspose, new Command.DocumentHandleProvider());
             }
             else

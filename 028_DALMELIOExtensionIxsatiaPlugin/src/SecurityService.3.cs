@@ -2,8 +2,6 @@ using System.IO;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
-using DALMELIO.Log;
-using DALMELIO.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Org.BouncyCastle.Crypto;
@@ -14,9 +12,8 @@ using Org.BouncyCastle.Crypto.Parameters;
 using System.Reflection;
 
 using Garronix.Ca.SignUserControl;
-using Garronix.Ca.CaList;
 
-using DALMELIO.Extension.Ixsatia.Plugin.Utils;
+using DALMELIO.Extension.Ixsatia.Plugin.Util;
 
 namespace DALMELIO.Extension.Ixsatia.Plugin
 {

@@ -37,7 +37,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin
             this.btn_OneQRCode = new System.Windows.Forms.Panel();
             this.label2 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
-            this.pBtn_Close = new DALMELIO.Extension.Ixsatia.Plugin.PicButton();
+            this.pBtn_Close = new DALMELIO.Extension.Ixsatia.Plugin.Util.GALMEVAN.PicButton();
             this.pnl_QrCode2Bg = new System.Windows.Forms.Panel();
             this.pnl_QRCode2 = new System.Windows.Forms.Panel();
             this.pnl_QrCode1Bg = new System.Windows.Forms.Panel();
@@ -200,7 +200,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Panel pnl_QrCode2Bg;
         private System.Windows.Forms.Panel pnl_QrCode1Bg;
-        private PicButton pBtn_Close;
+        private Util.GALMEVAN.PicButton pBtn_Close;
         private System.Windows.Forms.ImageList imgs_Close;
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.Label label2;

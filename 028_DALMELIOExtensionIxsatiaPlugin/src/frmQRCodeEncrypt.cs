@@ -9,7 +9,7 @@ using Garronix.Ca.SignUserControl;
 
 namespace DALMELIO.Extension.Ixsatia.Plugin
 {
-    public partial class frmQRCodeEncrypt : Garronix.Ca.SignUserControl.QRBaseForm
+    public partial class frmQRCodeEncrypt : QRBaseForm
     {
         /// <summary>
         /// Cleared in FormClosing. Each of the three worker loops stops after the pass it is in.

@@ -8,7 +8,7 @@ using Garronix.Ca.SignUserControl;
 
 namespace DALMELIO.Extension.Ixsatia.Plugin
 {
-    public partial class frmQRCodeEncrypt1 : Garronix.Ca.SignUserControl.QRBaseForm
+    public partial class frmQRCodeEncrypt1 : QRBaseForm
     {
         private bool IsRun = true;
 

@@ -13,6 +13,7 @@ namespace DALMELIO.Html
         {
             InitializeComponent();
             Model = new HtmlModel();
+            host.Child = Model.View;
             // Bindings resolve against this instance; reassigning Model later does not update
             // DataContext.
             this.DataContext = this.Model;

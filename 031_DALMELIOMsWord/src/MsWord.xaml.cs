@@ -18,6 +18,7 @@ public partial class MsWord : UserControl
         
         InitializeComponent();
         this.Model = new WordModel();
+        host.Child = Model.Word;
         this.DataContext = Model;
     }
 }

@@ -1,8 +1,10 @@
+extern alias fw;
 using DALMELIO.Core.ViewModels;
 using DALMELIO.Core.Util;
 using System.Windows.Forms.Integration;
 using System.Windows;
 using System.Windows.Forms;
+using WordOcx = fw::DALMELIO.Framework.WordOcx;
 
 namespace DALMELIO.MsWord;
 

@@ -97,7 +97,7 @@ namespace DALMELIO
                     GEB7ServiceManager.SlnService.SaveSln();
                     GEB7ServiceManager.SlnService?.OnSlnClosed(null, null);
                 }));
-                if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.zhaobiao)
+                if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标)
                 {
                     viewModel.ModelWorkbenchPad = new Solution.NewTenderSolution1();
                 }
@@ -110,7 +110,7 @@ namespace DALMELIO
                 {
                     return true;
                 }
-                if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.zhaobiao)
+                if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标)
                 {
                     if (viewModel.ActiveWorkbenchPad.GetType() == typeof(Solution.NewTenderSolution1))
                     {
@@ -204,13 +204,13 @@ namespace DALMELIO
                 string filter = string.Empty;
                 if ("是".Equals(GP))
                 {
-                    filter = GEB7ServiceManager.SlnService.SlnType == SlnEnum.toubiao
+                    filter = GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标
                             ? "GPB7工程|*.GPT7"
                             : "GPB7工程|*.GPZ7";
                 }
                 else
                 {
-                    filter = GEB7ServiceManager.SlnService.SlnType == SlnEnum.toubiao
+                    filter = GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标
                         ? "GEB7工程|*.GTB7"
                         : "GEB7工程|*.GZB7";
                 }
@@ -253,7 +253,7 @@ namespace DALMELIO
                 if (Args[0] == "-app")
                 {
                     WindowState = WindowState.Minimized;
-                    AppArgs = JsonConvert.DeserializeObject<CArgs>(Encoding.UTF8.GetString(Convert.FromBase64String(Args[1])));
+                    AppArgs = CArgs.FromArg(Args[1]);
                 }
                 else if (File.Exists(Args[0]))
                 {
@@ -429,7 +429,7 @@ namespace DALMELIO
                                     GEB7ServiceManager.SlnService.SlnType + "书编制工具使用手册.docx";
 
             // Tender and bid manuals are looked up under different keys.
-            string key = GEB7ServiceManager.SlnService.SlnType == SlnEnum.zhaobiao ? "specification" : "specificationT";
+            string key = GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标 ? "specification" : "specificationT";
             bool isIndustry = false;
             if (GEB7ServiceManager.SlnService.CurrentSln.RegionConfig != null)
             {

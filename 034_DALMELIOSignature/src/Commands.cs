@@ -1,13 +1,4 @@
 using DALMELIO.Core.Commanding;
-using DALMELIO.Core.GEB7Services.SmartComponent;
-using DALMELIO.Core.Services.BPServices.SubmitData.ApprovalMsg;
-using DALMELIO.Core.Services.BpServices.SubmitData.ApprovalMsg;
-using DALMELIO.Core.Services.FormServices.FormLayoutForm.Structure;
-using DALMELIO.Core.Services.RuleStructure.Internal;
-using DALMELIO.Core.Services.RuleStructure.Node;
-using DALMELIO.Core.Services.RuleStructure.Procedure;
-using DALMELIO.Core.Services.RuleStructure.Sentence;
-using DALMELIO.Core.WpfUtilities;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;

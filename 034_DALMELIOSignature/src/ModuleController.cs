@@ -1,5 +1,4 @@
-using DALMELIO.Core.Services.BpServices.Internal;
-using DALMELIO.Core.Services.WorkBenchServices;
+using System;
 using DALMELIO.Core.ViewModels;
 using System.Windows.Controls;
 

@@ -17,7 +17,7 @@ namespace DALMELIO.AnswerFile.Converts
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (WELDANIA7ServiceManager.SlnService.SlnType == SlnEnum.AnswerFile)
+            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.AnswerFile)
             {
                 return true;
             }
@@ -78,7 +78,7 @@ namespace DALMELIO.AnswerFile.Converts
     {
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            if (WELDANIA7ServiceManager.SlnService.SlnType == SlnEnum.AnswerFile)
+            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.AnswerFile)
             {
                 return false;
             }

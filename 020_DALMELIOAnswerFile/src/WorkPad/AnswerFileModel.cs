@@ -1,3 +1,4 @@
+using System;
 using DALMELIO.Core;
 using DALMELIO.Core.ViewModels;
 

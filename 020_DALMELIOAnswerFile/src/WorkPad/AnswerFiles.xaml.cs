@@ -1,7 +1,6 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Controls.MessageBox;
 using DALMELIO.Core.Util;
-using DALMELIO.Core.Util.Config;
 using DALMELIO.Core.ViewModels;
 using Microsoft.Win32;
 using System;
@@ -52,7 +51,7 @@ namespace DALMELIO.AnswerFile.WorkPad
             // count used as a name, not the item whose icon was clicked.
             Core.Controls.MessageBox.MessageInfo.Question("删除该答疑文件将不可恢复,是否确认删除 ?", () =>
              {
-                 string dir = Path.Combine(WELDANIA7ServiceManager.SlnService.CurrentSln.TempDir, "答疑列表");
+                 string dir = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.TempDir, "答疑列表");
                  if (Directory.Exists(dir))
                  {
                      // Open documents are closed first so that files inside the folder are not
@@ -72,23 +71,23 @@ namespace DALMELIO.AnswerFile.WorkPad
                      curdir = Path.Combine(dir, dirindex);
                      if (Directory.Exists(curdir))
                      {
-                         WELDANIA7ServiceManager.SlnService.CurrentSln.WordDir = curdir;
-                         WELDANIA7ServiceManager.SlnService.IsAnswerFile = true;
+                         GEB7ServiceManager.SlnService.CurrentSln.WordDir = curdir;
+                         GEB7ServiceManager.SlnService.IsAnswerFile = true;
                      }
                      else
                      {
                          // With no answer folder left, editing falls back to the solution temp
                          // directory and answer-file mode is switched off.
-                         WELDANIA7ServiceManager.SlnService.CurrentSln.WordDir = WELDANIA7ServiceManager.SlnService.CurrentSln.TempDir;
-                         WELDANIA7ServiceManager.SlnService.IsAnswerFile = false;
+                         GEB7ServiceManager.SlnService.CurrentSln.WordDir = GEB7ServiceManager.SlnService.CurrentSln.TempDir;
+                         GEB7ServiceManager.SlnService.IsAnswerFile = false;
                      }
                      // The data is reloaded before the "编制答疑" model is recreated, saved and the
                      // add-ins re-initialised, so they see the folder that remains.
                      DataModel.ReLoad();
                      new DataModel("编制答疑");
-                     WELDANIA7ServiceManager.SlnService.CurrentSln.SaveData();
-                     WELDANIA7ServiceManager.WorkBenchService.Cache.Clear();
-                     WELDANIA7ServiceManager.SlnService.CurrentSln.InitAddins();
+                     GEB7ServiceManager.SlnService.CurrentSln.SaveData();
+                     GEB7ServiceManager.WorkBenchService.Cache.Clear();
+                     GEB7ServiceManager.SlnService.CurrentSln.InitAddins();
                  }
              }, null);
         }
@@ -113,7 +112,7 @@ namespace DALMELIO.AnswerFile.WorkPad
             : base(path)
             {
                 // When WordDir equals TempDir no answer file is active, and the list stays empty.
-                if (WELDANIA7ServiceManager.SlnService.CurrentSln.WordDir != WELDANIA7ServiceManager.SlnService.CurrentSln.TempDir)
+                if (GEB7ServiceManager.SlnService.CurrentSln.WordDir != GEB7ServiceManager.SlnService.CurrentSln.TempDir)
                 {
                     initData(path);
                 }

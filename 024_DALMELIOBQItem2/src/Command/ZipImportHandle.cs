@@ -9,15 +9,12 @@ using DALMELIO.Core.Reports2;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
 using DALMELIO.Core.Controls.MessageBox;
-using DALMELIO.Core.PORT;
 using DALMELIO.Core.Controls;
-using DALMELIO.Core.ControlHosts;
 using Microsoft.Win32;
 using System.Data.SQLite;
 using DALMELIO.Core.Command;
 using WinForms = System.Windows.Forms;
 using DALMELIO.BQItem2.Generate;
-using DALMELIO.Template;
 
 namespace DALMELIO.BQItem2.Command
 {

@@ -1,4 +1,4 @@
-using DALMELIO.Core.Util.Extensions;
+using static DALMELIO.Core.Util.Extensions;
 using System;
 using System.Windows;
 using System.Windows.Controls;

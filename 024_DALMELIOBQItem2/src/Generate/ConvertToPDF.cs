@@ -1,6 +1,5 @@
 using DALMELIO.Core;
-using DALMELIO.Core.FileSystem;
-using DALMELIO.Core.Util.Extensions;
+using static DALMELIO.Core.Util.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Core.GEB7ServiceManager;
+using static DALMELIO.Core.GEB7ServiceManager;
 
 namespace DALMELIO.BQItem2.WorkPad
 {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Collections.ObjectModel;
 using DALMELIO.Core.ViewModels;
 using System.Xml;
-using DALMELIO.Core.GEB7ServiceManager;
+using static DALMELIO.Core.GEB7ServiceManager;
 using DALMELIO.BQItem2.Generate;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.Commanding;

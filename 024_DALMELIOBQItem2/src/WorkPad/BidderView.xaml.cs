@@ -5,7 +5,7 @@ using System.Windows.Controls;
 
 using DALMELIO.Core.Controls;
 using DALMELIO.Core.ViewModels;
-using DALMELIO.Core.GEB7ServiceManager;
+using static DALMELIO.Core.GEB7ServiceManager;
 
 namespace DALMELIO.BQItem2.WorkPad
 {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using DALMELIO.BQItem2.Generate;
 using DALMELIO.Core.Commanding;
 using DALMELIO.Core.Controls;
-using DALMELIO.Core.GEB7ServiceManager;
+using static DALMELIO.Core.GEB7ServiceManager;
 using DALMELIO.Core.ViewModels;
 
 namespace DALMELIO.BQItem2.WorkPad

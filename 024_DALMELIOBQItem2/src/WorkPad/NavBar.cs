@@ -6,7 +6,7 @@ using System.Xml;
 using DALMELIO.Core.Commanding;
 using DALMELIO.Core.ViewModels;
 using System.IO;
-using DALMELIO.Core.GEB7ServiceManager;
+using static DALMELIO.Core.GEB7ServiceManager;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.Documents;
 using DALMELIO.Core;

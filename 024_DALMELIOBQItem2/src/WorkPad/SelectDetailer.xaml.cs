@@ -1,8 +1,7 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Controls.LiteTreeView;
 using DALMELIO.Core.Reports2;
-using DALMELIO.Core.Tender.Model;
-using DALMELIO.Core.Util.Extensions;
+using static DALMELIO.Core.Util.Extensions;
 using DALMELIO.Core.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using DALMELIO.Core;
-using DALMELIO.Core.FileSystem;
-using DALMELIO.Core.Tender;
-using DALMELIO.Core.Util.Extensions;
+using static DALMELIO.Core.Util.Extensions;
 using DALMELIO.Core.ViewModels;
 using System.Windows;
 using System.Windows.Controls;

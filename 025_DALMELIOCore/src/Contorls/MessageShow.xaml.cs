@@ -6,6 +6,7 @@ using System.Data;
 using System.IO;
 using DALMELIO.Core.Controls.MessageBox;
 using DALMELIO.Core.Util;
+using DALMELIO.Controls.Util;
 using System.Windows.Controls;
 using DocumentFormat.OpenXml.Spreadsheet;
 using DocumentFormat.OpenXml.Packaging;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
 

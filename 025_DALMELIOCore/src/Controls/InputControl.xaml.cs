@@ -361,7 +361,7 @@ namespace DALMELIO.Core.Controls
             #region 投标拟定时默认可以编辑
             // For bidding projects the header rules are skipped, and this converter always returns
             // false.
-            if (WELDANIA7ServiceManager.SlnService.SlnType == SlnEnum.投标)
+            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
             {
                 return false;
             }
@@ -436,7 +436,7 @@ namespace DALMELIO.Core.Controls
             #region 投标拟定时默认可以编辑
             // For bidding projects this converter also returns false, so the same project type
             // yields false from both converters.
-            if (WELDANIA7ServiceManager.SlnService.SlnType == SlnEnum.投标)
+            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
             {
                 return false;
             }

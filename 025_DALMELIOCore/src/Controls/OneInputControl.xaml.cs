@@ -1,7 +1,3 @@
-using DALMELIO.Core.Extensions;
-using DALMELIO.Core.Paging;
-using DALMELIO.Core.Rules;
-using DALMELIO.Core.UI;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
 using System;

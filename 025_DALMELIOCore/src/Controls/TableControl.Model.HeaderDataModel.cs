@@ -1,4 +1,5 @@
 using System.Xml;
+using DALMELIO.Core.ViewModels;
 
 namespace DALMELIO.Core.Controls
 {

@@ -8,7 +8,6 @@ using System.Xml;
 using System.Collections.Specialized;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.Controls;
-using DALMELIO.Core.Plugin.Map.Menu;
 
 namespace DALMELIO.Core.Controls
 {

@@ -27,5 +27,24 @@ namespace DALMELIO.Core.Documents
         ///    HTML
         /// </summary>
         HTML,
+        // The members below are the names the add-ins and programs use for their viewers and
+        // document kinds.
+        PDFX,
+        Aspose,
+        Text,
+        MsWord,
+        WpsOffice,
+        HTML3,
+        Html,
+        Pdf,
+        Doc,
+        doc,
+        WORD,
+        Unknown,
+        Biao,
+        BQ,
+        Bidding,
+        Tender,
+        超大报表打印,
     }
 }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SQLite;
 using System.Linq;
 using System.Text.RegularExpressions;
-using DALMELIO.Core.Reports;
 using DALMELIO.Core.Util;
 using DocumentFormat.OpenXml.Office.CustomUI;
 

@@ -424,7 +424,7 @@ namespace DALMELIO.Core.Reports2
 				}
 
 				PdfPTable table = new PdfPTable(_ColumnCount);
-				table.Complete = false;
+				table.ElementComplete = false;
 				table.LockedWidth = true;
 				table.TotalWidth = this._TableWidth;
 				table.HorizontalAlignment = this._TableAlign;
@@ -460,7 +460,7 @@ namespace DALMELIO.Core.Reports2
                 table.HeaderRows = this.HeaderRow;
                 table.FooterRows = this.FooterRow;
             }
-            table.Complete = true;
+            table.ElementComplete = true;
 
             document.Add(table);
 

@@ -1,3 +1,4 @@
+using System;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System.IO;

@@ -1,7 +1,6 @@
 using DALMELIO.Core.ViewModels;
 using DALMELIO.Core.Util;
 using System.Xml;
-using DALMELIO.Core.Resource;
 using System.Web.Services;
 using System.Windows.Forms;
 

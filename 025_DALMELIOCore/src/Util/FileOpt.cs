@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO.Compression;
 using Newtonsoft.Json;
 using DALMELIO.Core.Util;
-using DALMELIO.Core.Tasks.Data;
-using DALMELIO.Core.Services;
 using System.Xml.XPath;
 
 namespace DALMELIO.Core.Util

@@ -223,9 +223,9 @@ namespace DALMELIO.Core.Util
                     ParseXmlNode(xmlReader, conn, new System.Collections.Generic.Dictionary<string, string>());
                     trans.Commit();
                 }
-                catch (Exception)
+                catch (Exception DBGEX)
                 {
-                    trans.Rollback();
+                    trans.Rollback(); System.IO.File.AppendAllText("/tmp/sqlerr.txt", DBGEX.ToString());
                     ret = false;
                 }
                 finally
@@ -452,7 +452,7 @@ namespace DALMELIO.Core.Util
                             {
                                 nodes[pNodeName] = lastNodeId;
                             }
-                            reader.Skip();
+                            //SKIPTEST reader.Skip();
                             cmd.Dispose();
                         }
                         break;

@@ -367,7 +367,7 @@ namespace DALMELIO.Core.Util
         string orderType = "";
         // The label for the second file's rows depends on the solution type: control-price list or
         // bid list.
-        if (GEB7ServiceManager.SlnService.SlnType == DALMELIO.Core.SlnServices.EnumDefValue.EnumSlnType.ControlPriceLst)
+        if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标)
         {
           orderType = "控制价清单";
         }

@@ -575,6 +575,28 @@ namespace DALMELIO.Core.ViewModels
         {
             return node.Contains("sum") || node.Contains("count");
         }
+        /// <summary>
+        /// False while a SetValue call asked not to mark the signed files as out of date.
+        /// </summary>
+        private bool _updateSignature = true;
+
+        /// <summary>
+        /// SetValue that leaves 签章/文件是否已转换 as it is when isUpdateSignature is false.
+        /// </summary>
+        public void SetValue(string item, object value, bool isUpdateSignature, bool isOverride = false)
+        {
+            var old = _updateSignature;
+            _updateSignature = isUpdateSignature;
+            try
+            {
+                SetValue(item, value, isOverride);
+            }
+            finally
+            {
+                _updateSignature = old;
+            }
+        }
+
         public virtual void SetValue(string item, object value, bool isOverride = false)
         {
             if (this.Node == null)
@@ -611,7 +633,7 @@ namespace DALMELIO.Core.ViewModels
                     {
                         isLoaded = false;
                     }
-                    if (item == "Value" && this.Node.Name != "是否已生成标书" && this.Node.Name != "文件是否已转换" && isLoaded)
+                    if (item == "Value" && this.Node.Name != "是否已生成标书" && this.Node.Name != "文件是否已转换" && isLoaded && _updateSignature)
                     {
                         new DataModel("签章/文件是否已转换").SetValue("Value", "False");
                     }
@@ -670,7 +692,7 @@ namespace DALMELIO.Core.ViewModels
                         isLoaded = false;
                     }
                     // In the child branch the excluded names are ErrorCount and 是否已生成标书.
-                    if (element.Name != "ErrorCount" && element.Name != "是否已生成标书" && isLoaded)
+                    if (element.Name != "ErrorCount" && element.Name != "是否已生成标书" && isLoaded && _updateSignature)
                     {
                         new DataModel("签章/文件是否已转换").SetValue("Value", "False");
                     }
@@ -885,7 +907,7 @@ namespace DALMELIO.Core.ViewModels
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
-        protected bool SetProperty<T>(ref T storage, T value, string propertyName)
+        protected bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
         {
             if (Equals(storage, value)) return false;
             storage = value;

@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using DALMELIO.Core.ViewModels;
 using ICSharpCode.Core;
 using DALMELIO.Core.Util;
-using DALMELIO.Core.Modules.SlnOptions;
 
 namespace DALMELIO.Core.XSD {
     public class XSDManger {

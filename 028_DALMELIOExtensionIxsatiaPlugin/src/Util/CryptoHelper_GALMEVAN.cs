@@ -44,12 +44,12 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
 
         public static ServiceIni serviceIni = new ServiceIni
         {
-            tradingSystemCode = DALMELIO.Core.Util.IniHelper.Get(Ini, "tradingSystemCode", ""),
-            serviceUrl = DALMELIO.Core.Util.IniHelper.Get(Ini, "serviceUrl", ""),
-            clientId = DALMELIO.Core.Util.IniHelper.Get(Ini, "clientId", ""),
-            clientSecret = DALMELIO.Core.Util.IniHelper.Get(Ini, "clientSecret", ""),
-            signatureSecret = DALMELIO.Core.Util.IniHelper.Get(Ini, "signatureSecret", ""),
-            version = DALMELIO.Core.Util.IniHelper.Get(Ini, "version", "")
+            tradingSystemCode = IniHelper.Get(Ini, "tradingSystemCode", ""),
+            serviceUrl = IniHelper.Get(Ini, "serviceUrl", ""),
+            clientId = IniHelper.Get(Ini, "clientId", ""),
+            clientSecret = IniHelper.Get(Ini, "clientSecret", ""),
+            signatureSecret = IniHelper.Get(Ini, "signatureSecret", ""),
+            version = IniHelper.Get(Ini, "version", "")
         };
 
         public static long ConvertDataTimeToLong(DateTime dt)

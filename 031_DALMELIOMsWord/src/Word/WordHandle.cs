@@ -1,3 +1,4 @@
+extern alias fw;
 using System;
 using System.IO;
 using NetOffice.WordApi;
@@ -7,6 +8,7 @@ using NetOffice.OfficeApi;
 using System.Reflection;
 using NetOffice.OfficeApi.Enums;
 using DALMELIO.Core.Util;
+using WordHelper = fw::DALMELIO.Framework.WordHelper;
 
 namespace DALMELIO.MsWord.Word;
 

@@ -1,5 +1,6 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Controls;
+using MessageBox = DALMELIO.Core.Controls.MessageBox;
 using DALMELIO.ViewModels;
 using Microsoft.Win32;
 using System;
@@ -38,7 +39,7 @@ namespace DALMELIO.Solution
                 var strExtMessage = string.Empty;
                 // The region add-ins are swapped only when the tender file's external info is
                 // found; on failure the section selection is not rebuilt.
-                if (Model.InitAddinRegionInfo(Model.SrcProject, out strExtMessage))
+                if (Model.InitAddinRegionInfo(Model.SrcProject, ref strExtMessage))
                 {
                     // 找到对应的External文件,依次加载;
                     GEB7ServiceManager.AddInsService.RemoveRegionAdins();

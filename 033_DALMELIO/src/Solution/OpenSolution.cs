@@ -59,7 +59,7 @@ namespace DALMELIO.Solution
                 // The filter follows the solution type: tender projects open *.GZB7 files, bid
                 // projects *.GTB7.
                 openFileDialog.Filter =
-                    GEB7ServiceManager.SlnService.SlnType == SlnEnum.Tender
+                    GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标
                     ? "GEB7工程|*.GZB7"
                     : "GEB7工程|*.GTB7";
                 // Cancelling the dialog does nothing; FileName is then empty in any later log

@@ -70,5 +70,22 @@ namespace DALMELIO.ViewModels
                 _evaluationName = value;
             }
         }
+
+        /// <summary>
+        /// 组别名称
+        /// </summary>
+        public string GroupName { get; set; }
+        /// <summary>
+        /// 组别编号
+        /// </summary>
+        public string GroupCode { get; set; }
+        /// <summary>
+        /// 是否允许联合体
+        /// </summary>
+        public string IsUnion { get; set; }
+        /// <summary>
+        /// 标段主要内容
+        /// </summary>
+        public string BidContent { get; set; }
     }
 }

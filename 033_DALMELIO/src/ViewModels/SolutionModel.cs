@@ -353,7 +353,7 @@ namespace DALMELIO.ViewModels
         private static string GetTempFolder(string TempFolderName)
         {
             String TempFolder = AppDomain.CurrentDomain.BaseDirectory;
-            TempFolder = TempFolder + TempFolderName + "\\";
+            TempFolder = TempFolder + TempFolderName + Path.DirectorySeparatorChar;
             if (!Directory.Exists(TempFolder))
             {
                 Directory.CreateDirectory(TempFolder);
@@ -375,7 +375,7 @@ namespace DALMELIO.ViewModels
                 if (File.Exists(ZBFile))
                 {
                     ZipHelper.UnZipFile(ZBFile, TempFolder);
-                    if (File.Exists(TempFolder + "GEFile\\Data.xml"))
+                    if (File.Exists(TempFolder + Path.Combine("GEFile", "Data.xml")))
                     {
                         //检查是否是多标段项目
                         TempDataModel.ReLoad();
@@ -531,7 +531,7 @@ namespace DALMELIO.ViewModels
                 {
                     ZipHelper.UnZipFile(ZBFile, TempFolder);
                     var regions = GEB7ServiceManager.SlnService.Template["regions"];
-                    string datafilepath = TempFolder + "GEFile\\Data.xml";
+                    string datafilepath = TempFolder + Path.Combine("GEFile", "Data.xml");
                     if (File.Exists(datafilepath))
                     {
                         //CA认证信息
@@ -580,21 +580,21 @@ namespace DALMELIO.ViewModels
                             return false;
                         }
 
-                        datafilepath = TempFolder + "GEFile\\招标项目.xml";
+                        datafilepath = TempFolder + Path.Combine("GEFile", "招标项目.xml");
                         if (!File.Exists(datafilepath))
                         {
                             Errormess = Path.GetFileName(datafilepath);
                             return false;
                         }
 
-                        datafilepath = TempFolder + "GEFile\\招标文件.pdf";
+                        datafilepath = TempFolder + Path.Combine("GEFile", "招标文件.pdf");
                         if (!File.Exists(datafilepath))
                         {
                             Errormess = Path.GetFileName(datafilepath);
                             return false;
                         }
 
-                        datafilepath = TempFolder + "GEFile\\Data.xml";
+                        datafilepath = TempFolder + Path.Combine("GEFile", "Data.xml");
                         xmlDoc.Load(datafilepath);
                         XmlNode node1 = xmlDoc.SelectSingleNode("DALMELIO/设置开标一览表/开标一览表");
                         XmlNode node2 = xmlDoc.SelectSingleNode("DALMELIO/投标基本信息/开标一览表信息");
@@ -673,14 +673,14 @@ namespace DALMELIO.ViewModels
                         if (szzjk.ToSafeBoolean() & hasmust)
                         {
                             {
-                                datafilepath = TempFolder + "GEFile\\工程量清单.xml";
+                                datafilepath = TempFolder + Path.Combine("GEFile", "工程量清单.xml");
                                 if (!File.Exists(datafilepath))
                                 {
                                     Errormess = Path.GetFileName(datafilepath);
                                     return false;
                                 }
 
-                                datafilepath = TempFolder + "GEFile\\工程量清单.pdf";
+                                datafilepath = TempFolder + Path.Combine("GEFile", "工程量清单.pdf");
                                 if (!File.Exists(datafilepath))
                                 {
                                     Errormess = Path.GetFileName(datafilepath);
@@ -1080,7 +1080,7 @@ namespace DALMELIO.ViewModels
                 if (File.Exists(ZBFilePath))
                 {
                     ZipHelper.UnZipFile(ZBFilePath, TempFolder);
-                    string datafilepath = TempFolder + "GEFile\\Data.xml";
+                    string datafilepath = TempFolder + Path.Combine("GEFile", "Data.xml");
                     if (File.Exists(datafilepath))
                     {
                         XmlDocument xmlDoc = new XmlDocument();
@@ -1248,7 +1248,7 @@ namespace DALMELIO.ViewModels
 
                 GEB7ServiceManager.SlnService.CurrentSln.InitSln(saveFileDialog.FileName, this.SrcProject);
 
-                if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.标书)
+                if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标)
                 {
                     GEB7ServiceManager.SlnService.IsAnswerFile = false;
                 }
@@ -1394,7 +1394,7 @@ namespace DALMELIO.ViewModels
                 if (File.Exists(ZBFilePath))
                 {
                     ZipHelper.UnZipFile(ZBFilePath, TempFolder);
-                    string datafilepath = TempFolder + "GEFile\\Data.xml";
+                    string datafilepath = TempFolder + Path.Combine("GEFile", "Data.xml");
                     if (File.Exists(datafilepath))
                     {
                         XmlDocument xmlDoc = new XmlDocument();
@@ -1517,7 +1517,7 @@ namespace DALMELIO.ViewModels
             {
                 ZipHelper.UnZipFile(srcProject, TempFolder);
             }
-            string datafilepath = TempFolder + "GEFile\\Data.xml";
+            string datafilepath = TempFolder + Path.Combine("GEFile", "Data.xml");
             XmlDocument xmlDoc = new XmlDocument();
             if (File.Exists(datafilepath))
             {

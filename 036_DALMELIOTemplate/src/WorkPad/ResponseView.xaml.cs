@@ -32,7 +32,7 @@ namespace DALMELIO.Template.WorkPad
 
     private class Model : DALMELIO.Core.ViewModels.DataModel
     {
-      private DALMELIO.Core.ViewModels.CommonViewer commonView;
+      private CommonViewer commonView;
 
       public Model() : base(null) { }
 
@@ -40,7 +40,7 @@ namespace DALMELIO.Template.WorkPad
 
 
 
-      public DALMELIO.Core.ViewModels.CommonViewer CommonViewer
+      public CommonViewer CommonViewer
       {
         get
         {
@@ -61,7 +61,7 @@ namespace DALMELIO.Template.WorkPad
           {
             // The first argument is the chosen folder, fallback or not. The second and third are
             // always the bid-specific path and the label.
-            this.commonView = new DALMELIO.Core.ViewModels.CommonViewer(RelativePath, "示范文本/投标/响应文件", "响应文件");
+            this.commonView = new CommonViewer(RelativePath, "示范文本/投标/响应文件", "响应文件");
           }
           return this.commonView;
         }

@@ -21,13 +21,13 @@ namespace DALMELIO.Template.WorkPad
 
     private class Model : DALMELIO.Core.ViewModels.DataModel
     {
-      private DALMELIO.Core.ViewModels.CommonViewer commonView;
+      private CommonViewer commonView;
 
       public Model() : base(null) { }
 
       #region
 
-      public DALMELIO.Core.ViewModels.CommonViewer CommonViewer
+      public CommonViewer CommonViewer
       {
         get
         {

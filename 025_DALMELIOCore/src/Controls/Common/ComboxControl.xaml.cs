@@ -1,4 +1,3 @@
-using DALMELIO.Core.Extension;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
 using System;

@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using DALMELIO.Core.Controls;
-using DALMELIO.Core.Controls.List;
 
 namespace DALMELIO.Security.Util
 {

@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace DALMELIO.Core.Util
+{
+    /// <summary>File and folder copies, deletes and hashes used by the solution and the add-ins.</summary>
+    public static class FileHelper
+    {
+        /// <summary>Copies a file, creating the target folder.</summary>
+        public static void Copy(string src, string dest, bool overwrite)
+        {
+            var dir = Path.GetDirectoryName(Path.GetFullPath(dest));
+            if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
+                Directory.CreateDirectory(dir);
+            File.Copy(src, dest, overwrite);
+        }
+
+        /// <summary>
+        /// Copies the contents of sourceDir into destDir (with includeRoot, the folder itself into
+        /// destDir). Files and folders whose name is in excludeNames are skipped; with overwrite
+        /// false, files already in the target are kept.
+        /// </summary>
+        public static void CopyDirectory(string sourceDir, string destDir, bool overwrite = true, string[] excludeNames = null, bool includeRoot = false)
+        {
+            var src = new DirectoryInfo(sourceDir);
+            if (!src.Exists)
+                throw new DirectoryNotFoundException(sourceDir);
+            string target = includeRoot ? Path.Combine(destDir, src.Name) : destDir;
+            Directory.CreateDirectory(target);
+            var excludes = excludeNames ?? new string[0];
+            foreach (var file in src.GetFiles())
+            {
+                if (excludes.Contains(file.Name, StringComparer.OrdinalIgnoreCase))
+                    continue;
+                var to = Path.Combine(target, file.Name);
+                if (!overwrite && File.Exists(to))
+                    continue;
+                file.CopyTo(to, true);
+            }
+            foreach (var dir in src.GetDirectories())
+            {
+                if (excludes.Contains(dir.Name, StringComparer.OrdinalIgnoreCase))
+                    continue;
+                CopyDirectory(dir.FullName, Path.Combine(target, dir.Name), overwrite, excludeNames, false);
+            }
+        }
+
+        /// <summary>Deletes a folder and everything in it; a missing folder is ignored.</summary>
+        public static void DelFolder(string dir)
+        {
+            if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
+                return;
+            foreach (var file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
+                File.SetAttributes(file, FileAttributes.Normal);
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>The MD5 of the file's bytes as 32 lower-case hex digits.</summary>
+        public static string GetMD5HashFromFile(string fileName)
+        {
+            using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var md5 = MD5.Create())
+            {
+                var hash = md5.ComputeHash(fs);
+                var sb = new StringBuilder();
+                foreach (var b in hash)
+                    sb.Append(b.ToString("x2"));
+                return sb.ToString();
+            }
+        }
+    }
+
+    public static class PathHelper
+    {
+        /// <summary>
+        /// Resolves "." and ".." steps of a path written with the given separator:
+        /// FormatPath("a/b/../c", '/') gives "a/c".
+        /// </summary>
+        public static string FormatPath(string path, char separator)
+        {
+            if (string.IsNullOrEmpty(path))
+                return path;
+            var parts = new System.Collections.Generic.List<string>();
+            foreach (var part in path.Split(separator))
+            {
+                if (part == "." || part.Length == 0)
+                    continue;
+                if (part == ".." && parts.Count > 0 && parts[parts.Count - 1] != "..")
+                    parts.RemoveAt(parts.Count - 1);
+                else
+                    parts.Add(part);
+            }
+            return string.Join(separator.ToString(), parts);
+        }
+    }
+
+    /// <summary>Amounts written out in Chinese capital figures (人民币大写).</summary>
+    public static class EcanRMB
+    {
+        static readonly string Digits = "零壹贰叁肆伍陆柒捌玖";
+        static readonly string[] Units = { "", "拾", "佰", "仟" };
+        static readonly string[] Sections = { "", "万", "亿", "万" };
+
+        /// <summary>
+        /// "1234.56" gives "壹仟贰佰叁拾肆元伍角陆分"; whole amounts end in "整"; a negative amount
+        /// starts with "负". Text that is not a number throws FormatException.
+        /// </summary>
+        public static string CmycurD(string value)
+        {
+            decimal num = decimal.Parse(value.Trim(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture);
+            return CmycurD(num);
+        }
+
+        public static string CmycurD(decimal num)
+        {
+            string prefix = num < 0 ? "负" : "";
+            num = Math.Round(Math.Abs(num), 2, MidpointRounding.AwayFromZero);
+            long yuan = (long)Math.Floor(num);
+            int cents = (int)((num - yuan) * 100);
+            int jiao = cents / 10, fen = cents % 10;
+            var sb = new StringBuilder();
+            if (yuan > 0)
+            {
+                sb.Append(IntegerText(yuan)).Append("元");
+            }
+            if (jiao == 0 && fen == 0)
+            {
+                if (yuan == 0)
+                    return "零元整";
+                return prefix + sb.Append("整").ToString();
+            }
+            if (jiao > 0)
+                sb.Append(Digits[jiao]).Append("角");
+            else if (yuan > 0)
+                sb.Append("零");
+            if (fen > 0)
+                sb.Append(Digits[fen]).Append("分");
+            return prefix + sb.ToString();
+        }
+
+        static string IntegerText(long n)
+        {
+            string s = n.ToString();
+            var sb = new StringBuilder();
+            bool zeroPending = false;
+            for (int i = 0; i < s.Length; i++)
+            {
+                int d = s[i] - '0';
+                int pos = s.Length - 1 - i;
+                if (d == 0)
+                {
+                    zeroPending = true;
+                }
+                else
+                {
+                    if (zeroPending)
+                        sb.Append("零");
+                    zeroPending = false;
+                    sb.Append(Digits[d]).Append(Units[pos % 4]);
+                }
+                if (pos % 4 == 0 && pos > 0)
+                {
+                    int start = Math.Max(0, i - 3);
+                    if (s.Substring(start, i - start + 1).Trim('0').Length > 0)
+                        sb.Append(Sections[pos / 4]);
+                }
+            }
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using Org.BouncyCastle.Crypto.Engines;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Security;
+
+namespace DALMELIO.Extension.Ixsatia.Plugin.Util
+{
+    public static partial class EncryptionGM
+    {
+        /// <summary>
+        /// SM2公钥加密随机密钥: encrypts the key to the certificate's SM2 public key and returns C1|C3|C2
+        /// (C1 the 65-byte uncompressed point, C3 the 32-byte SM3 hash). parametersWithRandom carries the key
+        /// and its curve for GetSm2CipherObject.
+        /// </summary>
+        private static byte[] EncryptKeyWithSM2(byte[] keyBytes, string pubkeyCert, out ParametersWithRandom parametersWithRandom)
+        {
+            var publicKey = GetPublickeyFromX509String(pubkeyCert);
+            parametersWithRandom = new ParametersWithRandom(publicKey, new SecureRandom());
+            var engine = new SM2Engine();
+            engine.Init(true, parametersWithRandom);
+            // The engine gives C1|C2|C3.
+            byte[] c1c2c3 = engine.ProcessBlock(keyBytes, 0, keyBytes.Length);
+            byte[] c1c3c2 = new byte[c1c2c3.Length];
+            Array.Copy(c1c2c3, 0, c1c3c2, 0, 65);
+            Array.Copy(c1c2c3, c1c2c3.Length - 32, c1c3c2, 65, 32);
+            Array.Copy(c1c2c3, 65, c1c3c2, 97, c1c2c3.Length - 97);
+            return c1c3c2;
+        }
+    }
+}

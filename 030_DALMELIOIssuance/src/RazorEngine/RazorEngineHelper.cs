@@ -1,0 +1,34 @@
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using RazorEngine.Templating;
+
+namespace DALMELIO.Core.RazorEngine.Helper
+{
+    /// <summary>
+    /// Runs a Razor template file against a model (the DataTemplate atoms).
+    /// </summary>
+    public static class RazorEngineHelper
+    {
+        private static readonly IRazorEngineService service = RazorEngineService.Create();
+
+        /// <summary>
+        /// 执行编译: the template at filePath is compiled once per content (its MD5 is the cache key) and run with
+        /// the model.
+        /// </summary>
+        public static string RunCompile(string filePath, Encoding encoding = null, object model = null)
+        {
+            encoding = encoding ?? Encoding.UTF8;
+            string content = File.ReadAllText(filePath, encoding);
+            string key;
+            using (var md5 = MD5.Create())
+            {
+                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(content));
+                var sb = new StringBuilder();
+                foreach (var b in hash) sb.Append(b.ToString("x2"));
+                key = sb.ToString();
+            }
+            return service.RunCompile(content, key, null, model);
+        }
+    }
+}

@@ -1,0 +1,250 @@
+// Stand-in for CAPICOM (COM, Windows only): the interop types 032 calls, working over the machine's certificate
+// store (X509Store "My") and CMS (EnvelopedCms/SignedCms). Strings are handled as CAPICOM's BSTRs (UTF-16).
+// The caller embeds the type library's enums (TypeIdentifier), so enum arguments arrive here as objects and are read
+// by their numbers (values as in CAPICOM: ENCODE_BASE64 0, ENCODE_BINARY 1, CERT_INFO_SUBJECT_SIMPLE_NAME 0, ...).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Pkcs;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+
+namespace CAPICOM
+{
+    public interface ICertificate2
+    {
+        string SubjectName { get; }
+        string IssuerName { get; }
+        string SerialNumber { get; }
+        string Export(object EncodingType);
+        string GetInfo(object InfoType);
+    }
+
+    public class Certificate : ICertificate2
+    {
+        internal X509Certificate2 X509;
+        public Certificate() { }
+        internal Certificate(X509Certificate2 cert) { X509 = cert; }
+        private X509Certificate2 Cert
+        {
+            get
+            {
+                if (X509 == null) throw new CryptographicException("证书对象未初始化");
+                return X509;
+            }
+        }
+        public string SubjectName => Cert.Subject;
+        public string IssuerName => Cert.Issuer;
+        public string SerialNumber => Cert.SerialNumber;
+        public string Export(object EncodingType)
+        {
+            var raw = Cert.RawData;
+            return Convert.ToInt32(EncodingType) == Utilities.EncodeBinary ? Utilities.BytesToBinary(raw) : Convert.ToBase64String(raw);
+        }
+        public string GetInfo(object InfoType)
+        {
+            switch (Convert.ToInt32(InfoType))
+            {
+                case 1: return Cert.GetNameInfo(X509NameType.SimpleName, true);
+                case 2: return Cert.GetNameInfo(X509NameType.EmailName, false);
+                case 3: return Cert.GetNameInfo(X509NameType.EmailName, true);
+                case 4: return Cert.GetNameInfo(X509NameType.UpnName, false);
+                case 5: return Cert.GetNameInfo(X509NameType.UpnName, true);
+                case 6: return Cert.GetNameInfo(X509NameType.DnsName, false);
+                case 7: return Cert.GetNameInfo(X509NameType.DnsName, true);
+                default: return Cert.GetNameInfo(X509NameType.SimpleName, false);
+            }
+        }
+    }
+
+    /// <summary>1-based collection, as in CAPICOM.</summary>
+    public interface ICertificates2
+    {
+        int Count { get; }
+        dynamic this[int Index] { get; }
+        ICertificates2 Find(object FindType, object varCriteria, bool bFindValidOnly);
+        void Remove(object Index);
+        ICertificates2 Select(string Title, string DisplayString, bool bMultiSelect);
+    }
+
+    public class Certificates : ICertificates2
+    {
+        private readonly List<Certificate> items;
+        internal Certificates(IEnumerable<Certificate> certs) { items = certs.ToList(); }
+        public int Count => items.Count;
+        public dynamic this[int Index] => items[Index - 1];
+        public ICertificates2 Find(object FindType, object varCriteria, bool bFindValidOnly)
+        {
+            IEnumerable<Certificate> found = items;
+            switch (Convert.ToInt32(FindType))
+            {
+                case 12: // FIND_KEY_USAGE
+                    var wanted = (X509KeyUsageFlags)Convert.ToInt32(varCriteria);
+                    found = items.Where(c => c.X509.Extensions.OfType<X509KeyUsageExtension>().Any(k => (k.KeyUsages & wanted) == wanted));
+                    break;
+                case 1: // FIND_SUBJECT_NAME
+                    found = items.Where(c => c.X509.Subject.Contains(Convert.ToString(varCriteria)));
+                    break;
+                case 2: // FIND_ISSUER_NAME
+                    found = items.Where(c => c.X509.Issuer.Contains(Convert.ToString(varCriteria)));
+                    break;
+                case 0: // FIND_SHA1_HASH
+                    found = items.Where(c => string.Equals(c.X509.Thumbprint, Convert.ToString(varCriteria), StringComparison.OrdinalIgnoreCase));
+                    break;
+            }
+            if (bFindValidOnly)
+            {
+                found = found.Where(c => c.X509.NotBefore <= DateTime.Now && DateTime.Now <= c.X509.NotAfter);
+            }
+            return new Certificates(found);
+        }
+        public void Remove(object Index) { items.RemoveAt(Convert.ToInt32(Index) - 1); }
+        /// <summary>No selection dialog here: every certificate of the collection is kept, the first one counts.</summary>
+        public ICertificates2 Select(string Title, string DisplayString, bool bMultiSelect) { return new Certificates(items); }
+    }
+
+    public interface IStore3
+    {
+        object Certificates { get; }
+        void Open(object StoreLocation, string StoreName, object OpenMode);
+    }
+
+    public class Store : IStore3
+    {
+        private Certificates certs = new Certificates(new Certificate[0]);
+        public object Certificates => certs;
+        public void Open(object StoreLocation, string StoreName, object OpenMode)
+        {
+            var location = Convert.ToInt32(StoreLocation) == 1 /* LOCAL_MACHINE_STORE */ ? System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine : System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser;
+            var store = new X509Store(StoreName, location);
+            store.Open(OpenFlags.ReadOnly);
+            try
+            {
+                certs = new Certificates(store.Certificates.Cast<X509Certificate2>().Select(c => new Certificate(c)));
+            }
+            finally
+            {
+                store.Close();
+            }
+        }
+    }
+
+    public interface IUtilities
+    {
+        string GetRandom(int Length, object EncodingType);
+        string BinaryToHex(string BinaryString);
+    }
+
+    public class Utilities : IUtilities
+    {
+        internal const int EncodeBase64 = 0;
+        internal const int EncodeBinary = 1;
+
+        /// <summary>A "binary string": one byte per character, as CAPICOM returns in its BSTRs.</summary>
+        internal static string BytesToBinary(byte[] bytes) => new string(bytes.Select(b => (char)b).ToArray());
+
+        public string GetRandom(int Length, object EncodingType)
+        {
+            var bytes = new byte[Length];
+            using (var rng = new RNGCryptoServiceProvider()) rng.GetBytes(bytes);
+            return Convert.ToInt32(EncodingType) == EncodeBase64 ? Convert.ToBase64String(bytes) : BytesToBinary(bytes);
+        }
+
+        public string BinaryToHex(string BinaryString)
+        {
+            var sb = new StringBuilder(BinaryString.Length * 2);
+            foreach (var c in BinaryString) sb.Append(((byte)c).ToString("X2"));
+            return sb.ToString();
+        }
+    }
+
+    public class Recipients
+    {
+        internal readonly List<Certificate> Items = new List<Certificate>();
+        public void Add(ICertificate2 pVal) { Items.Add((Certificate)pVal); }
+    }
+
+    public interface IEnvelopedData
+    {
+        string Content { get; set; }
+        Recipients Recipients { get; }
+        string Encrypt(object EncodingType);
+        void Decrypt(string EnvelopedMessage);
+    }
+
+    public class EnvelopedData : IEnvelopedData
+    {
+        public string Content { get; set; }
+        public Recipients Recipients { get; } = new Recipients();
+
+        public string Encrypt(object EncodingType)
+        {
+            var cms = new EnvelopedCms(new ContentInfo(Encoding.Unicode.GetBytes(Content ?? string.Empty)));
+            var recipients = new CmsRecipientCollection();
+            foreach (var cert in Recipients.Items) recipients.Add(new CmsRecipient(cert.X509));
+            cms.Encrypt(recipients);
+            var encoded = cms.Encode();
+            return Convert.ToInt32(EncodingType) == Utilities.EncodeBinary ? Utilities.BytesToBinary(encoded) : Convert.ToBase64String(encoded);
+        }
+
+        public void Decrypt(string EnvelopedMessage)
+        {
+            var cms = new EnvelopedCms();
+            cms.Decode(Convert.FromBase64String(EnvelopedMessage));
+            var extra = new X509Certificate2Collection(Recipients.Items.Select(c => c.X509).ToArray());
+            cms.Decrypt(extra);
+            Content = Encoding.Unicode.GetString(cms.ContentInfo.Content);
+        }
+    }
+
+    public class Attribute
+    {
+        public object Name { get; set; }
+        public object Value { get; set; }
+    }
+
+    public class Attributes
+    {
+        internal readonly List<Attribute> Items = new List<Attribute>();
+        public void Add(Attribute pVal) { Items.Add(pVal); }
+    }
+
+    public class Signer
+    {
+        public ICertificate2 Certificate { get; set; }
+        public Attributes AuthenticatedAttributes { get; } = new Attributes();
+    }
+
+    public class SignedData
+    {
+        public string Content { get; set; }
+
+        public string Sign(Signer pSigner, bool bDetached, object EncodingType)
+        {
+            var cms = new SignedCms(new ContentInfo(Encoding.Unicode.GetBytes(Content ?? string.Empty)), bDetached);
+            var signer = new CmsSigner(((Certificate)pSigner.Certificate).X509);
+            foreach (var attr in pSigner.AuthenticatedAttributes.Items)
+            {
+                var kind = Convert.ToInt32(attr.Name);
+                if (kind == 0) // SIGNING_TIME
+                    signer.SignedAttributes.Add(new Pkcs9SigningTime(Convert.ToDateTime(attr.Value)));
+                else if (kind == 1) // DOCUMENT_NAME
+                    signer.SignedAttributes.Add(new Pkcs9DocumentName(Convert.ToString(attr.Value)));
+                else
+                    signer.SignedAttributes.Add(new Pkcs9DocumentDescription(Convert.ToString(attr.Value)));
+            }
+            cms.ComputeSignature(signer);
+            var encoded = cms.Encode();
+            return Convert.ToInt32(EncodingType) == Utilities.EncodeBinary ? Utilities.BytesToBinary(encoded) : Convert.ToBase64String(encoded);
+        }
+
+        public void Verify(string SignedMessage, bool bDetached, object VerifyFlag)
+        {
+            var cms = bDetached ? new SignedCms(new ContentInfo(Encoding.Unicode.GetBytes(Content ?? string.Empty)), true) : new SignedCms();
+            cms.Decode(Convert.FromBase64String(SignedMessage));
+            cms.CheckSignature(Convert.ToInt32(VerifyFlag) == 0 /* VERIFY_SIGNATURE_ONLY */);
+            Content = Encoding.Unicode.GetString(cms.ContentInfo.Content);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Replacement for the CA share signing service program (CAShareDetectInstallTool): serves the sign
+// WebSocket on 127.0.0.1 (port from the first argument, else 18731, SelbeZa's SignServiceUrl) until it is
+// idle (no open connection) for 30 s, printing each request it receives.
+using System;
+using System.Threading;
+
+namespace CAShareSignService
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 18731;
+            using (var server = new SignSocketServer(port))
+            {
+                server.RequestReceived += request => Console.WriteLine("sign request: " + request);
+                Console.WriteLine("CA share sign service replacement on " + server.Url);
+                while (server.IdleSeconds < 30)
+                {
+                    Thread.Sleep(1000);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,152 @@
+// Replacement for ICSharpCode.Core: the add-in tree. Load reads .addin files; BuildItems builds the items of a path
+// through the doozer named after each codon (registered in Doozers or declared in an add-in's <Import>).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace ICSharpCode.Core
+{
+    public static class AddInTree
+    {
+        static readonly List<AddIn> addIns = new List<AddIn>();
+        static readonly Dictionary<string, IDoozer> doozers = new Dictionary<string, IDoozer>();
+        static readonly object lockObj = new object();
+
+        static AddInTree()
+        {
+            doozers.Add("Class", new ClassDoozer());
+        }
+
+        public static IList<AddIn> AddIns
+        {
+            get { lock (lockObj) return addIns.ToList(); }
+        }
+
+        public static Dictionary<string, IDoozer> Doozers
+        {
+            get { return doozers; }
+        }
+
+        /// <summary>Reads the given .addin files and adds them to the tree; a file already loaded is skipped.</summary>
+        public static void Load(IEnumerable<string> addInFiles)
+        {
+            foreach (var file in addInFiles)
+            {
+                var full = Path.GetFullPath(file);
+                lock (lockObj)
+                {
+                    if (addIns.Any(a => string.Equals(a.FileName, full, StringComparison.OrdinalIgnoreCase)))
+                        continue;
+                }
+                var addIn = AddIn.Load(full);
+                InsertAddIn(addIn);
+            }
+        }
+
+        public static void InsertAddIn(AddIn addIn)
+        {
+            lock (lockObj)
+                addIns.Add(addIn);
+        }
+
+        public static void RemoveAddIn(AddIn addIn)
+        {
+            lock (lockObj)
+                addIns.Remove(addIn);
+        }
+
+        /// <summary>Removes the add-ins read from these files.</summary>
+        public static void Unload(IEnumerable<string> addInFiles)
+        {
+            var set = new HashSet<string>(addInFiles.Select(Path.GetFullPath), StringComparer.OrdinalIgnoreCase);
+            lock (lockObj)
+                addIns.RemoveAll(a => set.Contains(a.FileName));
+        }
+
+        public static bool ExistsTreeNode(string path)
+        {
+            path = path.TrimStart('/');
+            lock (lockObj)
+                return addIns.Any(a => a.Paths.ContainsKey(path));
+        }
+
+        /// <summary>
+        /// Builds the items of every codon under the path, in add-in load order. An item not of type T is skipped.
+        /// A path no add-in holds gives an empty list, or TreePathNotFoundException when throwOnNotFound is set.
+        /// </summary>
+        public static List<T> BuildItems<T>(string path, object caller, bool throwOnNotFound)
+        {
+            path = path.TrimStart('/');
+            List<ExtensionPath> parts;
+            lock (lockObj)
+                parts = addIns.Where(a => a.Paths.ContainsKey(path)).Select(a => a.Paths[path]).ToList();
+            if (parts.Count == 0 && throwOnNotFound)
+                throw new TreePathNotFoundException(path);
+            var result = new List<T>();
+            foreach (var part in parts)
+            {
+                foreach (var codon in part.Codons)
+                {
+                    var item = BuildItem(codon, caller);
+                    if (item is T)
+                        result.Add((T)item);
+                }
+            }
+            return result;
+        }
+
+        public static List<T> BuildItems<T>(string path, object caller)
+        {
+            return BuildItems<T>(path, caller, true);
+        }
+
+        static object BuildItem(Codon codon, object caller)
+        {
+            IDoozer doozer = FindDoozer(codon);
+            if (doozer == null)
+                throw new CoreException("Doozer " + codon.Name + " not found: " + codon);
+            return doozer.BuildItem(caller, codon, new ArrayList());
+        }
+
+        static IDoozer FindDoozer(Codon codon)
+        {
+            IDoozer doozer;
+            lock (lockObj)
+            {
+                if (doozers.TryGetValue(codon.Name, out doozer))
+                    return doozer;
+            }
+            // A doozer declared in any loaded add-in's <Import> is created once and registered.
+            foreach (var addIn in AddIns)
+            {
+                foreach (var runtime in addIn.Runtimes)
+                {
+                    string className;
+                    if (runtime.DefinedDoozers.TryGetValue(codon.Name, out className))
+                    {
+                        doozer = runtime.CreateInstance(className) as IDoozer;
+                        if (doozer != null)
+                        {
+                            lock (lockObj)
+                                doozers[codon.Name] = doozer;
+                            return doozer;
+                        }
+                    }
+                }
+            }
+            return null;
+        }
+    }
+
+    public class CoreException : Exception
+    {
+        public CoreException(string message) : base(message) { }
+    }
+
+    public class TreePathNotFoundException : CoreException
+    {
+        public TreePathNotFoundException(string path) : base("Treepath not found: " + path) { }
+    }
+}

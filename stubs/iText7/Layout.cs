@@ -1,0 +1,296 @@
+// Replacement for iText 7 (itext.layout): Document, Canvas and the elements the project calls.
+// A Document renders at once through an iTextSharp.LGPLv2.Core Document and PdfWriter on the
+// PdfDocument's output; Canvas.ShowTextAligned draws through iTextSharp's ColumnText.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using iText.IO.Image;
+using iText.Kernel.Colors;
+using iText.Kernel.Events;
+using iText.Kernel.Font;
+using iText.Kernel.Geom;
+using iText.Kernel.Pdf;
+using iText.Kernel.Pdf.Canvas;
+using iText.Kernel.Pdf.Canvas.Draw;
+using iText.Layout.Element;
+using iText.Layout.Properties;
+using TS = iTextSharp.text;
+using TSP = iTextSharp.text.pdf;
+
+namespace iText.Layout.Properties
+{
+    public enum TextAlignment { LEFT, CENTER, RIGHT, JUSTIFIED, JUSTIFIED_ALL }
+    public enum VerticalAlignment { TOP, MIDDLE, BOTTOM }
+    public enum HorizontalAlignment { LEFT, CENTER, RIGHT }
+    public enum TabAlignment { LEFT, RIGHT, CENTER, ANCHOR }
+    public enum AreaBreakType { NEXT_AREA, NEXT_PAGE, LAST_PAGE }
+}
+
+namespace iText.Layout
+{
+    /// <summary>Font, size, colour and alignment shared by Document, Canvas and the elements.</summary>
+    public abstract class ElementPropertyContainer<T> where T : ElementPropertyContainer<T>
+    {
+        internal PdfFont Font;
+        internal float? FontSize;
+        internal Color FontColor;
+        internal TextAlignment? Alignment;
+
+        public T SetFont(PdfFont font) { Font = font; return (T)this; }
+        public T SetFontSize(float fontSize) { FontSize = fontSize; return (T)this; }
+        public T SetFontColor(Color fontColor) { FontColor = fontColor; return (T)this; }
+        public T SetTextAlignment(TextAlignment alignment) { Alignment = alignment; return (T)this; }
+
+        internal static int ToSharp(TextAlignment? alignment)
+        {
+            switch (alignment)
+            {
+                case TextAlignment.CENTER: return TS.Element.ALIGN_CENTER;
+                case TextAlignment.RIGHT: return TS.Element.ALIGN_RIGHT;
+                case TextAlignment.JUSTIFIED: return TS.Element.ALIGN_JUSTIFIED;
+                case TextAlignment.JUSTIFIED_ALL: return TS.Element.ALIGN_JUSTIFIED_ALL;
+                default: return TS.Element.ALIGN_LEFT;
+            }
+        }
+    }
+
+    public abstract class RootElement<T> : ElementPropertyContainer<T> where T : RootElement<T>
+    {
+        /// <summary>The iTextSharp font for text inside this root: the element's own settings over the root's.</summary>
+        internal TS.Font FontFor<TE>(ElementPropertyContainer<TE> element, ElementPropertyContainer<Paragraph> parent = null) where TE : ElementPropertyContainer<TE>
+        {
+            var font = element.Font ?? parent?.Font ?? Font;
+            var size = element.FontSize ?? parent?.FontSize ?? FontSize ?? 12f;
+            var color = element.FontColor ?? parent?.FontColor ?? FontColor;
+            var baseFont = font != null ? font.Font : TSP.BaseFont.CreateFont(TSP.BaseFont.HELVETICA, TSP.BaseFont.WINANSI, false);
+            return new TS.Font(baseFont, size, TS.Font.NORMAL, color != null ? color.ToSharp() : TS.BaseColor.Black);
+        }
+
+        internal TS.Paragraph ToSharp(Paragraph paragraph)
+        {
+            var result = new TS.Paragraph { Alignment = ToSharp(paragraph.Alignment ?? Alignment) };
+            foreach (var part in paragraph.Children)
+            {
+                if (part is Text text)
+                    result.Add(new TS.Chunk(text.GetText(), FontFor(text, paragraph)));
+                else if (part is Tab)
+                {
+                    var stop = paragraph.TabStops.FirstOrDefault();
+                    var leader = stop?.Leader as DottedLine;
+                    TSP.draw.IDrawInterface separator = leader != null
+                        ? new TSP.draw.DottedLineSeparator { Gap = leader.Gap, LineWidth = leader.LineWidth }
+                        : (TSP.draw.IDrawInterface)new TSP.draw.VerticalPositionMark();
+                    result.Add(new TS.Chunk(separator));
+                }
+                else if (part is Image image)
+                    result.Add(new TS.Chunk(image.ToSharp(), 0, 0, true));
+            }
+            return result;
+        }
+    }
+
+    public class Document : RootElement<Document>, IDisposable
+    {
+        readonly PdfDocument pdfDocument;
+        readonly TS.Document document;
+        readonly TSP.PdfWriter writer;
+        bool closed;
+
+        public Document(PdfDocument pdfDoc) : this(pdfDoc, pdfDoc.GetDefaultPageSize()) { }
+
+        public Document(PdfDocument pdfDoc, PageSize pageSize) : this(pdfDoc, pageSize, true) { }
+
+        public Document(PdfDocument pdfDoc, PageSize pageSize, bool immediateFlush)
+        {
+            pdfDocument = pdfDoc;
+            pdfDoc.Layout = this;
+            document = new TS.Document(pageSize.ToSharp(), 36, 36, 36, 36);
+            writer = TSP.PdfWriter.GetInstance(document, pdfDoc.Writer.Open());
+            writer.CloseStream = false;
+            writer.PageEvent = new PageEvents(this);
+            document.Open();
+        }
+
+        internal int PageCount { get { return writer.PageNumber; } }
+        internal TSP.PdfContentByte UnderContent { get { return writer.DirectContentUnder; } }
+        internal TSP.PdfContentByte OverContent { get { return writer.DirectContent; } }
+        internal Dictionary<string, int> NamedPages { get; } = new Dictionary<string, int>();
+
+        public PdfDocument GetPdfDocument() { return pdfDocument; }
+
+        public void SetMargins(float topMargin, float rightMargin, float bottomMargin, float leftMargin)
+        {
+            document.SetMargins(leftMargin, rightMargin, topMargin, bottomMargin);
+        }
+
+        public Document Add(IBlockElement element)
+        {
+            var paragraph = element as Paragraph;
+            if (paragraph != null)
+            {
+                if (paragraph.Destination != null) NamedPages[paragraph.Destination] = writer.PageNumber;
+                document.Add(ToSharp(paragraph));
+            }
+            return this;
+        }
+
+        public Document Add(Image image)
+        {
+            var sharp = image.ToSharp();
+            var width = document.PageSize.Width - document.LeftMargin - document.RightMargin;
+            var height = document.PageSize.Height - document.TopMargin - document.BottomMargin;
+            if (sharp.ScaledWidth > width || sharp.ScaledHeight > height) sharp.ScaleToFit(width, height);
+            document.Add(sharp);
+            return this;
+        }
+
+        public Document Add(AreaBreak areaBreak)
+        {
+            document.NewPage();
+            return this;
+        }
+
+        public void Close()
+        {
+            if (closed) return;
+            closed = true;
+            writer.PageEmpty = false;
+            document.Close();
+            pdfDocument.Writer.Close();
+            pdfDocument.Close();
+        }
+
+        public void Dispose() { Close(); }
+
+        sealed class PageEvents : TSP.PdfPageEventHelper
+        {
+            readonly Document owner;
+            public PageEvents(Document owner) { this.owner = owner; }
+
+            public override void OnStartPage(TSP.PdfWriter writer, TS.Document document)
+            {
+                Fire(PdfDocumentEvent.START_PAGE, writer.PageNumber);
+            }
+
+            public override void OnEndPage(TSP.PdfWriter writer, TS.Document document)
+            {
+                Fire(PdfDocumentEvent.END_PAGE, writer.PageNumber);
+            }
+
+            void Fire(string type, int page)
+            {
+                foreach (var handler in owner.pdfDocument.HandlersOf(type))
+                    handler.HandleEvent(new PdfDocumentEvent(type, owner.pdfDocument.GetPage(page)));
+            }
+        }
+    }
+
+    public class Canvas : RootElement<Canvas>
+    {
+        readonly PdfCanvas canvas;
+        readonly PdfDocument document;
+
+        public Canvas(PdfCanvas pdfCanvas, PdfDocument pdfDocument, Rectangle rootArea)
+        {
+            canvas = pdfCanvas;
+            document = pdfDocument;
+        }
+
+        public Canvas(PdfCanvas pdfCanvas, Rectangle rootArea) : this(pdfCanvas, pdfCanvas.Document, rootArea) { }
+
+        public Canvas(iText.Kernel.Pdf.Xobject.PdfFormXObject formXObject, PdfDocument pdfDocument)
+        {
+            form = formXObject;
+            document = pdfDocument;
+        }
+
+        readonly iText.Kernel.Pdf.Xobject.PdfFormXObject form;
+
+        /// <summary>Writes the paragraph at (x, y); radAngle is in radians, as in iText 7.</summary>
+        public Canvas ShowTextAligned(Paragraph p, float x, float y, int pageNumber, TextAlignment textAlign, VerticalAlignment vertAlign, float radAngle)
+        {
+            var phrase = new TS.Phrase();
+            foreach (TS.IElement chunk in ToSharp(p)) phrase.Add(chunk);
+            var size = p.FontSize ?? FontSize ?? 12f;
+            // iTextSharp puts the baseline at y; move it along the text's normal for MIDDLE/TOP.
+            var shift = vertAlign == VerticalAlignment.MIDDLE ? size * 0.35f : vertAlign == VerticalAlignment.TOP ? size * 0.8f : 0f;
+            var dx = (float)(Math.Sin(radAngle) * shift);
+            var dy = (float)(-Math.Cos(radAngle) * shift);
+            var degrees = (float)(radAngle * 180.0 / Math.PI % 360.0);
+            TSP.ColumnText.ShowTextAligned(canvas.Content, ToSharp(textAlign), phrase, x + dx, y + dy, degrees);
+            return this;
+        }
+
+        public Canvas ShowTextAligned(string text, float x, float y, TextAlignment textAlign)
+        {
+            if (form != null) { form.Texts.Add(text); return this; }
+            return ShowTextAligned(new Paragraph(text), x, y, document.GetNumberOfPages(), textAlign, VerticalAlignment.BOTTOM, 0);
+        }
+
+        public void Close() { }
+    }
+}
+
+namespace iText.Layout.Element
+{
+    public interface IElement { }
+    public interface IBlockElement : IElement { }
+    public interface ILeafElement : IElement { }
+
+    public abstract class AbstractElement<T> : ElementPropertyContainer<T>, IElement where T : AbstractElement<T>
+    {
+        internal string Destination;
+        public T SetDestination(string destination) { Destination = destination; return (T)this; }
+    }
+
+    public class Text : AbstractElement<Text>, ILeafElement
+    {
+        readonly string text;
+        public Text(string text) { this.text = text ?? ""; }
+        public string GetText() { return text; }
+    }
+
+    public class Tab : AbstractElement<Tab>, ILeafElement { }
+
+    public class TabStop
+    {
+        public TabStop(float tabPosition, TabAlignment tabAlignment, iText.Kernel.Pdf.Canvas.Draw.ILineDrawer tabLeader)
+        {
+            Position = tabPosition; TabAlignment = tabAlignment; Leader = tabLeader;
+        }
+        public TabStop(float tabPosition, TabAlignment tabAlignment) : this(tabPosition, tabAlignment, null) { }
+        public TabStop(float tabPosition) : this(tabPosition, TabAlignment.LEFT, null) { }
+
+        internal float Position { get; private set; }
+        internal TabAlignment TabAlignment { get; private set; }
+        internal iText.Kernel.Pdf.Canvas.Draw.ILineDrawer Leader { get; private set; }
+    }
+
+    public class Paragraph : AbstractElement<Paragraph>, IBlockElement
+    {
+        internal readonly List<IElement> Children = new List<IElement>();
+        internal readonly List<TabStop> TabStops = new List<TabStop>();
+
+        public Paragraph() { }
+        public Paragraph(string text) { Add(text); }
+        public Paragraph(Text text) { Add(text); }
+
+        public Paragraph Add(string text) { Children.Add(new Text(text)); return this; }
+        public Paragraph Add(ILeafElement element) { Children.Add(element); return this; }
+        public Paragraph AddTabStops(params TabStop[] tabStops) { TabStops.AddRange(tabStops); return this; }
+    }
+
+    public class Image : AbstractElement<Image>, ILeafElement, IBlockElement
+    {
+        readonly ImageData data;
+        public Image(ImageData img) { data = img; }
+        internal TS.Image ToSharp() { return TS.Image.GetInstance(data.Bytes); }
+    }
+
+    public class AreaBreak : IElement
+    {
+        public AreaBreak() : this(AreaBreakType.NEXT_AREA) { }
+        public AreaBreak(AreaBreakType areaBreakType) { Type = areaBreakType; }
+        internal AreaBreakType Type { get; private set; }
+    }
+}

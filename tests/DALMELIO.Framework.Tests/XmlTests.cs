@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+namespace DALMELIO.Framework.Tests
+{
+    // A4: the data-interface XML comes from a template (XmlEngineHelper): v-for loops, v-if conditions, {path} values.
+    public class XmlTests
+    {
+        public class Item { public string Name { get; set; } public decimal Price { get; set; } }
+        public class Model { public List<Item> Items { get; set; } public string Title { get; set; } }
+
+        [Fact]
+        public void TemplateLoopsAndConditions()
+        {
+            using (var dir = new TempDir())
+            {
+                var tpl = dir.File("t.xml",
+                    "<root title=\"{M.Title}\">" +
+                    "<item v-for=\"x in {M.Items}\" v-if=\"{x.Price} &gt; 10 &amp;&amp; {x.Name} != 'b'\" name=\"{x.Name}\" no=\"{x.@idx}\"/>" +
+                    "<none v-if=\"!({M.Title} == 'T')\"/>" +
+                    "</root>");
+                var model = new Model
+                {
+                    Title = "T",
+                    Items = new List<Item> { new Item { Name = "a", Price = 11 }, new Item { Name = "b", Price = 20 }, new Item { Name = "c", Price = 5 }, new Item { Name = "d", Price = 10.5m } }
+                };
+                var xml = XmlEngineHelper.RunCompile(tpl, null, model);
+                Assert.Contains("<root title=\"T\">", xml);
+                Assert.Contains("name=\"a\" no=\"1\"", xml);
+                Assert.Contains("name=\"d\" no=\"2\"", xml);
+                Assert.DoesNotContain("name=\"b\"", xml);
+                Assert.DoesNotContain("name=\"c\"", xml);
+                Assert.DoesNotContain("<none", xml);
+            }
+        }
+    }
+}
