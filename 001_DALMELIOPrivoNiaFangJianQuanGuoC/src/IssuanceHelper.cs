@@ -48,7 +48,7 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
                             throw new Exception(part + "没有签章或者签章后没有保存");
                     }
 
-                    var dataInterface = new DataInterfaceModelBase();
+                    var dataInterface = new DataInterfaceModel();
                     File.FolderDelete(WorkDir("标书"));
 
                     pTask.Percent = 15;

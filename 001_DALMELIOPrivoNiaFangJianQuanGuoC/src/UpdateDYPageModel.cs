@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml;
 using DALMELIO.Framework;
 using DALMELIO.PrivoNia.Common;
 
@@ -37,16 +38,41 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
         }
 
         /// <summary>
+        /// 答疑信封中PBZB.xml的项目名称
+        /// </summary>
+        private static string DYProjectName(string source)
+        {
+            var temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            try
+            {
+                Directory.CreateDirectory(temp);
+                var doc = new XmlDocument { XmlResolver = null };
+                doc.Load(source);
+                var zip = Path.Combine(temp, "答疑文件.zip");
+                File.WriteAllBytes(zip, Convert.FromBase64String(doc.SelectSingleNode("//DYFile/DYFileContent")?.InnerText ?? ""));
+                var pbzb = ZipHelper.UnZipFindOneFile(zip, Path.Combine(temp, "GEFile"), "PBZB.xml");
+                if (string.IsNullOrEmpty(pbzb) || !File.Exists(pbzb))
+                    throw new Exception("答疑文件中缺失PBZB.xml");
+                var xml = new XmlDocument { XmlResolver = null };
+                xml.Load(pbzb);
+                return (xml.SelectSingleNode("//XiangMuInfo") as XmlElement)?.GetAttribute("XiangMuMC");
+            }
+            finally
+            {
+                if (Directory.Exists(temp)) Directory.Delete(temp, true);
+            }
+        }
+
+        /// <summary>
         /// 导入指定的答疑信封
         /// </summary>
         public void ImportDY(string source)
         {
             if (!AcceptDYFile(source))
                 throw new Exception("非本项目答疑文件");
-            var projectName = DataModel<Model>.Current.项目信息.项目名称;
-            ((GTBSolutionBase)ServiceManager.RModule).SyncZBData(source);
-            if (!string.IsNullOrEmpty(projectName) && projectName != DataModel<Model>.Current.项目信息.项目名称)
+            if (DYProjectName(source) != DataModel<Model>.Current.项目信息.项目名称)
                 throw new Exception("非本项目答疑文件");
+            ((GTBSolutionBase)ServiceManager.RModule).SyncZBData(source);
 
             DataModel<Model>.Current.答疑次数 += 1;
             var geDir = Path.Combine(ServiceManager.SlnService.CurrentSln.WorkDir, "招标书", "GEFile");

@@ -12,17 +12,17 @@ namespace DALMELIO.WixBA
     {
         private static string section = "system";
 
-        public static string File
+        public static string FilePath
         {
             get { return Path.Combine(Path.GetDirectoryName(typeof(IniHelper).Assembly.Location), "setting.ini"); }
         }
 
         public static string Get(string item)
         {
-            if (!System.IO.File.Exists(File))
+            if (!System.IO.File.Exists(FilePath))
                 return "";
             string current = null;
-            foreach (string raw in System.IO.File.ReadAllLines(File))
+            foreach (string raw in System.IO.File.ReadAllLines(FilePath))
             {
                 string line = raw.Trim();
                 if (line.StartsWith("[") && line.EndsWith("]"))

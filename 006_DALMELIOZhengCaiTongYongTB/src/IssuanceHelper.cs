@@ -75,10 +75,10 @@ namespace DALMELIO.ZhengCai.TongYong.TB
                     Xsd.Validate(WorkDir("标书\\项目信息.xml"), WorkDir("标书生成\\项目信息.xsd"));
 
                     string floder1 = DateTime.Now.ToString("yyyyMMddHHmmssfff");
-                    // A second package of type BidFile is copied next to the output, with "2"
+                    // A second package of type 响应 (unencrypted) is copied next to the output, with "2"
                     // added to its name.
                     string tempFile = OutFileBid + "2";
-                    Zip.BuildBidFile(WorkDir("标书"), WorkDir(floder1), BidSort.BidFile);
+                    Zip.BuildBidFile(WorkDir("标书"), WorkDir(floder1), BidSort.响应);
                     global::DALMELIO.Framework.GIssuance.File.FileCopy(WorkDir(floder1), tempFile);
                   
                     pTask.WorkName = "加密标书";
@@ -104,7 +104,7 @@ namespace DALMELIO.ZhengCai.TongYong.TB
                     pTask.WorkName = "反向验证标书文件有效性";
 
                     var floder = DateTime.Now.ToString("yyyyMMddHHmmssfff");
-                    Zip.BuildBidFile(WorkDir("标书"), WorkDir(floder), BidSort.BidFileCA);
+                    Zip.BuildBidFile(WorkDir("标书"), WorkDir(floder), BidSort.响应文件);
                     global::DALMELIO.Framework.GIssuance.File.FileCopy(WorkDir(floder), OutFileBid);
                     // The output file is unpacked, decrypted and its signature checked before
                     // success is reported, so a file that cannot be opened is never left behind as

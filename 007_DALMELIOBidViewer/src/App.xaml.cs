@@ -1,5 +1,4 @@
 using DALMELIO.Core;
-//TMPRES using DALMELIO.Core.Resource;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.WinAPI;
 using System;
@@ -17,6 +16,7 @@ namespace DALMELIO.BidViewer
     {
         protected override void OnStartup(StartupEventArgs e)
         {
+            DocumentHelper.AddProvider(Core.Documents.DocType.PDFX, new PdfxDocumentProvider());
             if (e.Args.Length != 0 && File.Exists(e.Args[0]))
             {
                 GEB7ServiceManager.OptionsService.options.InputFile = e.Args[0];

@@ -1,5 +1,4 @@
 using DALMELIO.Core;
-//TMPRES using DALMELIO.Core.Resource;
 using DALMELIO.Core.Util;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;

@@ -8,28 +8,43 @@ namespace DALMELIO.Bidder
     /// Start of the bidder: logger and add-ins first, then the shell window, then the platform,
     /// then the page the command line asks for (-new, a project file, or the start page).
     /// </summary>
-    public partial class App : Application
+    public partial class App : GApplication
     {
+        string[] args = new string[0];
+
         protected override void OnStartup(StartupEventArgs e)
         {
-            base.OnStartup(e);
+            args = e.Args;
             try
             {
-                ServiceManager.InitGux(ESolutionSort.投标);
-                new MainWindow().Show();
-                ServiceManager.Init(ESolutionSort.投标);
-                if (e.Args.Length > 0 && e.Args[0] == "-new")
-                    ServiceManager.MainWindowModel.MainPad = new NewBidSolutionStep(true);
-                else if (e.Args.Length > 0)
-                    ServiceManager.WorkBenchService.OpenSlnOnStartup(e.Args[0]);
-                else
-                    ServiceManager.MainWindowModel.MainPad = new StartUp();
+                base.OnStartup(e);
             }
             catch (Exception ex)
             {
                 ServiceManager.LogAndShow(ex);
                 ServiceManager.QuitWithoutDelay();
             }
+        }
+
+        protected override void Initialize()
+        {
+            ServiceManager.InitGux(ESolutionSort.投标);
+        }
+
+        protected override Window CreateShell()
+        {
+            return new MainWindow();
+        }
+
+        protected override void OnInitialized()
+        {
+            ServiceManager.Init(ESolutionSort.投标);
+            if (args.Length > 0 && args[0] == "-new")
+                ServiceManager.MainWindowModel.MainPad = new NewBidSolutionStep(true);
+            else if (args.Length > 0)
+                ServiceManager.WorkBenchService.OpenSlnOnStartup(args[0]);
+            else
+                ServiceManager.MainWindowModel.MainPad = new StartUp();
         }
     }
 }

@@ -1,7 +1,6 @@
 using DALMELIO.Core.Command;
 using DALMELIO.Core.ViewModels;
 using DALMELIO.Core;
-using DALMELIO.Core.Models;
 using System.Windows;
 using DALMELIO.Core.Controls.MessageBox;
 

@@ -1,8 +1,6 @@
 using DALMELIO.Core.Command;
 using DALMELIO.Core.ViewModels;
 using DALMELIO.Core;
-using DALMELIO.Core.Models;
-using DALMELIO.Core.WordTools;
 
 namespace DALMELIO.BIM
 {

@@ -1,17 +1,18 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace DALMELIO.Framework
 {
     /// <summary>
-    /// Runs work on a background thread. An exception is logged; with throwError it is also passed on to whoever awaits
-    /// the task.
+    /// Runs work on a background thread (its own thread when longRunning). An exception of the work is logged and ends
+    /// the task; it is not passed on, so an awaiting caller (ProgressBarTasker.StartAsync) always reaches its finally.
     /// </summary>
     public static class GTasker
     {
-        public static Task Run(Action action, bool throwError = false)
+        public static Task Run(Action action, bool longRunning = false)
         {
-            return Task.Run(() =>
+            return Task.Factory.StartNew(() =>
             {
                 try
                 {
@@ -20,9 +21,8 @@ namespace DALMELIO.Framework
                 catch (Exception ex)
                 {
                     ServiceManager.LogError(ex);
-                    if (throwError) throw;
                 }
-            });
+            }, CancellationToken.None, longRunning ? TaskCreationOptions.LongRunning : TaskCreationOptions.None, TaskScheduler.Default);
         }
     }
 }

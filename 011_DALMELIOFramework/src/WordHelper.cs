@@ -85,7 +85,7 @@ namespace DALMELIO.Framework
             finally
             {
                 // Quits without saving, so only the explicit Save above persists changes.
-                word.Quit(WdSaveOptions.wdDoNotSaveChanges);
+                word?.Quit(WdSaveOptions.wdDoNotSaveChanges);
             }
         }
 

@@ -8,28 +8,43 @@ namespace DALMELIO.Tender
     /// Start of the tender program, in the bidder's order: logger and add-ins, shell window,
     /// platform, then -new, a project file, or the start page.
     /// </summary>
-    public partial class App : Application
+    public partial class App : GApplication
     {
+        string[] args = new string[0];
+
         protected override void OnStartup(StartupEventArgs e)
         {
-            base.OnStartup(e);
+            args = e.Args;
             try
             {
-                ServiceManager.InitGux(ESolutionSort.招标);
-                new MainWindow().Show();
-                ServiceManager.Init(ESolutionSort.招标);
-                if (e.Args.Length > 0 && e.Args[0] == "-new")
-                    ServiceManager.MainWindowModel.MainPad = new NewTenderSolution(true);
-                else if (e.Args.Length > 0)
-                    ServiceManager.WorkBenchService.OpenSlnOnStartup(e.Args[0]);
-                else
-                    ServiceManager.MainWindowModel.MainPad = new StartUp();
+                base.OnStartup(e);
             }
             catch (Exception ex)
             {
                 ServiceManager.LogAndShow(ex);
                 ServiceManager.QuitWithoutDelay();
             }
+        }
+
+        protected override void Initialize()
+        {
+            ServiceManager.InitGux(ESolutionSort.招标);
+        }
+
+        protected override Window CreateShell()
+        {
+            return new MainWindow();
+        }
+
+        protected override void OnInitialized()
+        {
+            ServiceManager.Init(ESolutionSort.招标);
+            if (args.Length > 0 && args[0] == "-new")
+                ServiceManager.MainWindowModel.MainPad = new NewTenderSolution(true);
+            else if (args.Length > 0)
+                ServiceManager.WorkBenchService.OpenSlnOnStartup(args[0]);
+            else
+                ServiceManager.MainWindowModel.MainPad = new StartUp();
         }
     }
 }

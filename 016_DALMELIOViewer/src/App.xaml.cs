@@ -8,26 +8,41 @@ namespace DALMELIO.Viewer
     /// Start of the bid viewer: logger and add-ins, shell window, platform, then the file given
     /// on the command line (001/006 start it with the bid file) or the viewer page.
     /// </summary>
-    public partial class App : Application
+    public partial class App : GApplication
     {
+        string[] args = new string[0];
+
         protected override void OnStartup(StartupEventArgs e)
         {
-            base.OnStartup(e);
+            args = e.Args;
             try
             {
-                ServiceManager.InitGux(ESolutionSort.标书查看);
-                new MainWindow().Show();
-                ServiceManager.Init(ESolutionSort.标书查看);
-                if (e.Args.Length > 0)
-                    ServiceManager.WorkBenchService.OpenFileOnStartup(e.Args[0]);
-                else
-                    ServiceManager.MainWindowModel.MainPad = ServiceManager.WorkBenchService.Page;
+                base.OnStartup(e);
             }
             catch (Exception ex)
             {
                 ServiceManager.LogAndShow(ex);
                 ServiceManager.QuitWithoutDelay();
             }
+        }
+
+        protected override void Initialize()
+        {
+            ServiceManager.InitGux(ESolutionSort.标书查看);
+        }
+
+        protected override Window CreateShell()
+        {
+            return new MainWindow();
+        }
+
+        protected override void OnInitialized()
+        {
+            ServiceManager.Init(ESolutionSort.标书查看);
+            if (args.Length > 0)
+                ServiceManager.WorkBenchService.OpenFileOnStartup(args[0]);
+            else
+                ServiceManager.MainWindowModel.MainPad = ServiceManager.WorkBenchService.Page;
         }
     }
 }

@@ -67,7 +67,7 @@ namespace DALMELIO.Extension.Ixsatia
 
             var parameters = new CompilerParameters { GenerateExecutable = false, GenerateInMemory = true };
             parameters.ReferencedAssemblies.Add("System.dll");
-            parameters.ReferencedAssemblies.Add("System.XML.dll");
+            parameters.ReferencedAssemblies.Add("System.Xml.dll");
             parameters.ReferencedAssemblies.Add("System.Web.Services.dll");
             parameters.ReferencedAssemblies.Add("System.Data.dll");
             using (var provider = new CSharpCodeProvider())

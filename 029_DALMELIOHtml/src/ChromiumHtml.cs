@@ -1,3 +1,4 @@
+extern alias fw;
 using CefSharp;
 using CefSharp.Wpf;
 using DALMELIO.Core.Documents;
@@ -12,6 +13,7 @@ using System.Text;
 using System.Windows.Controls;
 using System.Xml;
 
+using MenuHandler = fw::DALMELIO.Framework.MenuHandler;
 namespace DALMELIO.Html
 {
     public partial class ChromiumHtml : UserControl

@@ -1,7 +1,6 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Command;
 using DALMELIO.Core.Controls.MessageBox;
-using DALMELIO.Core.Project.BidProjectFile;
 using DALMELIO.Core.ViewModels;
 
 namespace DALMELIO.Issuance

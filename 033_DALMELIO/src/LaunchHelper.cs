@@ -47,6 +47,14 @@ namespace DALMELIO
                 case "新建招标":
                     SolutionModel.CreateZB(t.SlnPath, t.Template, t.AppVers);
                     break;
+                case "新建投标":
+                    // The tender file chosen in another version is taken into this version's new-bid page.
+                    var page = GEB7ServiceManager.WorkBenchService.ModelWorkbenchPad as Solution.NewBidSolution;
+                    if (page != null && !string.IsNullOrEmpty(t.SlnPath))
+                    {
+                        SolutionModel.PreCreateTB(page, t.Template, t.SlnPath);
+                    }
+                    break;
                 case "打开":
                 case "双击打开":
                     if (!string.IsNullOrEmpty(t.SlnPath))

@@ -7,10 +7,9 @@ using System.Reflection;
 namespace DALMELIO.ServiceHost
 {
     /// <summary>
-    /// DALMELIO.RegionService.exe: the document helper. Started by ProcessLinkerManager with
-    /// &lt;parent pid&gt; &lt;url&gt; &lt;name&gt;, or by RegionServiceHelper with &lt;parent pid&gt; &lt;mark&gt; &lt;region&gt; &lt;type&gt;
-    /// (then it listens on http://localhost:20191/&lt;pid&gt;/&lt;region&gt;&lt;type&gt;&lt;mark&gt;/). Besides the module
-    /// calls it converts Word files to PDF (_Convert_To_PDF) in this process.
+    /// DALMELIO.RegionService.exe: the document helper ProcessLinkerManager starts with
+    /// &lt;parent pid&gt; &lt;url&gt; &lt;name&gt;. Besides the module calls it converts Word files to PDF
+    /// (_Convert_To_PDF) in this process.
     /// </summary>
     class Program
     {
@@ -24,13 +23,9 @@ namespace DALMELIO.ServiceHost
 
         static int Main(string[] args)
         {
-            string url;
-            int parentId;
-            if (args.Length == 4 && int.TryParse(args[0], out parentId))
-                url = $"http://localhost:20191/{args[0]}/{args[2]}{args[3]}{args[1]}/";
-            else if (!ServiceHost.ParseArgs(args, out parentId, out url))
+            if (!ServiceHost.ParseArgs(args, out var parentId, out var url))
             {
-                Console.Error.WriteLine("usage: DALMELIO.RegionService.exe <parent pid> <url> <name> | <parent pid> <mark> <region> <type>");
+                Console.Error.WriteLine("usage: DALMELIO.RegionService.exe <parent pid> <url> <name>");
                 return 1;
             }
             var server = new HproseHttpListenerServer(url);

@@ -65,7 +65,14 @@ namespace DALMELIO.ServiceHost
                 var services = new List<IRegionService>();
                 foreach (var type in types)
                 {
-                    var service = (IRegionService)onOwnerThread(() => Activator.CreateInstance(type));
+                    IRegionService service;
+                    try { service = (IRegionService)onOwnerThread(() => Activator.CreateInstance(type)); }
+                    catch (TargetInvocationException ex)
+                    {
+                        Exception inner = ex;
+                        while (inner is TargetInvocationException && inner.InnerException != null) inner = inner.InnerException;
+                        throw inner;
+                    }
                     service.ParentHandle = new IntPtr(parentHandle);
                     services.Add(service);
                 }

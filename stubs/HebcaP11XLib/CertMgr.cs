@@ -1,6 +1,6 @@
 // Stand-in for HebcaP11XLib (CA certificate COM library, Windows only). The component needs a vendor licence; no
 // licence is valid here, so CertMgr refuses to create certificates, as the component does with a wrong licence.
-// Cert itself reads a certificate and encrypts to its SM2 public key (Portable.BouncyCastle).
+// Cert itself reads a certificate and encrypts to its SM2 public key (BouncyCastle.Cryptography).
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -36,16 +36,10 @@ namespace HebcaP11XLib
         /// <summary>SM2 encryption (C1C3C2) of the Base64 input's bytes; the result is Base64.</summary>
         public string GMEncryptB64(string dataB64)
         {
-            var engine = new SM2Engine();
+            var engine = new SM2Engine(SM2Engine.Mode.C1C3C2);
             engine.Init(true, new ParametersWithRandom(x509.GetPublicKey(), new SecureRandom()));
             var data = Convert.FromBase64String(dataB64);
-            var c1c2c3 = engine.ProcessBlock(data, 0, data.Length);
-            // The engine gives C1|C2|C3; the component returns C1|C3|C2.
-            var result = new byte[c1c2c3.Length];
-            Array.Copy(c1c2c3, 0, result, 0, 65);
-            Array.Copy(c1c2c3, c1c2c3.Length - 32, result, 65, 32);
-            Array.Copy(c1c2c3, 65, result, 97, c1c2c3.Length - 97);
-            return Convert.ToBase64String(result);
+            return Convert.ToBase64String(engine.ProcessBlock(data, 0, data.Length));
         }
     }
 }

@@ -7,7 +7,6 @@ namespace Hprose.Common
     [Serializable]
     public class HproseException : Exception
     {
-        public HproseException(string message) : base(message) { }
         public HproseException(string message, string remoteType) : base(message) { RemoteType = remoteType; }
         public string RemoteType { get; private set; }
     }

@@ -37,11 +37,6 @@ namespace Hprose.Client
             return Invoke(name, args ?? new object[0], null);
         }
 
-        public T Invoke<T>(string name, params object[] args)
-        {
-            return (T)Invoke(name, args ?? new object[0], typeof(T));
-        }
-
         public T UseService<T>()
         {
             if (!typeof(T).IsInterface) throw new ArgumentException(typeof(T).FullName + " is not an interface.");

@@ -2,7 +2,6 @@
 // (HproseRPC.MethodTable) on an HttpListener url prefix; each POST is one call (Hprose.RPC.Wire).
 using System;
 using System.Net;
-using System.Reflection;
 using System.Threading;
 using Hprose.RPC;
 using HproseRPC;
@@ -23,14 +22,9 @@ namespace Hprose.Server
         }
 
         public string Url { get; private set; }
-        public bool IsStarted { get { return listener.IsListening; } }
-
-        /// <summary>Runs each call; the default runs it on the request's own thread.</summary>
-        public Func<Func<object>, object> CallInvoker { get; set; } = call => call();
 
         public void Add(object obj) { methods.Add(obj); }
         public void Add(string name, Delegate func) { methods.Add(name, func); }
-        public void Add(string name, object target, MethodInfo method) { methods.Add(name, target, method); }
 
         public void Start()
         {
@@ -67,7 +61,7 @@ namespace Hprose.Server
                     var name = (string)call["m"];
                     var args = (JArray)call["a"] ?? new JArray();
                     Type type = null;
-                    var result = CallInvoker(() => methods.Invoke(name, args, out type));
+                    var result = methods.Invoke(name, args, out type);
                     answer = new JObject { ["r"] = Wire.ToToken(result), ["t"] = Wire.TypeName(type) };
                 }
                 catch (Exception ex)

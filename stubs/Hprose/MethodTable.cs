@@ -35,7 +35,7 @@ namespace HproseRPC
             Add(name, func.Target, func.Method);
         }
 
-        public void Add(string name, object target, MethodInfo method)
+        void Add(string name, object target, MethodInfo method)
         {
             lock (entries)
             {

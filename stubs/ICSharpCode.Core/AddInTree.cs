@@ -29,7 +29,7 @@ namespace ICSharpCode.Core
             get { return doozers; }
         }
 
-        /// <summary>Reads the given .addin files and adds them to the tree; a file already loaded is skipped.</summary>
+        /// <summary>Reads the given .addin files and adds them to the tree; a file already loaded, or one that cannot be read, is skipped.</summary>
         public static void Load(IEnumerable<string> addInFiles)
         {
             foreach (var file in addInFiles)
@@ -40,7 +40,17 @@ namespace ICSharpCode.Core
                     if (addIns.Any(a => string.Equals(a.FileName, full, StringComparison.OrdinalIgnoreCase)))
                         continue;
                 }
-                var addIn = AddIn.Load(full);
+                AddIn addIn;
+                try
+                {
+                    addIn = AddIn.Load(full);
+                }
+                catch (Exception ex)
+                {
+                    // As in SharpDevelop, a file that cannot be read does not stop the other add-ins.
+                    System.Diagnostics.Trace.WriteLine("Cannot load add-in " + full + ": " + ex.Message);
+                    continue;
+                }
                 InsertAddIn(addIn);
             }
         }

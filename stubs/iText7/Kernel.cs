@@ -18,8 +18,6 @@ namespace iText.IO.Font
     public static class PdfEncodings
     {
         public const string IDENTITY_H = "Identity-H";
-        public const string IDENTITY_V = "Identity-V";
-        public const string WINANSI = "Cp1252";
     }
 }
 
@@ -34,7 +32,6 @@ namespace iText.IO.Image
     public static class ImageDataFactory
     {
         public static ImageData Create(string filename) { return new ImageData(File.ReadAllBytes(filename)); }
-        public static ImageData Create(byte[] bytes) { return new ImageData(bytes); }
     }
 }
 
@@ -49,16 +46,8 @@ namespace iText.Kernel.Geom
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
 
-        public Rectangle(float width, float height) : this(0, 0, width, height) { }
-
-        public virtual float GetX() { return x; }
-        public virtual float GetY() { return y; }
         public virtual float GetWidth() { return width; }
         public virtual float GetHeight() { return height; }
-        public virtual float GetLeft() { return x; }
-        public virtual float GetBottom() { return y; }
-        public virtual float GetRight() { return x + width; }
-        public virtual float GetTop() { return y + height; }
 
         internal TS.Rectangle ToSharp() { return new TS.Rectangle(x, y, x + width, y + height); }
         internal static Rectangle FromSharp(TS.Rectangle r) { return new Rectangle(r.Left, r.Bottom, r.Width, r.Height); }
@@ -66,16 +55,9 @@ namespace iText.Kernel.Geom
 
     public class PageSize : Rectangle
     {
-        public static readonly PageSize A3 = new PageSize(842, 1191);
         public static readonly PageSize A4 = new PageSize(595, 842);
-        public static readonly PageSize A5 = new PageSize(420, 595);
-        public static readonly PageSize LETTER = new PageSize(612, 792);
-        public static readonly PageSize Default = A4;
 
         public PageSize(float width, float height) : base(0, 0, width, height) { }
-        public PageSize(Rectangle box) : base(box.GetX(), box.GetY(), box.GetWidth(), box.GetHeight()) { }
-
-        public PageSize Rotate() { return new PageSize(height, width); }
     }
 }
 
@@ -90,36 +72,9 @@ namespace iText.Kernel.Colors
     {
         readonly float c, m, y, k;
         public DeviceCmyk(float c, float m, float y, float k) { this.c = c; this.m = m; this.y = y; this.k = k; }
-        public DeviceCmyk(int c, int m, int y, int k) : this(c / 100f, m / 100f, y / 100f, k / 100f) { }
         internal override TS.BaseColor ToSharp() { return new TSP.CmykColor(c, m, y, k); }
     }
 
-    public class DeviceRgb : Color
-    {
-        readonly float r, g, b;
-        public DeviceRgb(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
-        public DeviceRgb(int r, int g, int b) : this(r / 255f, g / 255f, b / 255f) { }
-        internal override TS.BaseColor ToSharp() { return new TS.BaseColor(r, g, b); }
-    }
-
-    public class DeviceGray : Color
-    {
-        public static readonly DeviceGray BLACK = new DeviceGray(0);
-        public static readonly DeviceGray GRAY = new DeviceGray(0.5f);
-        public static readonly DeviceGray WHITE = new DeviceGray(1);
-        readonly float value;
-        public DeviceGray(float value) { this.value = value; }
-        internal override TS.BaseColor ToSharp() { return new TSP.GrayColor(value); }
-    }
-
-    public static class ColorConstants
-    {
-        public static readonly Color BLACK = DeviceGray.BLACK;
-        public static readonly Color WHITE = DeviceGray.WHITE;
-        public static readonly Color GRAY = DeviceGray.GRAY;
-        public static readonly Color RED = new DeviceRgb(255, 0, 0);
-        public static readonly Color BLUE = new DeviceRgb(0, 0, 255);
-    }
 }
 
 namespace iText.Kernel.Font
@@ -128,24 +83,13 @@ namespace iText.Kernel.Font
     {
         internal PdfFont(TSP.BaseFont font) { Font = font; }
         internal TSP.BaseFont Font { get; private set; }
-        public float GetWidth(string text, float fontSize) { return Font.GetWidthPoint(text, fontSize); }
     }
 
     public static class PdfFontFactory
     {
-        public static PdfFont CreateFont()
-        {
-            return new PdfFont(TSP.BaseFont.CreateFont(TSP.BaseFont.HELVETICA, TSP.BaseFont.WINANSI, false));
-        }
-
         public static PdfFont CreateFont(string fontProgram, string encoding, bool embedded)
         {
             return new PdfFont(TSP.BaseFont.CreateFont(fontProgram, encoding, embedded));
-        }
-
-        public static PdfFont CreateFont(string fontProgram, string encoding)
-        {
-            return CreateFont(fontProgram, encoding, true);
         }
     }
 }
@@ -156,7 +100,6 @@ namespace iText.Kernel.Events
     {
         protected string type;
         public Event(string type) { this.type = type; }
-        public string GetEventType() { return type; }
     }
 
     public interface IEventHandler
@@ -166,10 +109,7 @@ namespace iText.Kernel.Events
 
     public class PdfDocumentEvent : Event
     {
-        public const string START_PAGE = "StartPdfPage";
         public const string INSERT_PAGE = "InsertPdfPage";
-        public const string REMOVE_PAGE = "RemovePdfPage";
-        public const string END_PAGE = "EndPdfPage";
 
         readonly iText.Kernel.Pdf.PdfPage page;
         readonly iText.Kernel.Pdf.PdfDocument document;
@@ -178,11 +118,6 @@ namespace iText.Kernel.Events
         {
             this.page = page;
             document = page.GetDocument();
-        }
-
-        public PdfDocumentEvent(string type, iText.Kernel.Pdf.PdfDocument document) : base(type)
-        {
-            this.document = document;
         }
 
         public iText.Kernel.Pdf.PdfDocument GetDocument() { return document; }
@@ -202,30 +137,18 @@ namespace iText.Kernel.Pdf
     {
         public static readonly PdfName Dests = new PdfName("Dests");
         public static readonly PdfName Outlines = new PdfName("Outlines");
-        public static readonly PdfName Names = new PdfName("Names");
 
         readonly string value;
         public PdfName(string value) { this.value = value; }
-        public string GetValue() { return value; }
         public override bool Equals(object obj) { return obj is PdfName n && n.value == value; }
         public override int GetHashCode() { return value.GetHashCode(); }
         public override string ToString() { return "/" + value; }
-    }
-
-    public class PdfString : PdfObject
-    {
-        readonly string value;
-        public PdfString(string value) { this.value = value; }
-        public string GetValue() { return value; }
-        public override string ToString() { return value; }
     }
 
     public class PdfDictionary : PdfObject
     {
         readonly Dictionary<PdfName, PdfObject> entries = new Dictionary<PdfName, PdfObject>();
 
-        public PdfObject Get(PdfName key) { entries.TryGetValue(key, out var value); return value; }
-        public PdfDictionary Put(PdfName key, PdfObject value) { entries[key] = value; return this; }
         public PdfObject Remove(PdfName key)
         {
             entries.TryGetValue(key, out var value);
@@ -233,7 +156,6 @@ namespace iText.Kernel.Pdf
             Removed?.Invoke(key);
             return value;
         }
-        public bool ContainsKey(PdfName key) { return entries.ContainsKey(key); }
 
         internal Action<PdfName> Removed;
     }
@@ -280,11 +202,6 @@ namespace iText.Kernel.Pdf
             Reader = new TSP.PdfReader(File.ReadAllBytes(filename));
         }
 
-        public PdfReader(Stream stream)
-        {
-            using (var ms = new MemoryStream()) { stream.CopyTo(ms); Reader = new TSP.PdfReader(ms.ToArray()); }
-        }
-
         internal TSP.PdfReader Reader { get; private set; }
 
         /// <summary>Owner-password restrictions are not enforced by the reader underneath, so this only returns the reader.</summary>
@@ -302,7 +219,6 @@ namespace iText.Kernel.Pdf
         Stream stream;
 
         public PdfWriter(string filename) { this.filename = filename; }
-        public PdfWriter(Stream stream) { this.stream = stream; }
 
         internal Stream Open()
         {
@@ -312,7 +228,7 @@ namespace iText.Kernel.Pdf
 
         public void Close()
         {
-            if (filename != null && stream != null) stream.Dispose();
+            if (stream != null) stream.Dispose();
         }
 
         public void Dispose() { Close(); }
@@ -329,9 +245,7 @@ namespace iText.Kernel.Pdf
         public PdfDocument GetDocument() { return document; }
         public Rectangle GetPageSize() { return document.PageSizeOf(number); }
         public PdfStream NewContentStreamBefore() { return new PdfStream(document.UnderContent(number)); }
-        public PdfStream NewContentStreamAfter() { return new PdfStream(document.OverContent(number)); }
         public PdfResources GetResources() { return new PdfResources(); }
-        public PdfDictionary GetPdfObject() { return new PageDictionary(document, number); }
     }
 
     public class PdfCatalog
@@ -381,7 +295,7 @@ namespace iText.Kernel.Pdf
         PdfOutline outlines;
         bool outlinesDropped;
         PdfCatalog catalog;
-        PageSize defaultPageSize = PageSize.Default;
+        PageSize defaultPageSize = PageSize.A4;
         TSP.PdfStamper stamper;
         bool closed;
 
@@ -406,10 +320,6 @@ namespace iText.Kernel.Pdf
             return Imported.Count;
         }
 
-        public PdfPage GetPage(int pageNum) { return new PdfPage(this, pageNum); }
-        public PdfPage GetFirstPage() { return GetPage(1); }
-        public PdfPage GetLastPage() { return GetPage(GetNumberOfPages()); }
-
         public int GetPageNumber(PdfPage page) { return page.Number; }
 
         public int GetPageNumber(PdfDictionary pageDictionary)
@@ -419,8 +329,7 @@ namespace iText.Kernel.Pdf
 
         public PdfCatalog GetCatalog() { return catalog ?? (catalog = new PdfCatalog(this)); }
 
-        public PageSize GetDefaultPageSize() { return defaultPageSize; }
-        public void SetDefaultPageSize(PageSize pageSize) { defaultPageSize = pageSize; }
+        internal PageSize DefaultPageSize { get { return defaultPageSize; } }
 
         public void AddEventHandler(string type, IEventHandler handler)
         {
@@ -493,15 +402,6 @@ namespace iText.Kernel.Pdf
             throw new InvalidOperationException("The page has no content stream to draw on yet.");
         }
 
-        internal TSP.PdfContentByte OverContent(int number)
-        {
-            if (stamper != null) return stamper.GetOverContent(number);
-            if (Layout != null) return Layout.OverContent;
-            throw new InvalidOperationException("The page has no content stream to draw on yet.");
-        }
-
-        public bool IsClosed() { return closed; }
-
         public void Close()
         {
             if (closed) return;
@@ -562,18 +462,13 @@ namespace iText.Kernel.Pdf
         internal static PdfOutline Root(PdfDocument document) { return new PdfOutline(document, "Outlines"); }
 
         public string GetTitle() { return title; }
-        public void SetTitle(string title) { this.title = title; }
         public PdfDestination GetDestination() { return destination; }
         public IList<PdfOutline> GetAllChildren() { return children; }
-        public PdfOutline GetParent() { return parent; }
-        public void SetOpen(bool open) { this.open = open; }
 
-        public PdfOutline AddOutline(string title) { return AddOutline(title, -1); }
-
-        public PdfOutline AddOutline(string title, int position)
+        public PdfOutline AddOutline(string title)
         {
             var child = new PdfOutline(document, title) { parent = this };
-            if (position < 0 || position > children.Count) children.Add(child); else children.Insert(position, child);
+            children.Add(child);
             return child;
         }
 
@@ -655,8 +550,6 @@ namespace iText.Kernel.Pdf.Navigation
         public static PdfDestination MakeDestination(PdfObject pdfObject)
         {
             if (pdfObject is PdfArray array) return new PdfExplicitDestination(array);
-            if (pdfObject is PdfString s) return new PdfStringDestination(s.GetValue());
-            if (pdfObject is PdfName n) return new PdfStringDestination(n.GetValue());
             throw new ArgumentException("Not a destination: " + pdfObject);
         }
     }
@@ -670,12 +563,7 @@ namespace iText.Kernel.Pdf.Navigation
         internal PdfExplicitDestination(PdfArray array) { this.array = array; }
         PdfExplicitDestination(int pageNumber, string view) { this.pageNumber = pageNumber; this.view = view; }
 
-        public static PdfExplicitDestination CreateFit(int pageNum) { return new PdfExplicitDestination(pageNum, "Fit"); }
         public static PdfExplicitDestination CreateFitB(int pageNum) { return new PdfExplicitDestination(pageNum, "FitB"); }
-        public static PdfExplicitDestination CreateXYZ(int pageNum, float left, float top, float zoom)
-        {
-            return new PdfExplicitDestination(pageNum, $"XYZ {left} {top} {zoom}");
-        }
 
         public override PdfDictionary GetDestinationPage(IDictionary<string, PdfObject> names)
         {
@@ -700,18 +588,15 @@ namespace iText.Kernel.Pdf.Navigation
     public class PdfStringDestination : PdfDestination
     {
         readonly string name;
-        public PdfStringDestination(string name) { this.name = name; }
+        internal PdfStringDestination(string name) { this.name = name; }
 
         public override PdfDictionary GetDestinationPage(IDictionary<string, PdfObject> names)
         {
             return names != null && names.TryGetValue(name, out var dest) && dest is PdfArray array ? array.Page : null;
         }
 
-        internal override int PageIn(PdfDocument document)
-        {
-            var names = document.Layout != null ? document.Layout.NamedPages : null;
-            return names != null && names.TryGetValue(name, out var page) ? page : 0;
-        }
+        /// <summary>Named destinations are not carried into another document, so the outline gets no page.</summary>
+        internal override int PageIn(PdfDocument document) { return 0; }
 
         internal override PdfDestination CopyTo(PdfDocument document, bool _ = true) { return this; }
     }
@@ -725,7 +610,6 @@ namespace iText.Kernel.Pdf.Action
     {
         internal PdfDestination Destination { get; private set; }
         public static PdfAction CreateGoTo(PdfDestination destination) { return new PdfAction { Destination = destination }; }
-        public static PdfAction CreateGoTo(string destination) { return CreateGoTo(new PdfStringDestination(destination)); }
     }
 }
 
@@ -733,9 +617,8 @@ namespace iText.Kernel.Pdf.Extgstate
 {
     public class PdfExtGState : iText.Kernel.Pdf.PdfObject
     {
-        internal float? FillOpacity, StrokeOpacity;
+        internal float? FillOpacity;
         public PdfExtGState SetFillOpacity(float fillingAlphaConstant) { FillOpacity = fillingAlphaConstant; return this; }
-        public PdfExtGState SetStrokeOpacity(float strokingAlphaConstant) { StrokeOpacity = strokingAlphaConstant; return this; }
     }
 }
 
@@ -764,8 +647,6 @@ namespace iText.Kernel.Pdf.Canvas
             Document = document;
         }
 
-        public PdfCanvas(PdfPage page) : this(page.NewContentStreamAfter(), page.GetResources(), page.GetDocument()) { }
-
         internal TSP.PdfContentByte Content { get; private set; }
         internal PdfDocument Document { get; private set; }
 
@@ -775,7 +656,6 @@ namespace iText.Kernel.Pdf.Canvas
         public PdfCanvas MoveText(double x, double y) { Content.MoveText((float)x, (float)y); return this; }
         public PdfCanvas ShowText(string text) { Content.ShowText(text); return this; }
         public PdfCanvas SetStrokeColor(Color color) { Content.SetColorStroke(color.ToSharp()); return this; }
-        public PdfCanvas SetFillColor(Color color) { Content.SetColorFill(color.ToSharp()); return this; }
         public PdfCanvas SaveState() { Content.SaveState(); return this; }
         public PdfCanvas RestoreState() { Content.RestoreState(); return this; }
 
@@ -783,12 +663,9 @@ namespace iText.Kernel.Pdf.Canvas
         {
             var state = new TSP.PdfGState();
             if (extGState.FillOpacity.HasValue) state.FillOpacity = extGState.FillOpacity.Value;
-            if (extGState.StrokeOpacity.HasValue) state.StrokeOpacity = extGState.StrokeOpacity.Value;
             Content.SetGState(state);
             return this;
         }
-
-        public void Release() { }
     }
 }
 
@@ -800,14 +677,8 @@ namespace iText.Kernel.Pdf.Canvas.Draw
 
     public class DottedLine : ILineDrawer
     {
-        public DottedLine() { }
-        public DottedLine(float lineWidth, float gap) { LineWidth = lineWidth; Gap = gap; }
-        internal float LineWidth { get; private set; } = 1;
-        internal float Gap { get; private set; } = 4;
-    }
-
-    public class SolidLine : ILineDrawer
-    {
+        internal float LineWidth { get { return 1; } }
+        internal float Gap { get { return 4; } }
     }
 }
 

@@ -21,9 +21,7 @@ namespace iText.Layout.Properties
 {
     public enum TextAlignment { LEFT, CENTER, RIGHT, JUSTIFIED, JUSTIFIED_ALL }
     public enum VerticalAlignment { TOP, MIDDLE, BOTTOM }
-    public enum HorizontalAlignment { LEFT, CENTER, RIGHT }
     public enum TabAlignment { LEFT, RIGHT, CENTER, ANCHOR }
-    public enum AreaBreakType { NEXT_AREA, NEXT_PAGE, LAST_PAGE }
 }
 
 namespace iText.Layout
@@ -96,41 +94,24 @@ namespace iText.Layout
         readonly TSP.PdfWriter writer;
         bool closed;
 
-        public Document(PdfDocument pdfDoc) : this(pdfDoc, pdfDoc.GetDefaultPageSize()) { }
+        public Document(PdfDocument pdfDoc) : this(pdfDoc, pdfDoc.DefaultPageSize) { }
 
-        public Document(PdfDocument pdfDoc, PageSize pageSize) : this(pdfDoc, pageSize, true) { }
-
-        public Document(PdfDocument pdfDoc, PageSize pageSize, bool immediateFlush)
+        public Document(PdfDocument pdfDoc, PageSize pageSize)
         {
             pdfDocument = pdfDoc;
             pdfDoc.Layout = this;
             document = new TS.Document(pageSize.ToSharp(), 36, 36, 36, 36);
             writer = TSP.PdfWriter.GetInstance(document, pdfDoc.Writer.Open());
             writer.CloseStream = false;
-            writer.PageEvent = new PageEvents(this);
             document.Open();
         }
 
         internal int PageCount { get { return writer.PageNumber; } }
         internal TSP.PdfContentByte UnderContent { get { return writer.DirectContentUnder; } }
-        internal TSP.PdfContentByte OverContent { get { return writer.DirectContent; } }
-        internal Dictionary<string, int> NamedPages { get; } = new Dictionary<string, int>();
-
-        public PdfDocument GetPdfDocument() { return pdfDocument; }
-
-        public void SetMargins(float topMargin, float rightMargin, float bottomMargin, float leftMargin)
-        {
-            document.SetMargins(leftMargin, rightMargin, topMargin, bottomMargin);
-        }
 
         public Document Add(IBlockElement element)
         {
-            var paragraph = element as Paragraph;
-            if (paragraph != null)
-            {
-                if (paragraph.Destination != null) NamedPages[paragraph.Destination] = writer.PageNumber;
-                document.Add(ToSharp(paragraph));
-            }
+            if (element is Paragraph paragraph) document.Add(ToSharp(paragraph));
             return this;
         }
 
@@ -141,12 +122,6 @@ namespace iText.Layout
             var height = document.PageSize.Height - document.TopMargin - document.BottomMargin;
             if (sharp.ScaledWidth > width || sharp.ScaledHeight > height) sharp.ScaleToFit(width, height);
             document.Add(sharp);
-            return this;
-        }
-
-        public Document Add(AreaBreak areaBreak)
-        {
-            document.NewPage();
             return this;
         }
 
@@ -161,28 +136,6 @@ namespace iText.Layout
         }
 
         public void Dispose() { Close(); }
-
-        sealed class PageEvents : TSP.PdfPageEventHelper
-        {
-            readonly Document owner;
-            public PageEvents(Document owner) { this.owner = owner; }
-
-            public override void OnStartPage(TSP.PdfWriter writer, TS.Document document)
-            {
-                Fire(PdfDocumentEvent.START_PAGE, writer.PageNumber);
-            }
-
-            public override void OnEndPage(TSP.PdfWriter writer, TS.Document document)
-            {
-                Fire(PdfDocumentEvent.END_PAGE, writer.PageNumber);
-            }
-
-            void Fire(string type, int page)
-            {
-                foreach (var handler in owner.pdfDocument.HandlersOf(type))
-                    handler.HandleEvent(new PdfDocumentEvent(type, owner.pdfDocument.GetPage(page)));
-            }
-        }
     }
 
     public class Canvas : RootElement<Canvas>
@@ -195,8 +148,6 @@ namespace iText.Layout
             canvas = pdfCanvas;
             document = pdfDocument;
         }
-
-        public Canvas(PdfCanvas pdfCanvas, Rectangle rootArea) : this(pdfCanvas, pdfCanvas.Document, rootArea) { }
 
         public Canvas(iText.Kernel.Pdf.Xobject.PdfFormXObject formXObject, PdfDocument pdfDocument)
         {
@@ -226,8 +177,6 @@ namespace iText.Layout
             if (form != null) { form.Texts.Add(text); return this; }
             return ShowTextAligned(new Paragraph(text), x, y, document.GetNumberOfPages(), textAlign, VerticalAlignment.BOTTOM, 0);
         }
-
-        public void Close() { }
     }
 }
 
@@ -239,8 +188,6 @@ namespace iText.Layout.Element
 
     public abstract class AbstractElement<T> : ElementPropertyContainer<T>, IElement where T : AbstractElement<T>
     {
-        internal string Destination;
-        public T SetDestination(string destination) { Destination = destination; return (T)this; }
     }
 
     public class Text : AbstractElement<Text>, ILeafElement
@@ -258,8 +205,6 @@ namespace iText.Layout.Element
         {
             Position = tabPosition; TabAlignment = tabAlignment; Leader = tabLeader;
         }
-        public TabStop(float tabPosition, TabAlignment tabAlignment) : this(tabPosition, tabAlignment, null) { }
-        public TabStop(float tabPosition) : this(tabPosition, TabAlignment.LEFT, null) { }
 
         internal float Position { get; private set; }
         internal TabAlignment TabAlignment { get; private set; }
@@ -285,12 +230,5 @@ namespace iText.Layout.Element
         readonly ImageData data;
         public Image(ImageData img) { data = img; }
         internal TS.Image ToSharp() { return TS.Image.GetInstance(data.Bytes); }
-    }
-
-    public class AreaBreak : IElement
-    {
-        public AreaBreak() : this(AreaBreakType.NEXT_AREA) { }
-        public AreaBreak(AreaBreakType areaBreakType) { Type = areaBreakType; }
-        internal AreaBreakType Type { get; private set; }
     }
 }

@@ -13,11 +13,12 @@ namespace DALMELIO.Bidder.Tests
     /// 生成响应文件's interface step (IssuanceHelper.IssuanceBidFile): the bid data compiled from the
     /// shipped template 标书生成\模板\投标文件.xml and checked against 标书生成\投标文件.xsd.
     /// </summary>
+    [Collection("GCache")]
     public class IssuanceXmlTests
     {
-        static readonly string WorkDir = Packages.NewDir();
+        readonly string WorkDir = Packages.NewDir();
 
-        static IssuanceXmlTests()
+        public IssuanceXmlTests()
         {
             // The open project's data, as GCache holds it once a project is loaded (loading it goes
             // through ServiceManager, whose WPF MainWindow field does not load under Mono).
@@ -31,7 +32,7 @@ namespace DALMELIO.Bidder.Tests
             typeof(GCache).GetProperty("Current").SetValue(null, model);
         }
 
-        static string Compile()
+        string Compile()
         {
             var data = (DataInterfaceBase)Activator.CreateInstance(typeof(GConverter).Assembly.GetType("DALMELIO.ZhengCai.TongYong.TB.DataInterfaceModel"));
             var template = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "template", "标书生成");

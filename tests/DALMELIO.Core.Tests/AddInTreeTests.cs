@@ -36,8 +36,8 @@ namespace DALMELIO.Core.Tests
                     "<Path name='DALMELIO/Bidder/Mainframe/NavPad'><NavPad id='B2' NavStyle='Nav2.json'/></Path>" +
                     "</AddIn>");
 
-                // The doozers for NavPad and ToolPad are registered by the service manager.
-                var log = GEB7ServiceManager.LogServ;
+                // The NavPad and ToolPad doozers are registered when the service manager is first used.
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(GEB7ServiceManager).TypeHandle);
                 AddInTree.Load(new[] { a, b });
                 try
                 {

@@ -23,7 +23,11 @@ namespace DALMELIO.Core.Tests
 
                 Assert.True(ZipHelper.CheckZip(package));
                 Assert.False(ZipHelper.CheckZip(Path.Combine(dir.Path, "outer", "readme.txt")));
-                Assert.Equal("[Approved]\r\nApproved=false", ZipHelper.ReadZipFileComment(package));
+                var comment = ZipHelper.ReadZipFileComment(package);
+                Assert.Equal("[Approved]\r\nApproved=false", comment);
+                // The bid viewer reads the approval flag from the comment as an INI file.
+                var ini = dir.File("Approved.ini", comment);
+                Assert.Equal("false", IniFileHelper.ContentValue("Approved", "Approved", ini));
 
                 var to = Path.Combine(dir.Path, "unpacked");
                 ZipHelper.UnZipFile(package, to);
@@ -56,7 +60,7 @@ namespace DALMELIO.Core.Tests
                 var items = conn.CreateListDataSource("清单项", units[0]);
                 Assert.Equal(2, items.Count);
                 Assert.Equal("01", items[0].GetValue("{编码}"));
-                var filtered = conn.CreateListDataSource("工程/单位工程/清单项[@金额 > 6]", null);
+                var filtered = conn.CreateListDataSource("工程/单位工程/清单项[@编码 > '01']", null);
                 Assert.Equal(2, filtered.Count);
             }
         }

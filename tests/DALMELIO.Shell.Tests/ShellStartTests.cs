@@ -72,14 +72,53 @@ namespace DALMELIO.Shell.Tests
             }
         }
 
+        /// <summary>A double-clicked project runs in the tool version that created it.</summary>
+        [Fact]
+        public void ProjectVersionIsTheCreatingVersion()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "shelltest_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var created = Path.Combine(dir, "a.GZB7");
+                MakeProject(created, "<创建版本 Value=\"7.6.0.1\" /><版本 Value=\"7.7.0.0\" />");
+                var saved = Path.Combine(dir, "b.GZB7");
+                MakeProject(saved, "<版本 Value=\"7.7.0.0\" />");
+
+                Assert.Equal("7.6.0.1", LaunchHelper.AppVers(created));
+                Assert.Equal("7.7.0.0", LaunchHelper.AppVers(saved));
+                Assert.Equal(string.Empty, LaunchHelper.AppVers(Path.Combine(dir, "missing.GZB7")));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        static void MakeProject(string path, string settings)
+        {
+            using (var zip = new ZipFile(Encoding.UTF8))
+            {
+                zip.AddEntry("Data.xml", "<DALMELIO><设置>" + settings + "</设置></DALMELIO>");
+                zip.AddEntry("招标书/GEFile/Data.xml", "<DALMELIO />");
+                zip.Save(path);
+            }
+        }
+
         static void MakeTenderFile(string path, bool withTenderPdf)
         {
             const string data = "<DALMELIO><投标基本信息><开标一览表信息 /></投标基本信息>" +
                                 "<签章><签章文件目录><招标><工程量清单 Value=\"False\" /></招标></签章文件目录></签章></DALMELIO>";
+            var inner = new MemoryStream();
+            using (var zip = new ZipFile(Encoding.UTF8))
+            {
+                zip.AddEntry("清单.xml", "<清单 />");
+                zip.Save(inner);
+            }
             using (var zip = new ZipFile(Encoding.UTF8))
             {
                 zip.AddEntry("CAInfo.xml", "<CAInfo />");
-                zip.AddEntry("GEFile.zip", new byte[] { 1, 2, 3 });
+                zip.AddEntry("GEFile.zip", inner.ToArray());
                 zip.AddEntry("GEFile/Data.xml", data);
                 zip.AddEntry("GEFile/招标项目.xml", "<招标项目 />");
                 if (withTenderPdf)

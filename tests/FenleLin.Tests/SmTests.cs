@@ -42,6 +42,12 @@ namespace FenleLin.Tests
             byte[] other = HashUtil.dataPreProcessSM3(Pub, Encoding.UTF8.GetBytes("投标文件2"));
             Assert.False(sm2.publicKeyVerifySignature(Pub, other, sig));
             Assert.Throws<Exception>(() => sm2.publicKeyVerifySignature(Pub, e, sig.Take(63).ToArray()));
+
+            // the console's testSM2 signature vector (r||s over a 32-byte digest)
+            Assert.True(sm2.publicKeyVerifySignature(
+                Hex("243603a861260a0b57eadb2e4e2eb77a7a1d85908b70c72e53db8308c6639300fe57f5e7322942f176247b8e39a2b11331cfc29b90a712d6bdb7212091849cdd"),
+                Hex("7044d0c0f18a47ff36d2372bb60c653c1acbc271e1dbbdcf5830562de56d6e71"),
+                Hex("3ad71206c90e8c366ce1badc23ba9b4850d4e57262072231 74dace4320125d1145383ee06c5dae77d7048b5e37ff06be4d519a2bf84d7664cb7b81399339f230".Replace(" ", ""))));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using DALMELIO.Core;
 using static DALMELIO.Core.Util.Extensions;
 using DALMELIO.Core.ViewModels;

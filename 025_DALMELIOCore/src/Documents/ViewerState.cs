@@ -16,6 +16,10 @@ namespace DALMELIO.Core.Documents
         /// <summary>
         /// 预览
         /// </summary>
-        PREVIEW
+        PREVIEW,
+        // The names the HTML viewer (029) uses for the same states.
+        Edit,
+        Viewer,
+        Readonly
     }
 }

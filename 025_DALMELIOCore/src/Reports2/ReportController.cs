@@ -164,7 +164,7 @@ namespace DALMELIO.Core.Reports2
             var binding = (string)XMLConfig.Attribute("Binding");
             if (!string.IsNullOrEmpty(binding) && data != null)
                 text = data.GetValue(binding);
-            float size = ((string)XMLConfig.Attribute("FontSize")).ToSafeFloat();
+            float size = (((string)XMLConfig.Attribute("FontSize")) ?? "").ToSafeFloat();
             var p = new Paragraph(text ?? string.Empty, new Font(PdfChnFont.GetiTextPdfBaseFont(), size > 0 ? size : 12));
             switch ((string)XMLConfig.Attribute("Align"))
             {

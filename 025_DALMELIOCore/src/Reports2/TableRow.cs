@@ -22,8 +22,8 @@ namespace DALMELIO.Core.Reports2
             DataSource = (string)row.Attribute("DataSource");
             Visible = (string)row.Attribute("Visible");
             PIndexFilter = (string)row.Attribute("PIndexFilter");
-            Recursive = ((string)row.Attribute("Recursive")).ToSafeBoolean(false);
-            ContinueIndex = ((string)row.Attribute("ContinueIndex")).ToSafeBoolean(false);
+            Recursive = (((string)row.Attribute("Recursive")) ?? "").ToSafeBoolean(false);
+            ContinueIndex = (((string)row.Attribute("ContinueIndex")) ?? "").ToSafeBoolean(false);
             foreach (var c in row.Elements(ns + "Cell"))
                 RowCells.Add(new TableCell(c));
             foreach (var r in row.Elements(ns + "Row"))
@@ -47,18 +47,23 @@ namespace DALMELIO.Core.Reports2
             Binding = (string)cell.Attribute("Binding");
         }
 
+        string Attr(string name)
+        {
+            return (string)XMLConfig.Attribute(name) ?? string.Empty;
+        }
+
         public iTextSharp.text.pdf.PdfPCell GetCell(string text, IDataSource data, TableData table)
         {
             string value = text;
             // A binding that is not a literal number from the table is read from the data.
             if (data != null && !string.IsNullOrEmpty(Binding) && text == Binding)
                 value = data.GetValue(text);
-            float size = ((string)XMLConfig.Attribute("FontSize")).ToSafeFloat();
+            float size = Attr("FontSize").ToSafeFloat();
             var font = new iTextSharp.text.Font(PdfChnFont.GetiTextPdfBaseFont(), size > 0 ? size : 9);
             var cell = new iTextSharp.text.pdf.PdfPCell(new iTextSharp.text.Phrase(value ?? string.Empty, font));
-            int colspan = ((string)XMLConfig.Attribute("Colspan")).ToSafeInt();
+            int colspan = Attr("Colspan").ToSafeInt();
             if (colspan > 1) cell.Colspan = colspan;
-            int rowspan = ((string)XMLConfig.Attribute("Rowspan")).ToSafeInt();
+            int rowspan = Attr("Rowspan").ToSafeInt();
             if (rowspan > 1) cell.Rowspan = rowspan;
             switch ((string)XMLConfig.Attribute("HorizontalAlign"))
             {

@@ -48,14 +48,15 @@ namespace DALMELIO.Core.Util
             }
         }
 
-        /// <summary>Deletes a folder and everything in it; a missing folder is ignored.</summary>
-        public static void DelFolder(string dir)
+        /// <summary>Deletes a folder and everything in it; a missing folder is ignored. True once it is gone.</summary>
+        public static bool DelFolder(string dir)
         {
             if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir))
-                return;
+                return true;
             foreach (var file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories))
                 File.SetAttributes(file, FileAttributes.Normal);
             Directory.Delete(dir, true);
+            return true;
         }
 
         /// <summary>The MD5 of the file's bytes as 32 lower-case hex digits.</summary>

@@ -223,9 +223,9 @@ namespace DALMELIO.Core.Util
                     ParseXmlNode(xmlReader, conn, new System.Collections.Generic.Dictionary<string, string>());
                     trans.Commit();
                 }
-                catch (Exception DBGEX)
+                catch (Exception)
                 {
-                    trans.Rollback(); System.IO.File.AppendAllText("/tmp/sqlerr.txt", DBGEX.ToString());
+                    trans.Rollback();
                     ret = false;
                 }
                 finally
@@ -419,7 +419,7 @@ namespace DALMELIO.Core.Util
                                 {
                                     // One index per ancestor ID column, named table_column.
                                     cmd.CommandText =
-                                        string.Format("CREATE INDEX {0} ON {1}({2})", QuoteIdentifier(tableName + "_" + item.Key),
+                                        string.Format("CREATE INDEX IF NOT EXISTS {0} ON {1}({2})", QuoteIdentifier(tableName + "_" + item.Key),
                                             QuoteIdentifier(tableName), QuoteIdentifier(item.Key));
                                     cmd.ExecuteNonQuery();
                                 }
@@ -452,7 +452,8 @@ namespace DALMELIO.Core.Util
                             {
                                 nodes[pNodeName] = lastNodeId;
                             }
-                            //SKIPTEST reader.Skip();
+                            // The subtree has been read to its end, so the reader is already on
+                            // this element's end; the loop's Read moves on to the next sibling.
                             cmd.Dispose();
                         }
                         break;

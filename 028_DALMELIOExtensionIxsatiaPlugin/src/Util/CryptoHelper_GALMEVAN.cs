@@ -394,7 +394,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
             CleanCaches();
             string EncryptRreturn = string.Empty;
             bool ret = false;
-            QRBaseForm form = new frmQRCodeEncrypt("");
+            QRBaseForm form = new GALMEVAN.frmQRCodeEncrypt("");
             ret = DialogResult.OK == form.ShowDialog();
             if (form.LastException != null) throw form.LastException;
             if (!ret)

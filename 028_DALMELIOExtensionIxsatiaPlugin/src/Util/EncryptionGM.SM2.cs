@@ -1,4 +1,3 @@
-using System;
 using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;
@@ -16,15 +15,9 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
         {
             var publicKey = GetPublickeyFromX509String(pubkeyCert);
             parametersWithRandom = new ParametersWithRandom(publicKey, new SecureRandom());
-            var engine = new SM2Engine();
+            var engine = new SM2Engine(SM2Engine.Mode.C1C3C2);
             engine.Init(true, parametersWithRandom);
-            // The engine gives C1|C2|C3.
-            byte[] c1c2c3 = engine.ProcessBlock(keyBytes, 0, keyBytes.Length);
-            byte[] c1c3c2 = new byte[c1c2c3.Length];
-            Array.Copy(c1c2c3, 0, c1c3c2, 0, 65);
-            Array.Copy(c1c2c3, c1c2c3.Length - 32, c1c3c2, 65, 32);
-            Array.Copy(c1c2c3, 65, c1c3c2, 97, c1c2c3.Length - 97);
-            return c1c3c2;
+            return engine.ProcessBlock(keyBytes, 0, keyBytes.Length);
         }
     }
 }

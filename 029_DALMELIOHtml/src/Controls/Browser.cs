@@ -1,11 +1,10 @@
+extern alias fw;
 using CefSharp;
 using CefSharp.WinForms;
 using CefSharp.WinForms.Internals;
 using DALMELIO.Core;
 using DALMELIO.Core.Documents;
-using DALMELIO.Core.Model.Business;
 using DALMELIO.Core.ViewModels;
-using DALMELIO.Html.Transform;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -18,6 +17,8 @@ using System.Windows.Forms;
 using System.Xml;
 using DALMELIO.Core.Util;
 
+using MenuHandler = fw::DALMELIO.Framework.MenuHandler;
+using LifeSpanHandler = fw::DALMELIO.Framework.LifeSpanHandler;
 namespace DALMELIO.Html.Controls
 {
     /// <summary>

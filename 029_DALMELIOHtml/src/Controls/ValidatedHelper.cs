@@ -1,3 +1,4 @@
+using System;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
 using System.Xml;

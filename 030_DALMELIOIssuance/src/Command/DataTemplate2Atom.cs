@@ -2,7 +2,6 @@ using DALMELIO.Core.Controls.MessageBox;
 using DALMELIO.Core.RazorEngine.Helper;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
-using DALMELIO.Core.ViewModels.Enums;
 using System;
 using System.IO;
 using System.Text;

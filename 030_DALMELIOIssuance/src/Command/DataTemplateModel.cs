@@ -1,8 +1,7 @@
+using System;
 using DALMELIO.Core;
-using DALMELIO.Core.RazorEngine.Utils;
 using DALMELIO.Core.Util;
 using DALMELIO.Core.ViewModels;
-using DALMELIO.Core.ViewModels.Enums;
 using System.Collections.Generic;
 using System.Xml;
 

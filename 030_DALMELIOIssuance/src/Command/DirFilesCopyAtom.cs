@@ -65,4 +65,7 @@ namespace DALMELIO.Issuance.Command
 
         public override string Type()
         {
+            return "DirFilesCopy";
+        }
+    }
 }

@@ -1,12 +1,5 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Chapters;
-using DALMELIO.Core.Commands;
-using DALMELIO.Core.Entities;
-using DALMELIO.Core.SM;
 using DALMELIO.Core.ViewModels;
-using DALMELIO.Core.ViewModels.Engineering;
-using DALMELIO.Core.ViewModels.ViewModeling;
-using DALMELIO.Core.WordEngine;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Core;
-using DALMELIO.Core.SM;
 using DALMELIO.Core.ViewModels;
 
 namespace DALMELIO.Template.WorkPad

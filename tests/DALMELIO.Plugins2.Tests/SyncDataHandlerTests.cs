@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DALMELIO.Core.Util;
+using DALMELIO.Extension.Ixsatia;
+using Org.BouncyCastle.Asn1.X509;
+using Org.BouncyCastle.Cms;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Crypto.Operators;
+using Org.BouncyCastle.Math;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.Utilities.Collections;
+using Org.BouncyCastle.X509;
+using Xunit;
+
+namespace DALMELIO.Plugins2.Tests
+{
+    /// <summary>
+    /// 027 SyncDataHandler on a tender package: unpack, check its files and the CA signature of GEFile.zip, with
+    /// 032's security provider as 027's LaunchCmd sets it.
+    /// </summary>
+    public class SyncDataHandlerTests
+    {
+        /// <summary>A tender package signed as the tender side signs it: CMS over the MD5 (hex, UTF-16) of GEFile.zip.</summary>
+        static string MakePackage(string dir, bool tamper)
+        {
+            var src = Path.Combine(dir, "pkg");
+            var gefile = Path.Combine(src, "GEFile");
+            Directory.CreateDirectory(gefile);
+            File.WriteAllText(Path.Combine(gefile, "DALMELIO.xml"), "<DALMELIO 编码='P-1'><标段 编码='B-1' 名称='一标段'/></DALMELIO>");
+            File.WriteAllText(Path.Combine(gefile, "招标项目.xml"), "<招标项目/>");
+            File.WriteAllText(Path.Combine(gefile, "招标文件.pdf"), "%PDF-1.4");
+            var geZip = Path.Combine(src, "GEFile.zip");
+            Assert.True(ZipHelper.ZipFileFolderToPath(gefile, geZip, ""));
+
+            var random = new SecureRandom();
+            var gen = new RsaKeyPairGenerator();
+            gen.Init(new KeyGenerationParameters(random, 2048));
+            AsymmetricCipherKeyPair pair = gen.GenerateKeyPair();
+            var certGen = new X509V3CertificateGenerator();
+            certGen.SetSerialNumber(BigInteger.Two);
+            certGen.SetIssuerDN(new X509Name("CN=Tender CA"));
+            certGen.SetSubjectDN(new X509Name("CN=Tenderer"));
+            certGen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
+            certGen.SetNotAfter(DateTime.UtcNow.AddDays(1));
+            certGen.SetPublicKey(pair.Public);
+            var cert = certGen.Generate(new Asn1SignatureFactory("SHA256WITHRSA", pair.Private, random));
+            var cms = new CmsSignedDataGenerator();
+            cms.AddSigner(pair.Private, cert, CmsSignedGenerator.DigestSha256);
+            cms.AddCertificates(CollectionUtilities.CreateStore(new[] { cert }));
+            var content = Encoding.Unicode.GetBytes(FileHelper.GetMD5HashFromFile(geZip));
+            var signature = Convert.ToBase64String(cms.Generate(new CmsProcessableByteArray(content), true).GetEncoded());
+            File.WriteAllText(Path.Combine(src, "CAInfo.xml"), "<CAInfo><文件数字信息><数字签名>" + signature + "</数字签名></文件数字信息></CAInfo>");
+            File.WriteAllText(Path.Combine(src, "GEB7Version.xml"), "<GEB7Version><版本>7.7.1</版本></GEB7Version>");
+            if (tamper)
+            {
+                File.AppendAllText(geZip, "x");
+            }
+            var package = Path.Combine(dir, "招标文件.GZB7");
+            Assert.True(ZipHelper.ZipFileFolderToPath(src, package, ""));
+            return package;
+        }
+
+        [Fact]
+        public void Signed_package_unpacks_and_verifies()
+        {
+            using (var sln = new Solution("<DALMELIO/>", "房建市政", "施工"))
+            {
+                SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
+                var handler = new SyncDataProvider().CreateHandler();
+                Assert.Equal("7.7.1", handler.Init(MakePackage(sln.Dir, false)));
+                handler.Verify();
+                bool multiple = true;
+                var sections = handler.PreGetBidSections(ref multiple);
+                Assert.Equal("B-1", sections.Single().BidCode);
+                Assert.False(multiple);
+            }
+        }
+
+        [Fact]
+        public void Tampered_package_fails_the_signature_check()
+        {
+            using (var sln = new Solution("<DALMELIO/>", "房建市政", "施工"))
+            {
+                SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
+                var handler = new SyncDataProvider().CreateHandler();
+                handler.Init(MakePackage(sln.Dir, true));
+                var ex = Assert.Throws<Exception>(() => handler.Verify());
+                Assert.Equal("招标文件校验签名失败！", ex.Message);
+            }
+        }
+    }
+}
