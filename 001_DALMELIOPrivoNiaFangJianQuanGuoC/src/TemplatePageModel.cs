@@ -48,6 +48,8 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
         public RelayCommand ImportFileCommand { get; private set; }
         public RelayCommand ExportTemplateCommand { get; private set; }
         public RelayCommand DeleteNodeCommand { get; private set; }
+        public RelayCommand InsertNodeCommand { get; private set; }
+        public RelayCommand InsertChdNodeCommand { get; private set; }
         public RelayCommand MoveUpCommand { get; private set; }
         public RelayCommand MoveDownCommand { get; private set; }
         #endregion
@@ -73,6 +75,8 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             this.ImportFileCommand = new RelayCommand(this.ImportFileHandler);
             this.ExportTemplateCommand = new RelayCommand(this.ExportTemplateHandler);
             this.DeleteNodeCommand = new RelayCommand(this.DeleteNodeHandler);
+            this.InsertNodeCommand = new RelayCommand(o => this.InsertNode(false));
+            this.InsertChdNodeCommand = new RelayCommand(o => this.InsertNode(true));
             this.MoveUpCommand = new RelayCommand(o => this.MoveNode(-1));
             this.MoveDownCommand = new RelayCommand(o => this.MoveNode(1));
         }
@@ -161,6 +165,57 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             {
                 ServiceManager.LoggerFacade.Error(ex);
                 GMessageHelper.ShowWarningInfo("导出失败，原因：" + ex.Message);
+            }
+        }
+        #endregion
+
+        #region 添加节点
+        /// <summary>
+        /// 导入一个文件（docx转为PDF）作为新章节：child 为真时加为选中节点的下级，否则加在其后。
+        /// </summary>
+        private void InsertNode(bool child)
+        {
+            try
+            {
+                var node = this.SelectedNode;
+                if (node == null) throw new Exception("未选中任何节点！");
+                if (child ? !node.InsertChdNode : !node.InsertNode) throw new Exception("此节点不可添加");
+                var siblings = child ? node.ChildNodes : GetSiblings(node);
+                if (siblings == null) return;
+                string exts = string.IsNullOrEmpty(node.AddNodeFileExt) ? "*.docx;*.pdf" : node.AddNodeFileExt;
+                string name = Guid.NewGuid().ToString() + ".pdf";
+                string target = Path.Combine(node.UserFileDir(), name);
+                GFileHelper.SelectAndImportFile(target, exts, true, succeed =>
+                {
+                    if (!succeed) return;
+                    Application.Current.Dispatcher.Invoke(() =>
+                    {
+                        var tm = new TemplateNode
+                        {
+                            NodeID = Guid.NewGuid().ToString(),
+                            NodePID = child ? node.NodeID : node.NodePID,
+                            BookMark = "新增章节",
+                            File = name,
+                            UserFile = name,
+                            MustImportUserFile = true,
+                            IsVisible = true,
+                            UserFileExt = exts,
+                            AddNodeFileExt = node.AddNodeFileExt,
+                            Move = true,
+                            Delete = true,
+                            InsertNode = true
+                        };
+                        if (child) siblings.Add(tm);
+                        else siblings.Insert(siblings.IndexOf(node) + 1, tm);
+                        DataModel<Model>.Current.RaiseFileChanged();
+                        this.SelectedNode = tm;
+                    });
+                });
+            }
+            catch (Exception ex)
+            {
+                ServiceManager.LoggerFacade.Error(ex);
+                GMessageHelper.ShowWarningInfo("新增失败，原因：" + ex.Message);
             }
         }
         #endregion

@@ -647,6 +647,7 @@ namespace DALMELIO.BidViewer
                 objStopWatch.Start();
 
                 GEB7ServiceManager.AddInsService.InitRegionAddIns();
+                GEB7ServiceManager.LaunchAddins();
                 LogServ.Info($"4.InitRegionAddIns: {objStopWatch.Elapsed}");
 
                 #endregion

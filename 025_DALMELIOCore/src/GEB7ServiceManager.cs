@@ -112,6 +112,17 @@ namespace DALMELIO.Core
             WorkBenchService.Load();
         }
 
+        /// <summary>
+        /// Loads the common add-ins and runs the launch commands of all loaded add-ins, without
+        /// building toolbar and navigation: the programs' start (033 App, 007 after it loads a
+        /// package's region add-ins), so the add-ins' providers are there before a solution opens.
+        /// </summary>
+        public static void LaunchAddins()
+        {
+            AddInsService.InitCommonAddIns();
+            RunCommands(LaunchPath);
+        }
+
         /// <summary>Runs the close commands of all loaded add-ins.</summary>
         public static void UnLoadAddins()
         {

@@ -5,8 +5,9 @@ namespace DALMELIO
 {
     /// <summary>
     /// Start of the GEB7 shell: reads the command line into the options service, loads the common
-    /// add-ins (&lt;base&gt;\addins), then shows the main window. A project's add-ins are run and its
-    /// navigation and toolbar built when it opens (GEB7Sln.InitAddins).
+    /// add-ins (&lt;base&gt;\addins) and runs their launch commands (their providers, e.g. security,
+    /// are needed by the new-bid page), then shows the main window. A project's add-ins are run
+    /// again and its navigation and toolbar built when it opens (GEB7Sln.InitAddins).
     /// </summary>
     public partial class App : Application
     {
@@ -14,7 +15,7 @@ namespace DALMELIO
         {
             base.OnStartup(e);
             StartOptions.Parse(e.Args, GEB7ServiceManager.OptionsService.options);
-            GEB7ServiceManager.AddInsService.InitCommonAddIns();
+            GEB7ServiceManager.LaunchAddins();
 
             var window = new MainWindow();
             MainWindow = window;

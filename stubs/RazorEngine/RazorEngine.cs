@@ -1,14 +1,13 @@
 // Replacement for RazorEngine: the members the project calls. A template is parsed by System.Web.Razor
 // (Microsoft.AspNet.Razor 3.2.6) into a class derived from the configured base template, compiled with CodeDom
 // against the loaded assemblies, cached under its key, and run against the model (dynamic when no model type is
-// given). Written values are HTML/XML-encoded unless wrapped by Raw().
+// given). Written values have their markup characters escaped unless wrapped by Raw().
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Web.Razor;
@@ -124,7 +123,26 @@ namespace RazorEngine.Templating
         {
             if (value == null) return;
             var encoded = value as IEncodedString;
-            writer.Write(encoded != null ? encoded.ToEncodedString() : WebUtility.HtmlEncode(value.ToString()));
+            writer.Write(encoded != null ? encoded.ToEncodedString() : Encode(value.ToString()));
+        }
+
+        /// <summary>Escapes the markup characters (&amp; &lt; &gt; " '); other characters are written as they are.</summary>
+        static string Encode(string text)
+        {
+            var sb = new StringBuilder(text.Length);
+            foreach (var c in text)
+            {
+                switch (c)
+                {
+                    case '&': sb.Append("&amp;"); break;
+                    case '<': sb.Append("&lt;"); break;
+                    case '>': sb.Append("&gt;"); break;
+                    case '"': sb.Append("&quot;"); break;
+                    case '\'': sb.Append("&#39;"); break;
+                    default: sb.Append(c); break;
+                }
+            }
+            return sb.ToString();
         }
 
         public virtual void WriteLiteralTo(TextWriter writer, string literal)

@@ -19,15 +19,16 @@ namespace DALMELIO.Plugins2.Tests
         }
 
         /// <summary>
-        /// The steps run in order by reflection from their element names; optional, disabled and unknown steps are
-        /// passed over; the bid file is saved under its MD5. (The Zip step stamps the package with the workbench's
+        /// The steps run in order by reflection from their element names (a Razor data template over the project
+        /// data, a copy); optional, disabled and unknown steps are passed over; the bid file is saved under its MD5. (The Zip step stamps the package with the workbench's
         /// tool version, and the workbench service holds WPF types, so it cannot run here under Mono.)
         /// </summary>
         [Fact]
         public void BidFileGenerator_runs_the_steps_and_saves_the_bid_under_its_md5()
         {
             const string data =
-                "<DALMELIO><标书生成><投标>" +
+                "<DALMELIO><投标人 名称='示例投标单位'/><标书生成><投标>" +
+                "<DataTemplate Source='模板/投标函.xml' Dest='材料/投标函.xml'/>" +
                 "<FileCopy Source='材料/投标文件.zip' Dest='标书.zip'/>" +
                 "<FileCopy Source='材料/缺少.pdf' Dest='缺少.pdf' MustHave='False'/>" +
                 "<FileDelete Dest='标书.zip' Enabled='False'/>" +
@@ -36,6 +37,7 @@ namespace DALMELIO.Plugins2.Tests
             using (var sln = new Solution(data))
             {
                 sln.File("材料/投标文件.zip", "PK-content");
+                sln.File("模板/投标函.xml", "<投标函><投标人>@Model.GetValue(\"投标人\", \"名称\")</投标人></投标函>");
                 var save = Path.Combine(sln.Dir, "发布", "示例.GTB7");
                 var generator = new BidFileGenerator(new DataModel(), sln.Dir, save);
 
@@ -45,6 +47,7 @@ namespace DALMELIO.Plugins2.Tests
                 Assert.False(File.Exists(save));
                 Assert.Equal("PK-content", File.ReadAllText(Path.Combine(sln.Dir, "发布", "示例." + md5 + ".GTB7")));
                 Assert.False(File.Exists(Path.Combine(sln.Dir, "缺少.pdf")));
+                Assert.Equal("<投标函><投标人>示例投标单位</投标人></投标函>", File.ReadAllText(Path.Combine(sln.Dir, "材料", "投标函.xml")));
             }
         }
 
@@ -67,6 +70,27 @@ namespace DALMELIO.Plugins2.Tests
                 Assert.False(ok);
                 Assert.False(File.Exists(save));
                 Assert.False(File.Exists(Path.Combine(sln.Dir, "标书.zip")));
+            }
+        }
+
+        /// <summary>
+        /// The crypto step with 032's CAPICOM provider, registered by that add-in's start: 加密密钥 writes a fresh
+        /// 128-byte random key (hex) into the project data.
+        /// </summary>
+        [Fact]
+        public void CryptoAtom_makes_a_random_envelope_key_with_the_CAPICOM_provider()
+        {
+            const string data = "<DALMELIO CA颁发者='Test CA' 密钥=''><标书生成><投标><Crypto Type='加密密钥' Dest='密钥'/></投标></标书生成></DALMELIO>";
+            using (var sln = new Solution(data))
+            {
+                new DALMELIO.Security.LaunchCmd().Run();
+                var model = new DataModel();
+                var atom = new CryptoAtom(new DataModel("标书生成/投标/Crypto").Node, model, sln.Dir);
+                Assert.True(atom.Execute());
+                var first = model.GetValue("密钥").ToString();
+                Assert.Matches("^[0-9A-F]{256}$", first);
+                Assert.True(atom.Execute());
+                Assert.NotEqual(first, model.GetValue("密钥").ToString());
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using DALMELIO.Core;
 using DALMELIO.Core.Util;
 using DALMELIO.Extension.Ixsatia;
 using Org.BouncyCastle.Asn1.X509;
@@ -24,12 +25,12 @@ namespace DALMELIO.Plugins2.Tests
     public class SyncDataHandlerTests
     {
         /// <summary>A tender package signed as the tender side signs it: CMS over the MD5 (hex, UTF-16) of GEFile.zip.</summary>
-        static string MakePackage(string dir, bool tamper)
+        static string MakePackage(string dir, bool tamper, bool withCaInfo = true)
         {
             var src = Path.Combine(dir, "pkg");
             var gefile = Path.Combine(src, "GEFile");
             Directory.CreateDirectory(gefile);
-            File.WriteAllText(Path.Combine(gefile, "DALMELIO.xml"), "<DALMELIO 编码='P-1'><标段 编码='B-1' 名称='一标段'/></DALMELIO>");
+            File.WriteAllText(Path.Combine(gefile, "DALMELIO.xml"), "<DALMELIO 编码='P-1' 名称='示例工程' GUID='G-1'><标段 编码='B-1' 名称='一标段'><评标办法 名称='综合评估法'><初步评审/></评标办法></标段></DALMELIO>");
             File.WriteAllText(Path.Combine(gefile, "招标项目.xml"), "<招标项目/>");
             File.WriteAllText(Path.Combine(gefile, "招标文件.pdf"), "%PDF-1.4");
             var geZip = Path.Combine(src, "GEFile.zip");
@@ -52,7 +53,10 @@ namespace DALMELIO.Plugins2.Tests
             cms.AddCertificates(CollectionUtilities.CreateStore(new[] { cert }));
             var content = Encoding.Unicode.GetBytes(FileHelper.GetMD5HashFromFile(geZip));
             var signature = Convert.ToBase64String(cms.Generate(new CmsProcessableByteArray(content), true).GetEncoded());
-            File.WriteAllText(Path.Combine(src, "CAInfo.xml"), "<CAInfo><文件数字信息><数字签名>" + signature + "</数字签名></文件数字信息></CAInfo>");
+            if (withCaInfo)
+            {
+                File.WriteAllText(Path.Combine(src, "CAInfo.xml"), "<CAInfo><文件数字信息><数字签名>" + signature + "</数字签名></文件数字信息></CAInfo>");
+            }
             File.WriteAllText(Path.Combine(src, "GEB7Version.xml"), "<GEB7Version><版本>7.7.1</版本></GEB7Version>");
             if (tamper)
             {
@@ -63,32 +67,64 @@ namespace DALMELIO.Plugins2.Tests
             return package;
         }
 
+        const string Project =
+            "<DALMELIO><投标基本信息><项目情况><招标项目编号 Value=''/><标段编号 Value=''/></项目情况><投标人基本信息/></投标基本信息>" +
+            "<是否添加水印><GUID Value=''/></是否添加水印><评标办法/></DALMELIO>";
+
+        /// <summary>As a new bid project does: the bidder-side provider unpacks, checks and syncs the tender file.</summary>
         [Fact]
-        public void Signed_package_unpacks_and_verifies()
+        public void Signed_package_is_verified_and_synced_into_the_bid_project()
         {
-            using (var sln = new Solution("<DALMELIO/>", "房建市政", "施工"))
+            using (var sln = new Solution(Project, "房建市政", "施工"))
             {
                 SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
-                var handler = new SyncDataProvider().CreateHandler();
-                Assert.Equal("7.7.1", handler.Init(MakePackage(sln.Dir, false)));
-                handler.Verify();
+                GEB7SyncDataService.SetSyncProtocolProvider(new SyncDataProvider());
+                Assert.Equal("7.7.1", GEB7SyncDataService.Init(MakePackage(sln.Dir, false)));
                 bool multiple = true;
-                var sections = handler.PreGetBidSections(ref multiple);
-                Assert.Equal("B-1", sections.Single().BidCode);
+                Assert.Equal("B-1", GEB7SyncDataService.PreGetBidSections(ref multiple).Single().BidCode);
                 Assert.False(multiple);
+
+                GEB7SyncDataService.SyncData();
+
+                var data = new System.Xml.XmlDocument();
+                data.Load(Path.Combine(sln.Dir, "Data.xml"));
+                Assert.Equal("P-1", data.SelectSingleNode("DALMELIO/投标基本信息/项目情况/招标项目编号/@Value").Value);
+                Assert.Equal("B-1", data.SelectSingleNode("DALMELIO/投标基本信息/项目情况/标段编号/@Value").Value);
+                Assert.Equal("G-1", data.SelectSingleNode("DALMELIO/是否添加水印/GUID/@Value").Value);
+                Assert.NotNull(data.SelectSingleNode("DALMELIO/评标办法/初步评审"));
+                Assert.True(File.Exists(Path.Combine(sln.Dir, "招标书", "GEFile", "招标文件.pdf")));
             }
         }
 
         [Fact]
         public void Tampered_package_fails_the_signature_check()
         {
-            using (var sln = new Solution("<DALMELIO/>", "房建市政", "施工"))
+            using (var sln = new Solution(Project, "房建市政", "施工"))
+            {
+                SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
+                GEB7SyncDataService.SetSyncProtocolProvider(new SyncDataProvider());
+                GEB7SyncDataService.Init(MakePackage(sln.Dir, true));
+                var ex = Assert.Throws<Exception>(() => GEB7SyncDataService.SyncData());
+                Assert.Equal("招标文件校验签名失败！", ex.Message);
+                Assert.False(Directory.Exists(Path.Combine(sln.Dir, "招标书")));
+            }
+        }
+
+        [Fact]
+        public void Incomplete_packages_and_other_trades_are_refused()
+        {
+            using (var sln = new Solution(Project, "房建市政", "施工"))
             {
                 SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
                 var handler = new SyncDataProvider().CreateHandler();
-                handler.Init(MakePackage(sln.Dir, true));
-                var ex = Assert.Throws<Exception>(() => handler.Verify());
-                Assert.Equal("招标文件校验签名失败！", ex.Message);
+                handler.Init(MakePackage(sln.Dir, false, withCaInfo: false));
+                Assert.Equal("缺失文件[CAInfo.xml]", Assert.Throws<Exception>(() => handler.Verify()).Message);
+
+                GEB7ServiceManager.SlnService.CurrentSln.Profession = "勘察";
+                Assert.Equal("尚不支持解析【房建市政-勘察】招标文件，请尝试升级软件", Assert.Throws<Exception>(() => handler.Verify()).Message);
+                GEB7ServiceManager.SlnService.CurrentSln.Industry = "水利";
+                bool multiple = false;
+                Assert.Equal("尚不支持【水利】招标文件，请尝试升级软件", Assert.Throws<Exception>(() => handler.PreGetBidSections(ref multiple)).Message);
             }
         }
     }
