@@ -158,15 +158,16 @@ namespace DALMELIO.Uninstall
         }
 
         /// <summary>
-        /// After a full removal a hidden cmd deletes this folder. The ping gives a delay of up to
-        /// 2000 ms, so this process has exited and released its files before rd runs.
+        /// After a full removal a hidden cmd deletes this folder. The ping (to the address of the
+        /// DelayPingAddress setting, this machine) gives a delay of about 2 s, so this process has exited
+        /// and released its files before rd runs.
         /// </summary>
         void App_Exit(object sender, ExitEventArgs e)
         {
             if (RootViewModel.IsUninstall)
             {
                 // 删除自己
-                var updateStartInfo = new System.Diagnostics.ProcessStartInfo("cmd.exe", "/C ping 1.1.1.1 -n 1 -w 2000 > Nul & rd /s /q \"" + AppDomain.CurrentDomain.BaseDirectory + "\"");
+                var updateStartInfo = new System.Diagnostics.ProcessStartInfo("cmd.exe", "/C ping " + System.Configuration.ConfigurationManager.AppSettings["DelayPingAddress"] + " -n 3 -w 2000 > Nul & rd /s /q \"" + AppDomain.CurrentDomain.BaseDirectory + "\"");
                 updateStartInfo.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
                 updateStartInfo.CreateNoWindow = true;
                 System.Diagnostics.Process.Start(updateStartInfo);

@@ -229,6 +229,7 @@ namespace DALMELIO.Core{
                     //创建解决方案的时候的同步问题
                     if(GEB7SyncDataService.IsRegSync) {
                         try {
+                            GEB7SyncDataService.Init(srcName);
                             GEB7SyncDataService.SyncData();
                         } catch(Exception) {
                             GEB7Logger.Info("GEB7SyncDataService.SyncData() Exception.");

@@ -25,14 +25,6 @@ namespace DALMELIO.Core
         /// </summary>
         投标,
         // The members below are the names other programs and add-ins use for solution types.
-        zhaobiao,
-        toubiao,
-        Tender,
-        Bid,
-        Bidding,
-        标书,
-        投标端,
-        投标文件,
         AnswerFile,
         FHGCZB,
         APP,

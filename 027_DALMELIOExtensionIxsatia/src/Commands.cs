@@ -121,7 +121,7 @@ namespace DALMELIO.Extension.Ixsatia
                                                              // Tender files keep the CA type under the bidder's
                                                              // basic information; every other solution type keeps
                                                              // it under the project overview.
-                                                             if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标文件)
+                                                             if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
                                                              {
                                                                  baseData = new DataModel("投标基本信息/投标人基本信息");
                                                              }
@@ -323,7 +323,7 @@ namespace DALMELIO.Extension.Ixsatia
                                                     string URL = String.Empty;
                                                     string ClassName = String.Empty;
                                                     DataModel baseData = null;
-                                                    if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标文件)
+                                                    if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
                                                     {
                                                         baseData = new DataModel("投标基本信息/投标人基本信息");
                                                     }

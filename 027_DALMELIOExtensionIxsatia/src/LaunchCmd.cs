@@ -24,7 +24,7 @@ namespace DALMELIO.Extension.Ixsatia
 
             // The sync provider does not depend on the driver check and is set only on the bidder
             // side.
-            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标端)
+            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
             {
                 GEB7SyncDataService.SetSyncProtocolProvider(new SyncDataProvider());
             }

@@ -36,7 +36,7 @@ namespace DALMELIO.Extension.Ixsatia
                 {
                     // The bidder side and the tenderer side keep the CA type under different data
                     // paths.
-                    if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标端)
+                    if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
                     {
                         data = new DataModel("投标基本信息/投标人基本信息");
                     }

@@ -38,7 +38,7 @@ namespace DALMELIO
                     {
                         cmd += "-G " + options.IsGovernmentProcurement + " ";
                     }
-                    Process.Start(exe, cmd + "-app " + args.ToArg());
+                    Process.Start(exe, "-app " + args.ToArg() + " " + cmd.TrimEnd());
                     return;
                 }
             }

@@ -77,8 +77,9 @@ namespace DALMELIO.BidDocument.WorkPad
                     projectInfo = new DataModel("基本信息").GetValueAsString("项目信息");
                     InitNodes();
                     var dataNode = new DataModel("发布标书");
-                    // Opening this window marks the published tender as signed.
-                    dataNode.SetValue("是否已签章", bool.TrueString);
+                    // Opening this window marks the published tender as signed. isUpdateSignature
+                    // is false, so this write does not trigger the signature update.
+                    dataNode.SetValue("是否已签章", bool.TrueString, isUpdateSignature: false);
                 }
                 catch (Exception ex)
                 {

@@ -13,7 +13,7 @@ namespace DALMELIO.BQItem2.Generate
         /// </summary>
         public static bool Run(string src,string dest, Core.ViewModels.DataModel model)
         {
-            // Builds the PDF from src. The template comes from WordDir\清单\招标 for zhaobiao
+            // Builds the PDF from src. The template comes from WordDir\清单\招标 for 招标
             // solutions and from WordDir\清单\投标 otherwise. A dest that contains 控制价 overrides both
             // with WordDir\清单\控制价.
             var processor = new Core.Reports2.ReportPreProcessor();
@@ -26,7 +26,7 @@ namespace DALMELIO.BQItem2.Generate
             templateParameters.Add(p1);
             string reportxml = System.IO.Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, "清单", "工程量清单模板.xml");
             // This branch always replaces the path assigned just above.
-            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.zhaobiao)
+            if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.招标)
             {
                
                 reportxml = System.IO.Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, "清单", "招标", "工程量清单模板.xml");

@@ -1,6 +1,7 @@
+// Stand-in for the CA vendors' PDF signing viewer controls that 027 shows (Plugin.Controls): no page rendering,
+// no seal placing; it keeps the open file and counts the signatures the PDF holds.
 using System.IO;
 using System.Windows.Controls;
-using DALMELIO.Core.Util;
 
 namespace DALMELIO.Extension.Ixsatia.Plugin.Controls
 {
