@@ -118,7 +118,7 @@ namespace DALMELIO.Extension.Ixsatia
                                                              string ClassName = String.Empty;
 
                                                              DataModel baseData = null;
-                                                             // Tender files keep the CA type under the bidder's
+                                                             // Bid projects keep the CA type under the bidder's
                                                              // basic information; every other solution type keeps
                                                              // it under the project overview.
                                                              if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)

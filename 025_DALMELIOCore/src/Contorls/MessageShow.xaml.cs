@@ -92,6 +92,7 @@ namespace DALMELIO.Core.Contorls
             var orignalFile = GetPath() + @"\ExcelTemplate\ErrorInfoTemplate.xlsx";
             //导出的文件路径
             var exportFolder = GetPath() + $@"\导出Excel\{Guid.NewGuid().ToString()}.xlsx";
+            Directory.CreateDirectory(Path.GetDirectoryName(exportFolder));
             // 复制文件
             try
             {

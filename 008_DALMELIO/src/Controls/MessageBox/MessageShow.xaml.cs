@@ -103,9 +103,9 @@ namespace DALMELIO.Controls.MessageBox
             _RowsCount = 5;
 
             string srcPath = this._BasePath + @"\ExcelTemplate\ErrorInfoTemplate.xlsx"; 
-            // A GUID file name keeps each export separate and leaves the template untouched. The
-            // 导出Excel folder must already exist under the base path, or the copy fails.
+            // A GUID file name keeps each export separate and leaves the template untouched.
             string desPath = this._BasePath + string.Format(@"\导出Excel\{0}.xlsx", Guid.NewGuid().ToString());
+            Directory.CreateDirectory(Path.GetDirectoryName(desPath));
 
             try
             {
