@@ -4,12 +4,18 @@ using System.Runtime.InteropServices;
 namespace DALMELIO.Framework
 {
     /// <summary>
-    /// user32 calls for embedding another program's main window (Word) into a control.
+    /// user32 calls for finding, embedding and hiding another program's main window (Word/WPS) in a control.
     /// </summary>
     public static class WindowsHelper
     {
         public const int GWL_STYLE = -16;
         public const int WM_CLOSE = 0x0010;
+
+        public static class WIN_API_CONTSTANTS
+        {
+            public const int GWL_EXSTYLE = -20;
+            public const int WS_EX_TOOLWINDOW = 0x00000080;
+        }
 
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
         public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
@@ -31,5 +37,8 @@ namespace DALMELIO.Framework
 
         [DllImport("user32.dll")]
         public static extern IntPtr SendMessage(IntPtr hWnd, int Msg, IntPtr wParam, IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        public static extern int GetWindowThreadProcessId(IntPtr hWnd, out int lpdwProcessId);
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Windows.Controls;
 using DALMELIO.Core.Documents;
 using DALMELIO.MsWord.Word;
+using WindowsHelper = fw::DALMELIO.Framework.WindowsHelper;
 
 namespace DALMELIO.MsWord.Command;
 

@@ -9,6 +9,7 @@ using System.Reflection;
 using NetOffice.OfficeApi.Enums;
 using DALMELIO.Core.Util;
 using WordHelper = fw::DALMELIO.Framework.WordHelper;
+using WindowsHelper = fw::DALMELIO.Framework.WindowsHelper;
 
 namespace DALMELIO.MsWord.Word;
 
