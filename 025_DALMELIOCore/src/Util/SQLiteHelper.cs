@@ -410,16 +410,24 @@ namespace DALMELIO.Core.Util
                             // IF NOT EXISTS keeps the columns of the first element seen for a
                             // path. A later element with an attribute outside that set makes the
                             // insert throw.
+                            // ExecuteNonQuery of the CREATE below answers the changes of the last insert, not
+                            // whether the table was made, so whether it is new is asked first.
+                            cmd.CommandText = "SELECT count(*) FROM sqlite_master WHERE type = 'table' AND name = @name";
+                            cmd.Parameters.AddWithValue("@name", tableName);
+                            bool isNewTable = Convert.ToInt32(cmd.ExecuteScalar()) == 0;
+                            cmd.Parameters.Clear();
+
                             cmd.CommandText = string.Format(@"CREATE TABLE IF NOT EXISTS {0}(ID integer PRIMARY KEY autoincrement,{1});", QuoteIdentifier(tableName), dbColumns);
 
                             //创建表
-                            if (cmd.ExecuteNonQuery() == 1)
+                            cmd.ExecuteNonQuery();
+                            if (isNewTable)
                             {
                                 foreach (var item in nodes)
                                 {
                                     // One index per ancestor ID column, named table_column.
                                     cmd.CommandText =
-                                        string.Format("CREATE INDEX IF NOT EXISTS {0} ON {1}({2})", QuoteIdentifier(tableName + "_" + item.Key),
+                                        string.Format("CREATE INDEX {0} ON {1}({2})", QuoteIdentifier(tableName + "_" + item.Key),
                                             QuoteIdentifier(tableName), QuoteIdentifier(item.Key));
                                     cmd.ExecuteNonQuery();
                                 }
