@@ -12,12 +12,6 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
         public ObservableCollection<BidOpening> 开标一览表
         {
             get { return DataModel<Model>.Current.开标一览表; }
-            set
-            {
-                if (Equals(开标一览表, value)) return;
-                DataModel<Model>.Current.开标一览表 = value;
-                RaisePropertyChanged("开标一览表");
-            }
         }
 
         public override int SumErrorCount()

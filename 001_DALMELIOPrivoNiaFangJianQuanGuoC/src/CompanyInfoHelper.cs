@@ -18,19 +18,13 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
     /// </summary>
     public static class CompanyInfoHelper
     {
-        private static string _serviceUrl;
-        public static string ServiceUrl
+        private static string ServiceUrl
         {
             get
             {
-                if (string.IsNullOrEmpty(_serviceUrl))
-                {
-                    var config = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location);
-                    _serviceUrl = config.AppSettings.Settings["PlatformServiceUrl"]?.Value;
-                }
-                return _serviceUrl;
+                var config = ConfigurationManager.OpenExeConfiguration(Assembly.GetExecutingAssembly().Location);
+                return config.AppSettings.Settings["PlatformServiceUrl"]?.Value;
             }
-            set { _serviceUrl = value; }
         }
 
         private static T Get<T>(string method, string code)

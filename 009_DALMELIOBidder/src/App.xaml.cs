@@ -1,5 +1,4 @@
 using DALMELIO.Framework;
-using System;
 using System.Windows;
 
 namespace DALMELIO.Bidder
@@ -10,22 +9,6 @@ namespace DALMELIO.Bidder
     /// </summary>
     public partial class App : GApplication
     {
-        string[] args = new string[0];
-
-        protected override void OnStartup(StartupEventArgs e)
-        {
-            args = e.Args;
-            try
-            {
-                base.OnStartup(e);
-            }
-            catch (Exception ex)
-            {
-                ServiceManager.LogAndShow(ex);
-                ServiceManager.QuitWithoutDelay();
-            }
-        }
-
         protected override void Initialize()
         {
             ServiceManager.InitGux(ESolutionSort.投标);
@@ -39,10 +22,10 @@ namespace DALMELIO.Bidder
         protected override void OnInitialized()
         {
             ServiceManager.Init(ESolutionSort.投标);
-            if (args.Length > 0 && args[0] == "-new")
+            if (Args.Length > 0 && Args[0] == "-new")
                 ServiceManager.MainWindowModel.MainPad = new NewBidSolutionStep(true);
-            else if (args.Length > 0)
-                ServiceManager.WorkBenchService.OpenSlnOnStartup(args[0]);
+            else if (Args.Length > 0)
+                ServiceManager.WorkBenchService.OpenSlnOnStartup(Args[0]);
             else
                 ServiceManager.MainWindowModel.MainPad = new StartUp();
         }

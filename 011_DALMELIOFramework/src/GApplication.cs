@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 
 namespace DALMELIO.Framework
@@ -5,6 +6,7 @@ namespace DALMELIO.Framework
     /// <summary>
     /// Application base of the generation-A programs: on start-up it builds the shell window (CreateShell), makes it the
     /// main window and shows it. A domain that needs no window (GModulesManager.CrossDomainApp) returns null.
+    /// A start that fails is logged and shown, and the program quits.
     /// </summary>
     public abstract class GApplication : Application
     {
@@ -36,10 +38,24 @@ namespace DALMELIO.Framework
             OnInitialized();
         }
 
+        /// <summary>
+        /// The command line the program was started with.
+        /// </summary>
+        protected string[] Args { get; private set; } = new string[0];
+
         protected override void OnStartup(StartupEventArgs e)
         {
-            base.OnStartup(e);
-            InitializeInternal();
+            Args = e.Args;
+            try
+            {
+                base.OnStartup(e);
+                InitializeInternal();
+            }
+            catch (Exception ex)
+            {
+                ServiceManager.LogAndShow(ex);
+                ServiceManager.QuitWithoutDelay();
+            }
         }
     }
 }

@@ -21,7 +21,7 @@ namespace DALMELIO.Framework
         static readonly Dictionary<string, Listener> listeners = new Dictionary<string, Listener>();
         static Timer timer;
 
-        public static int PollInterval { get; set; } = 500;
+        const int PollInterval = 500;
 
         /// <summary>
         /// True once the loaded data has been made current.

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.ObjectModel;
 
 namespace DALMELIO.Framework
 {
@@ -14,29 +13,12 @@ namespace DALMELIO.Framework
     {
         string ModuleName { get; set; }
         string ModuleType { get; set; }
-        Collection<string> DependsOn { get; }
-        InitializationMode InitializationMode { get; set; }
-        ModuleState State { get; set; }
-        string Ref { get; set; }
     }
 
     public class ModuleInfo : IModuleInfo
     {
-        public ModuleInfo() { }
-
-        public ModuleInfo(string name, string type, params string[] dependsOn)
-        {
-            ModuleName = name;
-            ModuleType = type;
-            foreach (var d in dependsOn ?? new string[0]) DependsOn.Add(d);
-        }
-
         public string ModuleName { get; set; }
         public string ModuleType { get; set; }
-        public Collection<string> DependsOn { get; } = new Collection<string>();
-        public InitializationMode InitializationMode { get; set; }
-        public ModuleState State { get; set; }
-        public string Ref { get; set; }
     }
 
     public class ModularityException : Exception
@@ -55,9 +37,7 @@ namespace DALMELIO.Framework
 
     public class ModuleInitializeException : ModularityException
     {
-        public ModuleInitializeException() { }
         public ModuleInitializeException(string message) : base(message) { }
-        public ModuleInitializeException(string message, Exception innerException) : base(message, innerException) { }
         public ModuleInitializeException(string moduleName, string message, Exception innerException)
             : base(moduleName, string.Format("初始化模块[{0}]失败：{1}", moduleName, message), innerException) { }
         public ModuleInitializeException(string moduleName, string moduleAssembly, string message, Exception innerException)
@@ -66,28 +46,9 @@ namespace DALMELIO.Framework
 
     public class LoadModuleCompletedEventArgs : EventArgs
     {
-        public LoadModuleCompletedEventArgs(IModuleInfo moduleInfo, Exception error)
-        {
-            ModuleInfo = moduleInfo;
-            Error = error;
-        }
-
-        public IModuleInfo ModuleInfo { get; }
-        public Exception Error { get; }
-        public bool IsErrorHandled { get; set; }
     }
 
     public class ModuleDownloadProgressChangedEventArgs : EventArgs
     {
-        public ModuleDownloadProgressChangedEventArgs(IModuleInfo moduleInfo, long bytesReceived, long totalBytesToReceive)
-        {
-            ModuleInfo = moduleInfo;
-            BytesReceived = bytesReceived;
-            TotalBytesToReceive = totalBytesToReceive;
-        }
-
-        public IModuleInfo ModuleInfo { get; }
-        public long BytesReceived { get; }
-        public long TotalBytesToReceive { get; }
     }
 }

@@ -20,7 +20,7 @@ namespace DALMELIO.Framework
             return view;
         }
 
-        public static Type FindViewType(Type modelType)
+        static Type FindViewType(Type modelType)
         {
             var names = new[] { modelType.Name.TrimEnd("Model"), modelType.Name.TrimEnd("PageModel") }
                 .Where(n => !string.IsNullOrEmpty(n) && n != modelType.Name).Distinct().ToList();

@@ -1,5 +1,4 @@
 using DALMELIO.Framework;
-using System;
 using System.Windows;
 
 namespace DALMELIO.Viewer
@@ -10,22 +9,6 @@ namespace DALMELIO.Viewer
     /// </summary>
     public partial class App : GApplication
     {
-        string[] args = new string[0];
-
-        protected override void OnStartup(StartupEventArgs e)
-        {
-            args = e.Args;
-            try
-            {
-                base.OnStartup(e);
-            }
-            catch (Exception ex)
-            {
-                ServiceManager.LogAndShow(ex);
-                ServiceManager.QuitWithoutDelay();
-            }
-        }
-
         protected override void Initialize()
         {
             ServiceManager.InitGux(ESolutionSort.标书查看);
@@ -39,8 +22,8 @@ namespace DALMELIO.Viewer
         protected override void OnInitialized()
         {
             ServiceManager.Init(ESolutionSort.标书查看);
-            if (args.Length > 0)
-                ServiceManager.WorkBenchService.OpenFileOnStartup(args[0]);
+            if (Args.Length > 0)
+                ServiceManager.WorkBenchService.OpenFileOnStartup(Args[0]);
             else
                 ServiceManager.MainWindowModel.MainPad = ServiceManager.WorkBenchService.Page;
         }

@@ -21,12 +21,11 @@ namespace DALMELIO.Core
         public const string LaunchPath = "DALMELIO/Mainframe/Launch";
         public const string ClosePath = "DALMELIO/Mainframe/Close";
 
-        static readonly object locker = new object();
-        static GEB7SlnService _slnService;
-        static GEB7WorkBenchService _workBenchService;
-        static GEB7OptionsService _optionsService;
-        static GEB7AddInsService _addInsService;
-        static ILoggingService _logServ;
+        static readonly Lazy<GEB7SlnService> _slnService = new Lazy<GEB7SlnService>(() => new GEB7SlnService());
+        static readonly Lazy<GEB7WorkBenchService> _workBenchService = new Lazy<GEB7WorkBenchService>(() => new GEB7WorkBenchService());
+        static readonly Lazy<GEB7OptionsService> _optionsService = new Lazy<GEB7OptionsService>(() => new GEB7OptionsService());
+        static readonly Lazy<GEB7AddInsService> _addInsService = new Lazy<GEB7AddInsService>(() => new GEB7AddInsService());
+        static readonly Lazy<ILoggingService> _logServ = new Lazy<ILoggingService>(() => new GEB7LoggingService());
 
         static GEB7ServiceManager()
         {
@@ -36,70 +35,15 @@ namespace DALMELIO.Core
                 AddInTree.Doozers.Add("ToolPad", new ToolPadDoozer());
         }
 
-        public static GEB7SlnService SlnService
-        {
-            get
-            {
-                lock (locker)
-                {
-                    if (_slnService == null)
-                        _slnService = new GEB7SlnService();
-                    return _slnService;
-                }
-            }
-        }
+        public static GEB7SlnService SlnService => _slnService.Value;
 
-        public static GEB7WorkBenchService WorkBenchService
-        {
-            get
-            {
-                lock (locker)
-                {
-                    if (_workBenchService == null)
-                        _workBenchService = new GEB7WorkBenchService();
-                    return _workBenchService;
-                }
-            }
-        }
+        public static GEB7WorkBenchService WorkBenchService => _workBenchService.Value;
 
-        public static GEB7OptionsService OptionsService
-        {
-            get
-            {
-                lock (locker)
-                {
-                    if (_optionsService == null)
-                        _optionsService = new GEB7OptionsService();
-                    return _optionsService;
-                }
-            }
-        }
+        public static GEB7OptionsService OptionsService => _optionsService.Value;
 
-        public static GEB7AddInsService AddInsService
-        {
-            get
-            {
-                lock (locker)
-                {
-                    if (_addInsService == null)
-                        _addInsService = new GEB7AddInsService();
-                    return _addInsService;
-                }
-            }
-        }
+        public static GEB7AddInsService AddInsService => _addInsService.Value;
 
-        public static ILoggingService LogServ
-        {
-            get
-            {
-                lock (locker)
-                {
-                    if (_logServ == null)
-                        _logServ = new GEB7LoggingService();
-                    return _logServ;
-                }
-            }
-        }
+        public static ILoggingService LogServ => _logServ.Value;
 
         /// <summary>
         /// Loads the common add-ins into the add-in tree (once), runs the launch commands of all
@@ -226,11 +170,6 @@ namespace DALMELIO.Core
         public static void Info(object message)
         {
             GEB7ServiceManager.LogServ.Info(message);
-        }
-
-        public static void Warn(object message)
-        {
-            GEB7ServiceManager.LogServ.Warn(message);
         }
 
         public static void Error(object message)

@@ -1,3 +1,4 @@
+extern alias fw;
 using System;
 using DALMELIO.Core.Util;
 using System.Xml;
@@ -125,33 +126,11 @@ namespace DALMELIO.Html
         }
 
         /// <summary>
-        /// 校验身份证号码: 18 digits (the last may be X) with a valid birth date and check digit, or the old
-        /// 15-digit form with a valid birth date.
+        /// 校验身份证号码, by the form's IDCodeValidate rule (an empty message means valid).
         /// </summary>
         public static bool ValidateIDCode(string idCode)
         {
-            if (string.IsNullOrEmpty(idCode)) return false;
-            idCode = idCode.Trim().ToUpperInvariant();
-            string birth;
-            if (idCode.Length == 18)
-            {
-                if (!System.Text.RegularExpressions.Regex.IsMatch(idCode, @"^\d{17}[\dX]$")) return false;
-                int[] weights = { 7, 9, 10, 5, 8, 4, 2, 1, 6, 3, 7, 9, 10, 5, 8, 4, 2 };
-                int sum = 0;
-                for (int i = 0; i < 17; i++) sum += (idCode[i] - '0') * weights[i];
-                if ("10X98765432"[sum % 11] != idCode[17]) return false;
-                birth = idCode.Substring(6, 8);
-            }
-            else if (idCode.Length == 15)
-            {
-                if (!System.Text.RegularExpressions.Regex.IsMatch(idCode, @"^\d{15}$")) return false;
-                birth = "19" + idCode.Substring(6, 6);
-            }
-            else
-            {
-                return false;
-            }
-            return DateTime.TryParseExact(birth, "yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date) && date <= DateTime.Today;
+            return string.IsNullOrEmpty(new fw::DALMELIO.Framework.IDCodeValidateAttribute().Validate(idCode));
         }
     }
 }

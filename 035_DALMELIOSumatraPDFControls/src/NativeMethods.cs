@@ -11,8 +11,6 @@ namespace DALMELIO.SumatraPDF.Controls
     {
         public enum ShowWindowCommands
         {
-            SW_HIDE = 0,
-            SW_SHOWNORMAL = 1,
             SW_SHOW = 5,
         }
 

@@ -14,10 +14,9 @@ namespace DALMELIO.Template
         private readonly ProgressBar bar = new ProgressBar { Width = 300, Height = 16, Minimum = 0, Maximum = 100 };
         private Action work;
 
-        /// <param name="consumingTime">estimated time of the work, in seconds</param>
+        /// <param name="consumingTime">estimated time of the work, in seconds (the bar shows SetProssBar's steps instead)</param>
         public ProgressBarWin(int consumingTime)
         {
-            ConsumingTime = consumingTime;
             var panel = new StackPanel { VerticalAlignment = VerticalAlignment.Center, HorizontalAlignment = HorizontalAlignment.Center };
             panel.Children.Add(new TextBlock { Text = "正在处理文件，请稍候……", Margin = new Thickness(0, 0, 0, 10) });
             panel.Children.Add(bar);
@@ -29,8 +28,6 @@ namespace DALMELIO.Template
                 if (w != null) Dispatcher.BeginInvoke(w, DispatcherPriority.Background);
             };
         }
-
-        public int ConsumingTime { get; private set; }
 
         public void Start(Action action)
         {

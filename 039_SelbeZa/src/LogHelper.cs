@@ -10,7 +10,7 @@ namespace SelbeZa
     {
         private static readonly object sync = new object();
 
-        public static string LogFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SelbeZa.log");
+        static readonly string LogFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SelbeZa.log");
 
         public static void writeLog(string message)
         {

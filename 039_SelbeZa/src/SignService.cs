@@ -17,7 +17,7 @@ namespace SelbeZa
     /// </summary>
     public static class SignService
     {
-        public static string ServicePath = ConfigurationManager.AppSettings["SignServicePath"] ?? "CAShareDetectInstallTool.exe";
+        static readonly string ServicePath = ConfigurationManager.AppSettings["SignServicePath"] ?? "CAShareDetectInstallTool.exe";
 
         public static string ServiceUrl = ConfigurationManager.AppSettings["SignServiceUrl"] ?? "ws://127.0.0.1:18731/";
 

@@ -92,7 +92,8 @@ namespace BFCrypt
         {
             using (var aes = Aes.Create())
             {
-                File.WriteAllBytes(dest, aes.CreateEncryptor().TransformFinalBlock(File.ReadAllBytes(source), 0, (int)new FileInfo(source).Length));
+                var data = File.ReadAllBytes(source);
+                File.WriteAllBytes(dest, aes.CreateEncryptor().TransformFinalBlock(data, 0, data.Length));
                 using (var rsa = Key())
                     envelope = Convert.ToBase64String(rsa.Encrypt(aes.Key.Concat(aes.IV).ToArray(), true));
             }

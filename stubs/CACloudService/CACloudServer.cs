@@ -56,19 +56,18 @@ namespace DALMELIO.Stubs.CACloudService
         readonly AsymmetricCipherKeyPair key;
         readonly X509Certificate cert;
         readonly SecureRandom random = new SecureRandom();
-        Thread worker;
+        readonly string signatureSecret;
 
         /// <summary>The holder of the software certificate (the bidder's company) and its codes.</summary>
-        public string OrgName { get; set; } = "示例投标单位";
-        public string OrgCode { get; set; } = "91110000000000000X";
-        public string SignatureSecret { get; set; }
+        const string OrgName = "示例投标单位";
+        const string OrgCode = "91110000000000000X";
         public bool AutoScan { get; set; }
 
         public CACloudServer(int port, string signatureSecret)
         {
             Prefix = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(Prefix);
-            SignatureSecret = signatureSecret;
+            this.signatureSecret = signatureSecret;
             var gen = new ECKeyPairGenerator();
             gen.Init(new ECKeyGenerationParameters(GMObjectIdentifiers.sm2p256v1, random));
             key = gen.GenerateKeyPair();
@@ -85,14 +84,13 @@ namespace DALMELIO.Stubs.CACloudService
         }
 
         public string Prefix { get; private set; }
-        public string CertBase64 => Convert.ToBase64String(cert.GetEncoded());
-        public string CertSerial => cert.SerialNumber.ToString(16).ToUpperInvariant();
+        string CertBase64 => Convert.ToBase64String(cert.GetEncoded());
+        string CertSerial => cert.SerialNumber.ToString(16).ToUpperInvariant();
 
         public void Start()
         {
             listener.Start();
-            worker = new Thread(Serve) { IsBackground = true };
-            worker.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         public void Dispose()
@@ -244,7 +242,7 @@ namespace DALMELIO.Stubs.CACloudService
             };
             if (!string.IsNullOrEmpty(business)) parts.Add("businessData=" + business);
             var salt = H("Timestamp").Length >= 3 && H("Nonce").Length >= 3 ? H("Timestamp").Substring(0, 3) + H("Nonce").Substring(0, 3) : string.Empty;
-            if (!string.Equals(HmacSm3(SignatureSecret, string.Join(",", parts) + salt), H("Signature"), StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(HmacSm3(signatureSecret, string.Join(",", parts) + salt), H("Signature"), StringComparison.OrdinalIgnoreCase))
             {
                 return new JObject { ["code"] = 401, ["success"] = false, ["msg"] = "签名校验失败" };
             }

@@ -1,7 +1,8 @@
 // Stand-in for CAPICOM (COM, Windows only): the interop types 032 calls, working over the machine's certificate
 // store (X509Store "My") and CMS (EnvelopedCms/SignedCms). Strings are handled as CAPICOM's BSTRs (UTF-16).
-// The caller embeds the type library's enums (TypeIdentifier), so enum arguments arrive here as objects and are read
-// by their numbers (values as in CAPICOM: ENCODE_BASE64 0, ENCODE_BINARY 1, CERT_INFO_SUBJECT_SIMPLE_NAME 0, ...).
+// The caller embeds the type library's enums (TypeIdentifier), so enum arguments arrive here as objects. Only the
+// values the caller passes are handled: certificates found by key usage in the current user's store, Base64
+// output, a random value as a binary string, signatures checked without the chain, the signing-time attribute.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,25 +38,10 @@ namespace CAPICOM
         public string SubjectName => Cert.Subject;
         public string IssuerName => Cert.Issuer;
         public string SerialNumber => Cert.SerialNumber;
-        public string Export(object EncodingType)
-        {
-            var raw = Cert.RawData;
-            return Convert.ToInt32(EncodingType) == Utilities.EncodeBinary ? Utilities.BytesToBinary(raw) : Convert.ToBase64String(raw);
-        }
-        public string GetInfo(object InfoType)
-        {
-            switch (Convert.ToInt32(InfoType))
-            {
-                case 1: return Cert.GetNameInfo(X509NameType.SimpleName, true);
-                case 2: return Cert.GetNameInfo(X509NameType.EmailName, false);
-                case 3: return Cert.GetNameInfo(X509NameType.EmailName, true);
-                case 4: return Cert.GetNameInfo(X509NameType.UpnName, false);
-                case 5: return Cert.GetNameInfo(X509NameType.UpnName, true);
-                case 6: return Cert.GetNameInfo(X509NameType.DnsName, false);
-                case 7: return Cert.GetNameInfo(X509NameType.DnsName, true);
-                default: return Cert.GetNameInfo(X509NameType.SimpleName, false);
-            }
-        }
+        /// <summary>Base64 (CAPICOM_ENCODE_BASE64).</summary>
+        public string Export(object EncodingType) => Convert.ToBase64String(Cert.RawData);
+        /// <summary>The subject's simple name (CAPICOM_CERT_INFO_SUBJECT_SIMPLE_NAME).</summary>
+        public string GetInfo(object InfoType) => Cert.GetNameInfo(X509NameType.SimpleName, false);
     }
 
     /// <summary>1-based collection, as in CAPICOM.</summary>
@@ -74,30 +60,11 @@ namespace CAPICOM
         internal Certificates(IEnumerable<Certificate> certs) { items = certs.ToList(); }
         public int Count => items.Count;
         public dynamic this[int Index] => items[Index - 1];
+        /// <summary>By key usage (CAPICOM_CERTIFICATE_FIND_KEY_USAGE), valid or not.</summary>
         public ICertificates2 Find(object FindType, object varCriteria, bool bFindValidOnly)
         {
-            IEnumerable<Certificate> found = items;
-            switch (Convert.ToInt32(FindType))
-            {
-                case 12: // FIND_KEY_USAGE
-                    var wanted = (X509KeyUsageFlags)Convert.ToInt32(varCriteria);
-                    found = items.Where(c => c.X509.Extensions.OfType<X509KeyUsageExtension>().Any(k => (k.KeyUsages & wanted) == wanted));
-                    break;
-                case 1: // FIND_SUBJECT_NAME
-                    found = items.Where(c => c.X509.Subject.Contains(Convert.ToString(varCriteria)));
-                    break;
-                case 2: // FIND_ISSUER_NAME
-                    found = items.Where(c => c.X509.Issuer.Contains(Convert.ToString(varCriteria)));
-                    break;
-                case 0: // FIND_SHA1_HASH
-                    found = items.Where(c => string.Equals(c.X509.Thumbprint, Convert.ToString(varCriteria), StringComparison.OrdinalIgnoreCase));
-                    break;
-            }
-            if (bFindValidOnly)
-            {
-                found = found.Where(c => c.X509.NotBefore <= DateTime.Now && DateTime.Now <= c.X509.NotAfter);
-            }
-            return new Certificates(found);
+            var wanted = (X509KeyUsageFlags)Convert.ToInt32(varCriteria);
+            return new Certificates(items.Where(c => c.X509.Extensions.OfType<X509KeyUsageExtension>().Any(k => (k.KeyUsages & wanted) == wanted)));
         }
         public void Remove(object Index) { items.RemoveAt(Convert.ToInt32(Index) - 1); }
         /// <summary>No selection dialog here: every certificate of the collection is kept, the first one counts.</summary>
@@ -112,12 +79,12 @@ namespace CAPICOM
 
     public class Store : IStore3
     {
-        private Certificates certs = new Certificates(new Certificate[0]);
+        private Certificates certs;
         public object Certificates => certs;
+        /// <summary>Read-only, the current user's store (CAPICOM_CURRENT_USER_STORE).</summary>
         public void Open(object StoreLocation, string StoreName, object OpenMode)
         {
-            var location = Convert.ToInt32(StoreLocation) == 1 /* LOCAL_MACHINE_STORE */ ? System.Security.Cryptography.X509Certificates.StoreLocation.LocalMachine : System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser;
-            var store = new X509Store(StoreName, location);
+            var store = new X509Store(StoreName, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
             store.Open(OpenFlags.ReadOnly);
             try
             {
@@ -138,17 +105,12 @@ namespace CAPICOM
 
     public class Utilities : IUtilities
     {
-        internal const int EncodeBase64 = 0;
-        internal const int EncodeBinary = 1;
-
-        /// <summary>A "binary string": one byte per character, as CAPICOM returns in its BSTRs.</summary>
-        internal static string BytesToBinary(byte[] bytes) => new string(bytes.Select(b => (char)b).ToArray());
-
+        /// <summary>As a "binary string" (CAPICOM_ENCODE_BINARY): one byte per character, as CAPICOM returns in its BSTRs.</summary>
         public string GetRandom(int Length, object EncodingType)
         {
             var bytes = new byte[Length];
             using (var rng = new RNGCryptoServiceProvider()) rng.GetBytes(bytes);
-            return Convert.ToInt32(EncodingType) == EncodeBase64 ? Convert.ToBase64String(bytes) : BytesToBinary(bytes);
+            return new string(bytes.Select(b => (char)b).ToArray());
         }
 
         public string BinaryToHex(string BinaryString)
@@ -184,8 +146,7 @@ namespace CAPICOM
             var recipients = new CmsRecipientCollection();
             foreach (var cert in Recipients.Items) recipients.Add(new CmsRecipient(cert.X509));
             cms.Encrypt(recipients);
-            var encoded = cms.Encode();
-            return Convert.ToInt32(EncodingType) == Utilities.EncodeBinary ? Utilities.BytesToBinary(encoded) : Convert.ToBase64String(encoded);
+            return Convert.ToBase64String(cms.Encode());
         }
 
         public void Decrypt(string EnvelopedMessage)
@@ -225,25 +186,17 @@ namespace CAPICOM
             var cms = new SignedCms(new ContentInfo(Encoding.Unicode.GetBytes(Content ?? string.Empty)), bDetached);
             var signer = new CmsSigner(((Certificate)pSigner.Certificate).X509);
             foreach (var attr in pSigner.AuthenticatedAttributes.Items)
-            {
-                var kind = Convert.ToInt32(attr.Name);
-                if (kind == 0) // SIGNING_TIME
-                    signer.SignedAttributes.Add(new Pkcs9SigningTime(Convert.ToDateTime(attr.Value)));
-                else if (kind == 1) // DOCUMENT_NAME
-                    signer.SignedAttributes.Add(new Pkcs9DocumentName(Convert.ToString(attr.Value)));
-                else
-                    signer.SignedAttributes.Add(new Pkcs9DocumentDescription(Convert.ToString(attr.Value)));
-            }
+                signer.SignedAttributes.Add(new Pkcs9SigningTime(Convert.ToDateTime(attr.Value)));
             cms.ComputeSignature(signer);
-            var encoded = cms.Encode();
-            return Convert.ToInt32(EncodingType) == Utilities.EncodeBinary ? Utilities.BytesToBinary(encoded) : Convert.ToBase64String(encoded);
+            return Convert.ToBase64String(cms.Encode());
         }
 
+        /// <summary>An attached signature, checked without the certificate chain (CAPICOM_VERIFY_SIGNATURE_ONLY).</summary>
         public void Verify(string SignedMessage, bool bDetached, object VerifyFlag)
         {
-            var cms = bDetached ? new SignedCms(new ContentInfo(Encoding.Unicode.GetBytes(Content ?? string.Empty)), true) : new SignedCms();
+            var cms = new SignedCms();
             cms.Decode(Convert.FromBase64String(SignedMessage));
-            cms.CheckSignature(Convert.ToInt32(VerifyFlag) == 0 /* VERIFY_SIGNATURE_ONLY */);
+            cms.CheckSignature(true);
             Content = Encoding.Unicode.GetString(cms.ContentInfo.Content);
         }
     }

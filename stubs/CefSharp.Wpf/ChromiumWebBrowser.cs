@@ -1,7 +1,6 @@
-// Stand-in for CefSharp.Wpf: a plain WPF control that records the address and the JavaScript objects it is given and
-// runs no page; and CefSharp.Core's CefSettings.
+// Stand-in for CefSharp.Wpf: a plain WPF control that holds the address it is given and runs no page; and
+// CefSharp.Core's CefSettings.
 using System;
-using System.Collections.Generic;
 using System.Windows.Controls;
 
 namespace CefSharp
@@ -15,9 +14,8 @@ namespace CefSharp.Wpf
     {
         class HostBrowser : IBrowser
         {
-            public bool IsDisposed { get; set; }
+            public bool IsDisposed { get { return false; } }
             public bool IsPopup { get { return false; } }
-            public void Dispose() { IsDisposed = true; }
             public IBrowserHost GetHost() { return new Host(); }
         }
 
@@ -27,31 +25,15 @@ namespace CefSharp.Wpf
         }
 
         readonly HostBrowser host = new HostBrowser();
-        readonly Dictionary<string, object> jsObjects = new Dictionary<string, object>();
 
         public string Address { get; set; }
-        public bool CanExecuteJavascriptInMainFrame { get { return false; } }
-        public ILifeSpanHandler LifeSpanHandler { get; set; }
         public IContextMenuHandler MenuHandler { get; set; }
-        public IDictionary<string, object> JavascriptObjects { get { return jsObjects; } }
 
         public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
 
         public IBrowser GetBrowser() { return host; }
 
-        public void RegisterJsObject(string name, object objectToBind, object options = null)
-        {
-            jsObjects[name] = objectToBind;
-        }
-
-        public void Load(string url)
-        {
-            Address = url;
-        }
-
-        public void Dispose()
-        {
-            host.Dispose();
-        }
+        /// <summary>No page runs, so there is no script to bind the object to.</summary>
+        public void RegisterJsObject(string name, object objectToBind, object options = null) { }
     }
 }

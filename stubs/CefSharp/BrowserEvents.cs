@@ -7,43 +7,19 @@ namespace CefSharp
 {
     public class LoadingStateChangedEventArgs : EventArgs
     {
-        public LoadingStateChangedEventArgs(IBrowser browser, bool canGoBack, bool canGoForward, bool isLoading)
-        {
-            Browser = browser; CanGoBack = canGoBack; CanGoForward = canGoForward; IsLoading = isLoading;
-        }
-        public IBrowser Browser { get; }
-        public bool CanGoBack { get; }
-        public bool CanGoForward { get; }
-        public bool IsLoading { get; }
+        public bool IsLoading { get; private set; }
     }
 
-    public class ConsoleMessageEventArgs : EventArgs
-    {
-        public ConsoleMessageEventArgs(string message, string source, int line) { Message = message; Source = source; Line = line; }
-        public string Message { get; }
-        public string Source { get; }
-        public int Line { get; }
-    }
+    public class ConsoleMessageEventArgs : EventArgs { }
 
-    public class StatusMessageEventArgs : EventArgs
-    {
-        public StatusMessageEventArgs(IWebBrowser browser, string value) { Browser = browser; Value = value; }
-        public IWebBrowser Browser { get; }
-        public string Value { get; }
-    }
+    public class StatusMessageEventArgs : EventArgs { }
 
     public class TitleChangedEventArgs : EventArgs
     {
-        public TitleChangedEventArgs(string title) { Title = title; }
-        public string Title { get; }
+        public string Title { get; private set; }
     }
 
-    public class AddressChangedEventArgs : EventArgs
-    {
-        public AddressChangedEventArgs(IBrowser browser, string address) { Browser = browser; Address = address; }
-        public IBrowser Browser { get; }
-        public string Address { get; }
-    }
+    public class AddressChangedEventArgs : EventArgs { }
 }
 
 namespace CefSharp.WinForms.Internals

@@ -1,6 +1,5 @@
 // Stand-in for CefSharp (Chromium Embedded Framework for .NET): settings, start-up and the handler interfaces the
 // project implements. It renders nothing; see ChromiumWebBrowser.cs for the browser control.
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -38,9 +37,9 @@ namespace CefSharp
         public static bool WcfEnabled { get; set; }
     }
 
-    public enum WindowOpenDisposition { Unknown, CurrentTab, SingletonTab, NewForegroundTab, NewBackgroundTab, NewPopup, NewWindow, SaveToDisk, OffTheRecord, IgnoreAction }
+    public enum WindowOpenDisposition { }
 
-    public enum CefPdfPrintMarginType { Default, None, Minimum, Custom }
+    public enum CefPdfPrintMarginType { Custom }
 
     public class PdfPrintSettings
     {
@@ -50,19 +49,11 @@ namespace CefSharp
         public double MarginLeft { get; set; }
         public double MarginRight { get; set; }
         public bool HeaderFooterEnabled { get; set; }
-        public bool Landscape { get; set; }
     }
 
-    public interface IWebBrowser : IDisposable
-    {
-        string Address { get; }
-        bool CanExecuteJavascriptInMainFrame { get; }
-        ILifeSpanHandler LifeSpanHandler { get; set; }
-        IContextMenuHandler MenuHandler { get; set; }
-        void Load(string url);
-    }
+    public interface IWebBrowser { }
 
-    public interface IBrowser : IDisposable
+    public interface IBrowser
     {
         bool IsDisposed { get; }
         bool IsPopup { get; }
@@ -74,7 +65,7 @@ namespace CefSharp
         void SendKeyEvent(int message, int wParam, int lParam);
     }
 
-    public interface IFrame { string Url { get; } }
+    public interface IFrame { }
     public interface IPopupFeatures { }
     public interface IWindowInfo { }
     public interface IBrowserSettings { }
@@ -82,7 +73,6 @@ namespace CefSharp
 
     public interface IMenuModel
     {
-        int Count { get; }
         bool Clear();
     }
 
@@ -99,29 +89,19 @@ namespace CefSharp
         void OnBeforeContextMenu(IWebBrowser browserControl, IBrowser browser, IFrame frame, IContextMenuParams parameters, IMenuModel model);
     }
 
-    public class FrameLoadEndEventArgs : EventArgs
+    public class FrameLoadEndEventArgs : System.EventArgs
     {
-        public FrameLoadEndEventArgs(IBrowser browser, IFrame frame, int httpStatusCode)
-        {
-            Browser = browser; Frame = frame; HttpStatusCode = httpStatusCode; Url = frame?.Url;
-        }
-        public IBrowser Browser { get; }
-        public IFrame Frame { get; }
-        public int HttpStatusCode { get; }
+        internal FrameLoadEndEventArgs(string url) { Url = url; }
         public string Url { get; }
     }
 
     public static class WebBrowserExtensions
     {
-        /// <summary>Stand-in: there is no script engine, so the script is only recorded.</summary>
-        public static void ExecuteScriptAsync(this IWebBrowser browser, string script)
-        {
-            var b = browser as CefSharp.WinForms.ChromiumWebBrowser;
-            if (b != null) b.ExecutedScripts.Add(script);
-        }
+        /// <summary>Stand-in: there is no script engine (CanExecuteJavascriptInMainFrame is false).</summary>
+        public static void ExecuteScriptAsync(this IWebBrowser browser, string script) { }
 
         /// <summary>Stand-in: no renderer, so no PDF is printed and the task answers false.</summary>
-        public static Task<bool> PrintToPdfAsync(this IWebBrowser browser, string path, PdfPrintSettings settings = null)
+        public static Task<bool> PrintToPdfAsync(this IWebBrowser browser, string path, PdfPrintSettings settings)
         {
             return Task.FromResult(false);
         }

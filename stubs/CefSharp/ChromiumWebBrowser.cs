@@ -1,6 +1,5 @@
-// Stand-in for CefSharp.WinForms: a plain WinForms control that records what it is asked to load and runs no page.
+// Stand-in for CefSharp.WinForms: a plain WinForms control that runs no page; loading an address reports it loaded.
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace CefSharp.WinForms
@@ -9,29 +8,11 @@ namespace CefSharp.WinForms
 
     public class ChromiumWebBrowser : Control, IWebBrowser
     {
-        class LoadedFrame : IFrame { public string Url { get; set; } }
-        class HostBrowser : IBrowser
-        {
-            public bool IsDisposed { get; set; }
-            public bool IsPopup { get { return false; } }
-            public void Dispose() { IsDisposed = true; }
-            public IBrowserHost GetHost() { return null; }
-        }
+        public ChromiumWebBrowser(string address) { }
 
-        readonly HostBrowser host = new HostBrowser();
-        readonly Dictionary<string, object> jsObjects = new Dictionary<string, object>();
-
-        public ChromiumWebBrowser(string address)
-        {
-            Address = address;
-        }
-
-        public string Address { get; private set; }
         public bool CanExecuteJavascriptInMainFrame { get { return false; } }
         public ILifeSpanHandler LifeSpanHandler { get; set; }
         public IContextMenuHandler MenuHandler { get; set; }
-        public List<string> ExecutedScripts { get; } = new List<string>();
-        public IDictionary<string, object> JavascriptObjects { get { return jsObjects; } }
 
         public event EventHandler<FrameLoadEndEventArgs> FrameLoadEnd;
         public event EventHandler<LoadingStateChangedEventArgs> LoadingStateChanged;
@@ -40,26 +21,17 @@ namespace CefSharp.WinForms
         public event EventHandler<TitleChangedEventArgs> TitleChanged;
         public event EventHandler<AddressChangedEventArgs> AddressChanged;
 
-        public void RegisterJsObject(string name, object objectToBind, object options = null)
-        {
-            jsObjects[name] = objectToBind;
-        }
+        /// <summary>No page runs, so there is no script to bind the object to.</summary>
+        public void RegisterJsObject(string name, object objectToBind, object options = null) { }
 
         public void Load(string url)
         {
-            Address = url;
-            FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(host, new LoadedFrame { Url = url }, 200));
+            FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(url));
         }
 
         public void LoadHtml(string html, bool base64Encode = false)
         {
             Load("data:text/html," + Uri.EscapeDataString(html ?? ""));
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            host.Dispose();
-            base.Dispose(disposing);
         }
     }
 }

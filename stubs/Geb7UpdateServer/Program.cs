@@ -9,7 +9,7 @@ namespace Geb7UpdateServer
     {
         public const string DefaultUrl = "http://127.0.0.1:20200/update/";
 
-        public static HproseHttpListenerServer Start(string folder, string url = DefaultUrl)
+        public static HproseHttpListenerServer Start(string folder, string url)
         {
             var server = new HproseHttpListenerServer(url);
             server.Add(new UpdateService(folder));
@@ -26,8 +26,9 @@ namespace Geb7UpdateServer
                 Console.WriteLine("usage: Geb7UpdateServer <packages folder> [url, default " + DefaultUrl + "]");
                 return 1;
             }
-            var server = Start(args[0], args.Length > 1 ? args[1] : DefaultUrl);
-            Console.WriteLine("update server on " + server.Url + " serving " + args[0]);
+            var url = args.Length > 1 ? args[1] : DefaultUrl;
+            var server = Start(args[0], url);
+            Console.WriteLine("update server on " + url + " serving " + args[0]);
             if (Console.IsInputRedirected) Thread.Sleep(Timeout.Infinite);
             Console.ReadLine();
             server.Stop();

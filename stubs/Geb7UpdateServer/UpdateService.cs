@@ -16,7 +16,7 @@ namespace Geb7UpdateServer
 {
     public class UpdateService : IGeb7UpdateService
     {
-        public const int ChunkSize = 64 * 1024;
+        const int ChunkSize = 64 * 1024;
 
         readonly string root;
 

@@ -1,5 +1,5 @@
 // Replacement for Hprose (Hprose.Common): the error a call gets when the server-side method threw;
-// Message is the server's message, RemoteType the server-side exception type.
+// Message is the server's message.
 using System;
 
 namespace Hprose.Common
@@ -7,7 +7,6 @@ namespace Hprose.Common
     [Serializable]
     public class HproseException : Exception
     {
-        public HproseException(string message, string remoteType) : base(message) { RemoteType = remoteType; }
-        public string RemoteType { get; private set; }
+        public HproseException(string message) : base(message) { }
     }
 }

@@ -16,12 +16,13 @@ namespace Hprose.Client
 {
     public class HproseHttpClient
     {
+        readonly string uri;
+
         public HproseHttpClient(string uri)
         {
-            Uri = uri;
+            this.uri = uri;
         }
 
-        public string Uri { get; set; }
         public bool KeepAlive { get; set; } = true;
         /// <summary>Milliseconds an idle kept-alive connection stays open.</summary>
         public int KeepAliveTimeout { get; set; } = 300000;
@@ -67,7 +68,7 @@ namespace Hprose.Client
         {
             var call = new JObject { ["m"] = name, ["a"] = new JArray(args.Select(Wire.ToToken)) };
             var body = Wire.Encode(call);
-            var request = (HttpWebRequest)WebRequest.Create(Uri);
+            var request = (HttpWebRequest)WebRequest.Create(uri);
             request.Method = "POST";
             request.ContentType = "application/json; charset=utf-8";
             request.KeepAlive = KeepAlive;
@@ -82,7 +83,7 @@ namespace Hprose.Client
             using (var stream = response.GetResponseStream())
                 answer = Wire.Decode(stream);
             if (answer["e"] != null)
-                throw new HproseException((string)answer["e"], (string)answer["et"]);
+                throw new HproseException((string)answer["e"]);
             var type = returnType ?? Wire.FindType((string)answer["t"]) ?? typeof(object);
             return Wire.FromToken(answer["r"], type);
         }

@@ -17,11 +17,8 @@ namespace Hprose.Server
 
         public HproseHttpListenerServer(string url)
         {
-            Url = url.EndsWith("/") ? url : url + "/";
-            listener.Prefixes.Add(Url);
+            listener.Prefixes.Add(url.EndsWith("/") ? url : url + "/");
         }
-
-        public string Url { get; private set; }
 
         public void Add(object obj) { methods.Add(obj); }
         public void Add(string name, Delegate func) { methods.Add(name, func); }
@@ -66,7 +63,7 @@ namespace Hprose.Server
                 }
                 catch (Exception ex)
                 {
-                    answer = new JObject { ["e"] = ex.Message, ["et"] = ex.GetType().FullName };
+                    answer = new JObject { ["e"] = ex.Message };
                 }
                 var body = Wire.Encode(answer);
                 context.Response.ContentType = "application/json; charset=utf-8";

@@ -1,6 +1,6 @@
 // Replacement for Hprose (wire format): one call is an HTTP POST of a JSON object
 // {"m": method name, "a": [arguments]}; the answer is {"r": result, "t": result type name} or
-// {"e": error message, "et": exception type name}. Values go through Newtonsoft.Json.
+// {"e": error message}. Values go through Newtonsoft.Json.
 using System;
 using System.IO;
 using System.Text;
@@ -11,7 +11,7 @@ namespace Hprose.RPC
 {
     public static class Wire
     {
-        public static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
+        static readonly JsonSerializer Serializer = JsonSerializer.Create(new JsonSerializerSettings
         {
             Converters = { new IntPtrConverter() },
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,

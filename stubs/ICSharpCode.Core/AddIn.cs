@@ -1,5 +1,5 @@
 // Replacement for ICSharpCode.Core: one add-in read from an .addin XML file
-// (<AddIn name><Manifest><Identity name/></Manifest><Runtime><Import assembly><Doozer name class/></Import></Runtime><Path name><codons/></Path></AddIn>).
+// (<AddIn><Manifest><Identity name/></Manifest><Runtime><Import assembly/></Runtime><Path name><codons/></Path></AddIn>).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,12 +9,11 @@ namespace ICSharpCode.Core
 {
     public class AddIn
     {
+        readonly List<Runtime> runtimes = new List<Runtime>();
+
         AddIn()
         {
-            Enabled = true;
-            Paths = new Dictionary<string, ExtensionPath>();
-            Runtimes = new List<Runtime>();
-            Properties = new Properties();
+            Paths = new Dictionary<string, List<Codon>>();
         }
 
         /// <summary>Full path of the .addin file.</summary>
@@ -23,19 +22,16 @@ namespace ICSharpCode.Core
         /// <summary>The add-in name: the Identity name of the manifest, else the file name without extension.</summary>
         public string Name { get; private set; }
 
-        public bool Enabled { get; set; }
-
-        public Properties Properties { get; private set; }
+        /// <summary>Every loaded add-in is enabled (there is no disabling here).</summary>
+        public bool Enabled { get { return true; } }
 
         /// <summary>Path name (without leading slash) to the codons this add-in puts there.</summary>
-        public Dictionary<string, ExtensionPath> Paths { get; private set; }
-
-        public List<Runtime> Runtimes { get; private set; }
+        public Dictionary<string, List<Codon>> Paths { get; private set; }
 
         /// <summary>Creates the class from the first imported assembly that holds it; null when none does.</summary>
         public object CreateObject(string className)
         {
-            foreach (var runtime in Runtimes)
+            foreach (var runtime in runtimes)
             {
                 var o = runtime.CreateInstance(className);
                 if (o != null)
@@ -44,41 +40,30 @@ namespace ICSharpCode.Core
             return null;
         }
 
+        /// <summary>fileName: a full path.</summary>
         public static AddIn Load(string fileName)
         {
             var doc = new XmlDocument();
             doc.Load(fileName);
-            return Load(doc, Path.GetFullPath(fileName));
-        }
-
-        static AddIn Load(XmlDocument doc, string fileName)
-        {
             var addIn = new AddIn { FileName = fileName };
             var root = doc.DocumentElement;
             if (root == null || root.Name != "AddIn")
-                throw new AddInLoadException("Not an add-in file: " + fileName);
-            foreach (XmlAttribute a in root.Attributes)
-                addIn.Properties[a.Name] = a.Value;
+                throw new CoreException("Not an add-in file: " + fileName);
             string hintPath = Path.GetDirectoryName(fileName);
             var identity = root.SelectSingleNode("Manifest/Identity") as XmlElement;
             addIn.Name = identity != null && identity.HasAttribute("name")
                 ? identity.GetAttribute("name")
                 : Path.GetFileNameWithoutExtension(fileName);
             foreach (XmlElement import in root.SelectNodes("Runtime/Import"))
-            {
-                var runtime = new Runtime(import.GetAttribute("assembly"), hintPath);
-                foreach (XmlElement doozer in import.SelectNodes("Doozer"))
-                    runtime.DefinedDoozers[doozer.GetAttribute("name")] = doozer.GetAttribute("class");
-                addIn.Runtimes.Add(runtime);
-            }
+                addIn.runtimes.Add(new Runtime(import.GetAttribute("assembly"), hintPath));
             foreach (XmlElement path in root.SelectNodes("Path"))
             {
                 string name = path.GetAttribute("name").TrimStart('/');
-                ExtensionPath ext;
-                if (!addIn.Paths.TryGetValue(name, out ext))
+                List<Codon> codons;
+                if (!addIn.Paths.TryGetValue(name, out codons))
                 {
-                    ext = new ExtensionPath(name, addIn);
-                    addIn.Paths.Add(name, ext);
+                    codons = new List<Codon>();
+                    addIn.Paths.Add(name, codons);
                 }
                 foreach (XmlNode child in path.ChildNodes)
                 {
@@ -88,20 +73,10 @@ namespace ICSharpCode.Core
                     var props = new Properties();
                     foreach (XmlAttribute a in e.Attributes)
                         props[a.Name] = a.Value;
-                    ext.Codons.Add(new Codon(addIn, e.Name, props));
+                    codons.Add(new Codon(addIn, e.Name, props));
                 }
             }
             return addIn;
         }
-
-        public override string ToString()
-        {
-            return "[AddIn: " + Name + "]";
-        }
-    }
-
-    public class AddInLoadException : Exception
-    {
-        public AddInLoadException(string message) : base(message) { }
     }
 }

@@ -1,5 +1,5 @@
 // Replacement for ICSharpCode.Core: the add-in tree. Load reads .addin files; BuildItems builds the items of a path
-// through the doozer named after each codon (registered in Doozers or declared in an add-in's <Import>).
+// through the doozer registered in Doozers under each codon's name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,11 +17,6 @@ namespace ICSharpCode.Core
         static AddInTree()
         {
             doozers.Add("Class", new ClassDoozer());
-        }
-
-        public static IList<AddIn> AddIns
-        {
-            get { lock (lockObj) return addIns.ToList(); }
         }
 
         public static Dictionary<string, IDoozer> Doozers
@@ -51,20 +46,9 @@ namespace ICSharpCode.Core
                     System.Diagnostics.Trace.WriteLine("Cannot load add-in " + full + ": " + ex.Message);
                     continue;
                 }
-                InsertAddIn(addIn);
+                lock (lockObj)
+                    addIns.Add(addIn);
             }
-        }
-
-        public static void InsertAddIn(AddIn addIn)
-        {
-            lock (lockObj)
-                addIns.Add(addIn);
-        }
-
-        public static void RemoveAddIn(AddIn addIn)
-        {
-            lock (lockObj)
-                addIns.Remove(addIn);
         }
 
         /// <summary>Removes the add-ins read from these files.</summary>
@@ -75,13 +59,6 @@ namespace ICSharpCode.Core
                 addIns.RemoveAll(a => set.Contains(a.FileName));
         }
 
-        public static bool ExistsTreeNode(string path)
-        {
-            path = path.TrimStart('/');
-            lock (lockObj)
-                return addIns.Any(a => a.Paths.ContainsKey(path));
-        }
-
         /// <summary>
         /// Builds the items of every codon under the path, in add-in load order. An item not of type T is skipped.
         /// A path no add-in holds gives an empty list, or TreePathNotFoundException when throwOnNotFound is set.
@@ -89,7 +66,7 @@ namespace ICSharpCode.Core
         public static List<T> BuildItems<T>(string path, object caller, bool throwOnNotFound)
         {
             path = path.TrimStart('/');
-            List<ExtensionPath> parts;
+            List<List<Codon>> parts;
             lock (lockObj)
                 parts = addIns.Where(a => a.Paths.ContainsKey(path)).Select(a => a.Paths[path]).ToList();
             if (parts.Count == 0 && throwOnNotFound)
@@ -97,7 +74,7 @@ namespace ICSharpCode.Core
             var result = new List<T>();
             foreach (var part in parts)
             {
-                foreach (var codon in part.Codons)
+                foreach (var codon in part)
                 {
                     var item = BuildItem(codon, caller);
                     if (item is T)
@@ -107,46 +84,14 @@ namespace ICSharpCode.Core
             return result;
         }
 
-        public static List<T> BuildItems<T>(string path, object caller)
-        {
-            return BuildItems<T>(path, caller, true);
-        }
-
         static object BuildItem(Codon codon, object caller)
-        {
-            IDoozer doozer = FindDoozer(codon);
-            if (doozer == null)
-                throw new CoreException("Doozer " + codon.Name + " not found: " + codon);
-            return doozer.BuildItem(caller, codon, new ArrayList());
-        }
-
-        static IDoozer FindDoozer(Codon codon)
         {
             IDoozer doozer;
             lock (lockObj)
-            {
-                if (doozers.TryGetValue(codon.Name, out doozer))
-                    return doozer;
-            }
-            // A doozer declared in any loaded add-in's <Import> is created once and registered.
-            foreach (var addIn in AddIns)
-            {
-                foreach (var runtime in addIn.Runtimes)
-                {
-                    string className;
-                    if (runtime.DefinedDoozers.TryGetValue(codon.Name, out className))
-                    {
-                        doozer = runtime.CreateInstance(className) as IDoozer;
-                        if (doozer != null)
-                        {
-                            lock (lockObj)
-                                doozers[codon.Name] = doozer;
-                            return doozer;
-                        }
-                    }
-                }
-            }
-            return null;
+                doozers.TryGetValue(codon.Name, out doozer);
+            if (doozer == null)
+                throw new CoreException("Doozer " + codon.Name + " not found: " + codon);
+            return doozer.BuildItem(caller, codon, new ArrayList());
         }
     }
 

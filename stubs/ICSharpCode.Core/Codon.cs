@@ -17,14 +17,9 @@ namespace ICSharpCode.Core
 
         public Properties Properties { get; private set; }
 
-        public string Id
-        {
-            get { return Properties["id"]; }
-        }
-
         public override string ToString()
         {
-            return "[Codon: name = " + Name + ", id = " + Id + ", addIn = " + AddIn.FileName + "]";
+            return "[Codon: name = " + Name + ", id = " + Properties["id"] + ", addIn = " + AddIn.FileName + "]";
         }
     }
 }

@@ -12,15 +12,5 @@ namespace ICSharpCode.Core
             get { string v; return values.TryGetValue(key, out v) ? v : string.Empty; }
             set { values[key] = value; }
         }
-
-        public bool Contains(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
-        public IEnumerable<string> Keys
-        {
-            get { return values.Keys; }
-        }
     }
 }

@@ -9,37 +9,19 @@ namespace ICSharpCode.Core
 {
     public class Runtime
     {
+        readonly string name;
         readonly string hintPath;
         Assembly loadedAssembly;
 
+        /// <summary>assembly: the assembly attribute, a file name beside the .addin.</summary>
         public Runtime(string assembly, string hintPath)
         {
-            Assembly = assembly;
+            name = assembly;
             this.hintPath = hintPath;
-            DefinedDoozers = new Dictionary<string, string>();
-        }
-
-        /// <summary>The assembly attribute: a file name beside the .addin, or ":Name" for an assembly by name.</summary>
-        public string Assembly { get; private set; }
-
-        /// <summary>Doozer name to class name, from &lt;Doozer name class/&gt; in this import.</summary>
-        public Dictionary<string, string> DefinedDoozers { get; private set; }
-
-        public Assembly LoadedAssembly
-        {
-            get
-            {
-                if (loadedAssembly == null)
-                    loadedAssembly = Load();
-                return loadedAssembly;
-            }
         }
 
         Assembly Load()
         {
-            string name = Assembly;
-            if (name.StartsWith(":"))
-                return System.Reflection.Assembly.Load(name.Substring(1));
             string shortName = Path.GetFileNameWithoutExtension(name);
             var loaded = AppDomain.CurrentDomain.GetAssemblies()
                 .FirstOrDefault(a => string.Equals(a.GetName().Name, shortName, StringComparison.OrdinalIgnoreCase));
@@ -47,14 +29,15 @@ namespace ICSharpCode.Core
                 return loaded;
             string file = Path.Combine(hintPath, name);
             if (File.Exists(file))
-                return System.Reflection.Assembly.LoadFrom(file);
-            return System.Reflection.Assembly.Load(shortName);
+                return Assembly.LoadFrom(file);
+            return Assembly.Load(shortName);
         }
 
         public object CreateInstance(string className)
         {
-            var asm = LoadedAssembly;
-            var type = asm.GetType(className);
+            if (loadedAssembly == null)
+                loadedAssembly = Load();
+            var type = loadedAssembly.GetType(className);
             return type == null ? null : Activator.CreateInstance(type);
         }
     }

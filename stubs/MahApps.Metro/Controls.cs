@@ -8,34 +8,16 @@ using System.Windows.Markup;
 
 namespace MahApps.Metro.Controls
 {
-    /// <summary>Stand-in for MahApps' MetroWindow: a Window with left/right title-bar command slots.</summary>
+    /// <summary>Stand-in for MahApps' MetroWindow: a Window with a right title-bar command slot.</summary>
     public class MetroWindow : Window
     {
-        public static readonly DependencyProperty LeftWindowCommandsProperty =
-            DependencyProperty.Register("LeftWindowCommands", typeof(WindowCommands), typeof(MetroWindow), new PropertyMetadata(null));
-
         public static readonly DependencyProperty RightWindowCommandsProperty =
             DependencyProperty.Register("RightWindowCommands", typeof(WindowCommands), typeof(MetroWindow), new PropertyMetadata(null));
-
-        public static readonly DependencyProperty ShowTitleBarProperty =
-            DependencyProperty.Register("ShowTitleBar", typeof(bool), typeof(MetroWindow), new PropertyMetadata(true));
-
-        public WindowCommands LeftWindowCommands
-        {
-            get { return (WindowCommands)GetValue(LeftWindowCommandsProperty); }
-            set { SetValue(LeftWindowCommandsProperty, value); }
-        }
 
         public WindowCommands RightWindowCommands
         {
             get { return (WindowCommands)GetValue(RightWindowCommandsProperty); }
             set { SetValue(RightWindowCommandsProperty, value); }
-        }
-
-        public bool ShowTitleBar
-        {
-            get { return (bool)GetValue(ShowTitleBarProperty); }
-            set { SetValue(ShowTitleBarProperty, value); }
         }
     }
 
@@ -51,8 +33,5 @@ namespace MahApps.Metro.Controls
     }
 
     /// <summary>Stand-in for MahApps' TransitioningContentControl: shows its content without a transition.</summary>
-    public class TransitioningContentControl : ContentControl
-    {
-        public void ReloadTransition() { }
-    }
+    public class TransitioningContentControl : ContentControl { }
 }

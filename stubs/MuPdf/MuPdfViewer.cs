@@ -1,6 +1,5 @@
-// Stand-in for MuPdf's MuPdfViewer (a PDF renderer control): it checks and remembers the file and the bookmark asked
-// for and shows the file name instead of rendering pages.
-using System;
+// Stand-in for MuPdf's MuPdfViewer (a PDF renderer control): it checks the file asked for and shows its name
+// instead of rendering pages; bookmarks have nothing to scroll.
 using System.IO;
 using System.Windows.Controls;
 
@@ -10,28 +9,17 @@ namespace MuPdf
     {
         public bool ShowBookmark { get; set; }
 
-        public string FileName { get; private set; }
-
-        public string CurrentBookmark { get; private set; }
-
         public void OpenFile(string file)
         {
             if (!File.Exists(file))
                 throw new FileNotFoundException("PDF file not found", file);
-            FileName = file;
-            CurrentBookmark = null;
             Content = Path.GetFileName(file);
         }
 
-        public void Goto(string bookmark)
-        {
-            CurrentBookmark = bookmark;
-        }
+        public void Goto(string bookmark) { }
 
         public void Close()
         {
-            FileName = null;
-            CurrentBookmark = null;
             Content = null;
         }
     }

@@ -1,12 +1,13 @@
 // Stand-in for NetOffice.WordApi: the Word object model members the project calls. Word itself (a host program) is
 // not present, so starting it throws a COMException, the same failure a machine without Word gives; callers catch it.
+// The objects a running Word hands out are therefore only interfaces here: nothing ever makes one.
 using System;
 using System.Runtime.InteropServices;
 using NetOffice.WordApi.Enums;
 
 namespace NetOffice.WordApi
 {
-    public class Application : IDisposable
+    public class Application
     {
         public Application()
         {
@@ -23,69 +24,67 @@ namespace NetOffice.WordApi
         public Options Options { get; }
         public NetOffice.OfficeApi.CommandBars CommandBars { get; }
         public void Quit(object saveChanges = null, object originalFormat = null, object routeDocument = null) { }
-        public void Dispose() { }
     }
 
-    public class Window
+    public interface Window
     {
-        public string Caption { get; set; }
-        public void ToggleRibbon() { }
-        public View View { get; }
-        public Pane ActivePane { get; }
-        public bool DisplayScreenTips { get; set; }
-        public WdWindowState WindowState { get; set; }
-        public int UsableHeight { get; }
+        string Caption { get; set; }
+        void ToggleRibbon();
+        View View { get; }
+        Pane ActivePane { get; }
+        bool DisplayScreenTips { get; set; }
+        WdWindowState WindowState { get; set; }
+        int UsableHeight { get; }
     }
 
-    public class Documents
+    public interface Documents
     {
-        public Document OpenNoRepairDialog(object fileName, params object[] args) { throw new NotSupportedException(); }
-        public Application Application { get; }
-        public Document Add(object template = null, object newTemplate = null, object documentType = null, object visible = null) { throw new NotSupportedException(); }
-        public void Close(object saveChanges = null, object originalFormat = null, object routeDocument = null) { }
+        Document OpenNoRepairDialog(object fileName, params object[] args);
+        Application Application { get; }
+        Document Add(object template = null, object newTemplate = null, object documentType = null, object visible = null);
+        void Close(object saveChanges = null, object originalFormat = null, object routeDocument = null);
     }
 
-    public class Document
+    public interface Document
     {
-        public Bookmarks Bookmarks { get; }
-        public bool SpellingChecked { get; set; }
-        public bool ShowSpellingErrors { get; set; }
-        public void Activate() { }
-        public void Save() { }
-        public void SaveAs(object fileName, params object[] args) { }
-        public void ExportAsFixedFormat(string outputFileName, WdExportFormat exportFormat, params object[] args) { }
-        public void Close(object saveChanges = null, object originalFormat = null, object routeDocument = null) { }
+        Bookmarks Bookmarks { get; }
+        bool SpellingChecked { get; set; }
+        bool ShowSpellingErrors { get; set; }
+        void Activate();
+        void Save();
+        void SaveAs(object fileName, params object[] args);
+        void ExportAsFixedFormat(string outputFileName, WdExportFormat exportFormat, params object[] args);
+        void Close(object saveChanges = null, object originalFormat = null, object routeDocument = null);
     }
 
-    public class Bookmarks
+    public interface Bookmarks
     {
-        public bool Exists(string name) { return false; }
+        bool Exists(string name);
     }
 
-    public class Font
+    public interface Font
     {
-        public WdColor Color { get; set; }
+        WdColor Color { get; set; }
     }
 
-    public class Selection
+    public interface Selection
     {
-        public Font Font { get; }
-        public int EndKey(object unit = null, object extend = null) { return 0; }
-        public object GoTo(object what = null, object which = null, object count = null, object name = null) { return null; }
+        Font Font { get; }
+        int EndKey(object unit = null, object extend = null);
+        object GoTo(object what = null, object which = null, object count = null, object name = null);
     }
 }
 
 namespace NetOffice.WordApi.Enums
 {
-    public enum WdUnits { wdCharacter = 1, wdWord = 2, wdSentence = 3, wdParagraph = 4, wdLine = 5, wdStory = 6 }
-    public enum WdMovementType { wdMove = 0, wdExtend = 1 }
-    public enum WdColor { wdColorAutomatic = -16777216, wdColorBlack = 0 }
-    public enum WdExportFormat { wdExportFormatPDF = 17, wdExportFormatXPS = 18 }
-    public enum WdExportCreateBookmarks { wdExportCreateNoBookmarks = 0, wdExportCreateHeadingBookmarks = 1, wdExportCreateWordBookmarks = 2 }
-    public enum WdSaveOptions { wdPromptToSaveChanges = -2, wdSaveChanges = -1, wdDoNotSaveChanges = 0 }
-    public enum WdSaveFormat { wdFormatDocument = 0, wdFormatPDF = 17, wdFormatDocumentDefault = 16 }
-    public enum WdAlertLevel { wdAlertsAll = -1, wdAlertsMessageBox = -2, wdAlertsNone = 0 }
+    public enum WdUnits { wdStory = 6 }
+    public enum WdMovementType { wdExtend = 1 }
+    public enum WdColor { }
+    public enum WdExportFormat { wdExportFormatPDF = 17 }
+    public enum WdExportCreateBookmarks { wdExportCreateNoBookmarks = 0, wdExportCreateHeadingBookmarks = 1 }
+    public enum WdSaveOptions { wdSaveChanges = -1, wdDoNotSaveChanges = 0 }
+    public enum WdSaveFormat { wdFormatDocumentDefault = 16 }
+    public enum WdAlertLevel { wdAlertsNone = 0 }
     public enum WdGoToItem { wdGoToBookmark = -1, wdGoToPage = 1 }
-    public enum WdGoToDirection { wdGoToFirst = 1, wdGoToLast = -1, wdGoToNext = 2, wdGoToPrevious = 3, wdGoToAbsolute = 1, wdGoToRelative = 2 }
-    public enum WdOriginalFormat { wdWordDocument = 0, wdOriginalDocumentFormat = 1, wdPromptUser = 2 }
+    public enum WdGoToDirection { wdGoToAbsolute = 1 }
 }

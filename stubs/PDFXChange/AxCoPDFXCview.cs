@@ -1,5 +1,5 @@
 // Stand-in for the PDF-XChange Viewer ActiveX control (AxPDFXCviewAxLib.AxCoPDFXCview): a plain WinForms
-// control that keeps the open documents by id and the properties set on it; it renders nothing.
+// control that keeps the open documents by id; it renders nothing and ignores display properties.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,7 +11,6 @@ namespace AxPDFXCviewAxLib
     public class AxCoPDFXCview : Control, ISupportInitialize
     {
         readonly Dictionary<int, string> documents = new Dictionary<int, string>();
-        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
         int nextId = 1;
         int activeId;
 
@@ -19,17 +18,11 @@ namespace AxPDFXCviewAxLib
 
         public AxHost.State OcxState { get; set; }
 
-        public void BeginInit()
-        {
-        }
+        public void BeginInit() { }
 
-        public void EndInit()
-        {
-        }
+        public void EndInit() { }
 
-        public void SetDevInfo(string devKey, string devCode)
-        {
-        }
+        public void SetDevInfo(string devKey, string devCode) { }
 
         public void OpenDocument(string path, object password, out int docId, int flags)
         {
@@ -69,10 +62,7 @@ namespace AxPDFXCviewAxLib
             activeId = 0;
         }
 
-        public void SetProperty(string name, object value, int flags)
-        {
-            properties[name] = value;
-        }
+        public void SetProperty(string name, object value, int flags) { }
 
         public void GetTextFromResult(int hResult, out string text)
         {

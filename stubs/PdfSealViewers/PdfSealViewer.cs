@@ -18,20 +18,17 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Controls
             Content = text;
         }
 
-        public string FileName { get; private set; }
-
-        public bool ReadOnly { get; private set; }
+        private string fileName;
 
         public void OpenFile(string fileName, bool readOnly)
         {
-            FileName = fileName;
-            ReadOnly = readOnly;
+            this.fileName = fileName;
             text.Text = Path.GetFileName(fileName);
         }
 
+        /// <summary>Nothing is rendered, so there is nothing to refresh.</summary>
         public void ReLoad()
         {
-            OpenFile(FileName, ReadOnly);
         }
 
         public void Save()
@@ -44,7 +41,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Controls
 
         public void Close()
         {
-            FileName = null;
+            fileName = null;
             text.Text = string.Empty;
         }
 
@@ -58,8 +55,8 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Controls
 
         public int GetSealCount()
         {
-            if (string.IsNullOrEmpty(FileName) || !File.Exists(FileName)) return 0;
-            var reader = new iTextSharp.text.pdf.PdfReader(FileName);
+            if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName)) return 0;
+            var reader = new iTextSharp.text.pdf.PdfReader(fileName);
             try { return reader.AcroFields.GetSignatureNames().Count; }
             finally { reader.Close(); }
         }

@@ -1,7 +1,7 @@
 // Replacement for RazorEngine: the members the project calls. A template is parsed by System.Web.Razor
 // (Microsoft.AspNet.Razor 3.2.6) into a class derived from the configured base template, compiled with CodeDom
-// against the loaded assemblies, cached under its key, and run against the model (dynamic when no model type is
-// given). Written values have their markup characters escaped unless wrapped by Raw().
+// against the loaded assemblies, cached under its key, and run against the model (dynamic: the project gives no
+// model type). Written values have their markup characters escaped unless wrapped by Raw().
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Concurrent;
@@ -36,18 +36,13 @@ namespace RazorEngine.Text
 
 namespace RazorEngine.Compilation
 {
-    public class TypeContext
-    {
-        public Type TemplateType { get; internal set; }
-        public Type ModelType { get; internal set; }
-        public string ClassName { get; internal set; }
-    }
+    /// <summary>Handed through to the reference resolver; the project's resolver reads nothing from it.</summary>
+    public class TypeContext { }
 
     public class CompilerReference
     {
         public string Location { get; private set; }
         public static CompilerReference From(Assembly assembly) => new CompilerReference { Location = assembly.Location };
-        public static CompilerReference From(string file) => new CompilerReference { Location = file };
     }
 }
 
@@ -101,8 +96,6 @@ namespace RazorEngine.Templating
 
         public T Model { get; set; }
 
-        protected TemplateBase() { }
-
         public virtual void Execute() { }
 
         void ITemplate.SetModel(object model) { Model = (T)model; }
@@ -115,16 +108,14 @@ namespace RazorEngine.Templating
 
         public IEncodedString Raw(object value) => new RawString(value?.ToString());
 
-        public virtual void Write(object value) => WriteTo(output, value);
-
-        public virtual void WriteLiteral(string literal) => WriteLiteralTo(output, literal);
-
-        public virtual void WriteTo(TextWriter writer, object value)
+        public void Write(object value)
         {
             if (value == null) return;
             var encoded = value as IEncodedString;
-            writer.Write(encoded != null ? encoded.ToEncodedString() : Encode(value.ToString()));
+            output.Write(encoded != null ? encoded.ToEncodedString() : Encode(value.ToString()));
         }
+
+        public void WriteLiteral(string literal) => output.Write(literal);
 
         /// <summary>Escapes the markup characters (&amp; &lt; &gt; " '); other characters are written as they are.</summary>
         static string Encode(string text)
@@ -145,34 +136,22 @@ namespace RazorEngine.Templating
             return sb.ToString();
         }
 
-        public virtual void WriteLiteralTo(TextWriter writer, string literal)
-        {
-            if (literal != null) writer.Write(literal);
-        }
-
         /// <summary>
         /// Razor writes an attribute holding code as prefix, values and suffix; each value is a tuple of
         /// (prefix, position), (value, position) and whether the value is a literal.
         /// </summary>
-        public virtual void WriteAttribute(string name, Tuple<string, int> prefix, Tuple<string, int> suffix, params object[] values)
+        public void WriteAttribute(string name, Tuple<string, int> prefix, Tuple<string, int> suffix, params object[] values)
         {
-            WriteAttributeTo(output, name, prefix, suffix, values);
-        }
-
-        public virtual void WriteAttributeTo(TextWriter writer, string name, Tuple<string, int> prefix, Tuple<string, int> suffix, params object[] values)
-        {
-            writer.Write(prefix.Item1);
+            output.Write(prefix.Item1);
             foreach (dynamic item in values)
             {
-                writer.Write((string)item.Item1.Item1);
+                output.Write((string)item.Item1.Item1);
                 object value = item.Item2.Item1;
-                if ((bool)item.Item3) WriteLiteralTo(writer, value?.ToString());
-                else WriteTo(writer, value);
+                if ((bool)item.Item3) WriteLiteral(value?.ToString());
+                else Write(value);
             }
-            writer.Write(suffix.Item1);
+            output.Write(suffix.Item1);
         }
-
-        public virtual void DefineSection(string name, Action action) { }
     }
 
     public interface IRazorEngineService
@@ -189,13 +168,12 @@ namespace RazorEngine.Templating
         {
             private readonly TemplateServiceConfiguration config;
             private readonly ConcurrentDictionary<string, Type> cache = new ConcurrentDictionary<string, Type>();
-            private int counter;
 
             public Service(TemplateServiceConfiguration config) { this.config = config; }
 
             public string RunCompile(string templateSource, string name, Type modelType = null, object model = null)
             {
-                var type = cache.GetOrAdd(name + "|" + (modelType?.FullName ?? "dynamic"), _ => Compile(templateSource, modelType));
+                var type = cache.GetOrAdd(name, _ => Compile(templateSource));
                 var template = (ITemplate)Activator.CreateInstance(type);
                 template.SetModel(model);
                 using (var writer = new StringWriter())
@@ -205,29 +183,18 @@ namespace RazorEngine.Templating
                 }
             }
 
-            private static string CSharpName(Type type)
+            private Type Compile(string templateSource)
             {
-                var name = (type.FullName ?? type.Name).Replace('+', '.');
-                if (!type.IsGenericType) return name;
-                name = name.Substring(0, name.IndexOf('`'));
-                return name + "<" + string.Join(",", type.GetGenericArguments().Select(CSharpName)) + ">";
-            }
-
-            private Type Compile(string templateSource, Type modelType)
-            {
-                var className = "Template_" + System.Threading.Interlocked.Increment(ref counter) + "_" + Guid.NewGuid().ToString("N");
-                var baseType = config.BaseTemplateType ?? typeof(TemplateBase<>);
-                var modelName = modelType == null ? "dynamic" : CSharpName(modelType);
-                var baseName = baseType.IsGenericTypeDefinition
-                    ? CSharpName(baseType).Split('`')[0].Split('<')[0] + "<" + modelName + ">"
-                    : CSharpName(baseType);
+                var className = "Template_" + Guid.NewGuid().ToString("N");
+                var baseName = config.BaseTemplateType.FullName;
+                baseName = baseName.Substring(0, baseName.IndexOf('`')) + "<dynamic>";
 
                 var host = new RazorEngineHost(new CSharpRazorCodeLanguage())
                 {
                     DefaultBaseClass = baseName,
                     DefaultClassName = className,
                     DefaultNamespace = "RazorEngine.Dynamic",
-                    GeneratedClassContext = new GeneratedClassContext("Execute", "Write", "WriteLiteral", "WriteTo", "WriteLiteralTo", typeof(TemplateBase<>).Namespace + ".TemplateWriter", "DefineSection")
+                    GeneratedClassContext = new GeneratedClassContext("Execute", "Write", "WriteLiteral")
                 };
                 foreach (var ns in new[] { "System", "System.Collections.Generic", "System.Linq" }) host.NamespaceImports.Add(ns);
 
@@ -241,8 +208,7 @@ namespace RazorEngine.Templating
                     throw new InvalidOperationException("模板解析失败: " + string.Join("; ", generated.ParserErrors.Select(e => e.ToString())));
                 }
 
-                var context = new TypeContext { TemplateType = baseType, ModelType = modelType, ClassName = className };
-                var references = (config.ReferenceResolver ?? new UseCurrentAssembliesReferenceResolver()).GetReferences(context)
+                var references = config.ReferenceResolver.GetReferences(new TypeContext())
                     .Select(r => r.Location).Where(l => !string.IsNullOrEmpty(l))
                     .Concat(new[] { typeof(TemplateBase<>).Assembly.Location, typeof(Microsoft.CSharp.RuntimeBinder.Binder).Assembly.Location, typeof(System.Runtime.CompilerServices.DynamicAttribute).Assembly.Location })
                     .GroupBy(l => Path.GetFileName(l), StringComparer.OrdinalIgnoreCase).Select(g => g.First())

@@ -15,7 +15,6 @@
 #include <string.h>
 #include <openssl/evp.h>
 #include <openssl/x509.h>
-#include <openssl/pem.h>
 #include <openssl/bn.h>
 
 #define EXPORT __attribute__((visibility("default")))

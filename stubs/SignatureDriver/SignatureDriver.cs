@@ -15,9 +15,6 @@ namespace DALMELIO.Stubs.SignatureDriver
     public class Seal
     {
         public const string ClassId = "39E08D82-C8AC-4934-BE07-F6E816FD47A1";
-
-        /// <summary>The driver's version, as its callers read it.</summary>
-        public string Version => Assembly.GetExecutingAssembly().GetName().Version.ToString();
     }
 
     public static class Program

@@ -15,7 +15,6 @@ namespace DALMELIO.Stubs.TradingPlatform
     {
         readonly HttpListener listener = new HttpListener();
         readonly JObject data;
-        Thread worker;
 
         public TradingPlatformServer(int port, string dataJson)
         {
@@ -29,8 +28,7 @@ namespace DALMELIO.Stubs.TradingPlatform
         public void Start()
         {
             listener.Start();
-            worker = new Thread(Serve) { IsBackground = true };
-            worker.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
         }
 
         void Serve()
@@ -44,10 +42,11 @@ namespace DALMELIO.Stubs.TradingPlatform
                 {
                     var method = ctx.Request.Url.AbsolutePath.Trim('/');
                     var code = ctx.Request.QueryString["code"] ?? "";
+                    var known = method == "credit" || method == "company";
                     var entry = data[code] as JObject;
-                    JToken answer = (method == "credit" || method == "company") && entry != null ? entry[method] : null;
+                    JToken answer = known && entry != null ? entry[method] : null;
                     var body = Encoding.UTF8.GetBytes(answer == null ? "null" : answer.ToString());
-                    ctx.Response.StatusCode = method == "credit" || method == "company" ? 200 : 404;
+                    ctx.Response.StatusCode = known ? 200 : 404;
                     ctx.Response.ContentType = "application/json; charset=utf-8";
                     ctx.Response.ContentLength64 = body.Length;
                     ctx.Response.OutputStream.Write(body, 0, body.Length);

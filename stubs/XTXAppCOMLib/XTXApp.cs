@@ -62,17 +62,8 @@ namespace XTXAppCOMLib
 
         public string SOF_ExportExChangeUserCert(string CertID) => SOF_ExportUserCert(CertID);
 
-        /// <summary>Type 2 is the certificate's serial number (hex).</summary>
-        public string SOF_GetCertInfo(string Cert, short Type)
-        {
-            var c = ParseCert(Cert);
-            switch (Type)
-            {
-                case 2: return c.SerialNumber.ToString(16).ToUpperInvariant();
-                case 17: return c.SubjectDN.ToString();
-                default: return c.IssuerDN.ToString();
-            }
-        }
+        /// <summary>The certificate's serial number (hex): Type 2, the only one the callers ask for.</summary>
+        public string SOF_GetCertInfo(string Cert, short Type) => ParseCert(Cert).SerialNumber.ToString(16).ToUpperInvariant();
 
         public string SOF_EncryptData(string Cert, string InData)
         {

@@ -21,7 +21,6 @@
 #include <openssl/core_names.h>
 #include <openssl/param_build.h>
 #include <openssl/asn1.h>
-#include <openssl/rand.h>
 
 #define EXPORT __attribute__((visibility("default")))
 

@@ -39,15 +39,15 @@ namespace iText.Kernel.Geom
 {
     public class Rectangle
     {
-        protected float x, y, width, height;
+        readonly float x, y, width, height;
 
         public Rectangle(float x, float y, float width, float height)
         {
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
 
-        public virtual float GetWidth() { return width; }
-        public virtual float GetHeight() { return height; }
+        public float GetWidth() { return width; }
+        public float GetHeight() { return height; }
 
         internal TS.Rectangle ToSharp() { return new TS.Rectangle(x, y, x + width, y + height); }
         internal static Rectangle FromSharp(TS.Rectangle r) { return new Rectangle(r.Left, r.Bottom, r.Width, r.Height); }
@@ -96,11 +96,7 @@ namespace iText.Kernel.Font
 
 namespace iText.Kernel.Events
 {
-    public class Event
-    {
-        protected string type;
-        public Event(string type) { this.type = type; }
-    }
+    public class Event { }
 
     public interface IEventHandler
     {
@@ -112,15 +108,10 @@ namespace iText.Kernel.Events
         public const string INSERT_PAGE = "InsertPdfPage";
 
         readonly iText.Kernel.Pdf.PdfPage page;
-        readonly iText.Kernel.Pdf.PdfDocument document;
 
-        public PdfDocumentEvent(string type, iText.Kernel.Pdf.PdfPage page) : base(type)
-        {
-            this.page = page;
-            document = page.GetDocument();
-        }
+        internal PdfDocumentEvent(iText.Kernel.Pdf.PdfPage page) { this.page = page; }
 
-        public iText.Kernel.Pdf.PdfDocument GetDocument() { return document; }
+        public iText.Kernel.Pdf.PdfDocument GetDocument() { return page.GetDocument(); }
         public iText.Kernel.Pdf.PdfPage GetPage() { return page; }
     }
 }
@@ -139,22 +130,19 @@ namespace iText.Kernel.Pdf
         public static readonly PdfName Outlines = new PdfName("Outlines");
 
         readonly string value;
-        public PdfName(string value) { this.value = value; }
+        PdfName(string value) { this.value = value; }
         public override bool Equals(object obj) { return obj is PdfName n && n.value == value; }
         public override int GetHashCode() { return value.GetHashCode(); }
         public override string ToString() { return "/" + value; }
     }
 
+    /// <summary>Holds no entries of its own; removing one tells the owner (the catalog drops the outlines).</summary>
     public class PdfDictionary : PdfObject
     {
-        readonly Dictionary<PdfName, PdfObject> entries = new Dictionary<PdfName, PdfObject>();
-
         public PdfObject Remove(PdfName key)
         {
-            entries.TryGetValue(key, out var value);
-            entries.Remove(key);
             Removed?.Invoke(key);
-            return value;
+            return null;
         }
 
         internal Action<PdfName> Removed;
@@ -174,7 +162,7 @@ namespace iText.Kernel.Pdf
         internal PdfArray(PdfDocument document, int pageNumber, string view)
         {
             Page = new PageDictionary(document, pageNumber);
-            View = string.IsNullOrEmpty(view) ? "Fit" : view;
+            View = view;
         }
 
         internal PageDictionary Page { get; private set; }
@@ -243,8 +231,8 @@ namespace iText.Kernel.Pdf
 
         internal int Number { get { return number; } }
         public PdfDocument GetDocument() { return document; }
-        public Rectangle GetPageSize() { return document.PageSizeOf(number); }
-        public PdfStream NewContentStreamBefore() { return new PdfStream(document.UnderContent(number)); }
+        public Rectangle GetPageSize() { return Rectangle.FromSharp(document.Stamper.Reader.GetPageSize(number)); }
+        public PdfStream NewContentStreamBefore() { return new PdfStream(document.Stamper.GetUnderContent(number)); }
         public PdfResources GetResources() { return new PdfResources(); }
     }
 
@@ -261,21 +249,21 @@ namespace iText.Kernel.Pdf
 
         public PdfDictionary GetPdfObject() { return dictionary; }
 
-        public PdfNameTree GetNameTree(PdfName treeType) { return new PdfNameTree(document, treeType); }
+        /// <summary>The Dests tree, the only one the project asks for.</summary>
+        public PdfNameTree GetNameTree(PdfName treeType) { return new PdfNameTree(document); }
     }
 
     public class PdfNameTree
     {
         readonly PdfDocument document;
-        readonly PdfName type;
 
-        internal PdfNameTree(PdfDocument document, PdfName type) { this.document = document; this.type = type; }
+        internal PdfNameTree(PdfDocument document) { this.document = document; }
 
-        /// <summary>For Dests: each named destination (name tree and the old /Dests dictionary) as its explicit destination.</summary>
+        /// <summary>Each named destination (name tree and the old /Dests dictionary) as its explicit destination.</summary>
         public IDictionary<string, PdfObject> GetNames()
         {
             var names = new Dictionary<string, PdfObject>();
-            if (!type.Equals(PdfName.Dests) || document.Source == null) return names;
+            if (document.Source == null) return names;
             foreach (var old in new[] { true, false })
                 foreach (var pair in TSP.SimpleNamedDestination.GetNamedDestination(document.Source, old))
                 {
@@ -293,10 +281,7 @@ namespace iText.Kernel.Pdf
         readonly List<KeyValuePair<string, IEventHandler>> handlers = new List<KeyValuePair<string, IEventHandler>>();
         internal readonly List<KeyValuePair<PdfDocument, int>> Imported = new List<KeyValuePair<PdfDocument, int>>();
         PdfOutline outlines;
-        bool outlinesDropped;
         PdfCatalog catalog;
-        PageSize defaultPageSize = PageSize.A4;
-        TSP.PdfStamper stamper;
         bool closed;
 
         public PdfDocument(PdfReader reader)
@@ -312,6 +297,8 @@ namespace iText.Kernel.Pdf
         internal TSP.PdfReader Source { get { return writer == null ? reader.Reader : null; } }
         internal iText.Layout.Document Layout { get; set; }
         internal PdfWriter Writer { get { return writer; } }
+        /// <summary>Open while Close hands the written pages to the INSERT_PAGE handlers.</summary>
+        internal TSP.PdfStamper Stamper { get; private set; }
 
         public int GetNumberOfPages()
         {
@@ -328,8 +315,6 @@ namespace iText.Kernel.Pdf
         }
 
         public PdfCatalog GetCatalog() { return catalog ?? (catalog = new PdfCatalog(this)); }
-
-        internal PageSize DefaultPageSize { get { return defaultPageSize; } }
 
         public void AddEventHandler(string type, IEventHandler handler)
         {
@@ -356,11 +341,7 @@ namespace iText.Kernel.Pdf
             return outlines;
         }
 
-        internal void DropOutlines()
-        {
-            outlinesDropped = true;
-            outlines = PdfOutline.Root(this);
-        }
+        internal void DropOutlines() { outlines = null; }
 
         public int CopyPagesTo(int pageFrom, int pageTo, PdfDocument toDocument)
         {
@@ -383,32 +364,13 @@ namespace iText.Kernel.Pdf
             return new PdfArray(this, page, parts.Length > 1 ? parts[1] : "Fit");
         }
 
-        internal Rectangle PageSizeOf(int number)
-        {
-            if (Source != null) return Rectangle.FromSharp(Source.GetPageSize(number));
-            if (stamper != null) return Rectangle.FromSharp(stamper.Reader.GetPageSize(number));
-            if (number >= 1 && number <= Imported.Count)
-            {
-                var p = Imported[number - 1];
-                return p.Key.PageSizeOf(p.Value);
-            }
-            return defaultPageSize;
-        }
-
-        internal TSP.PdfContentByte UnderContent(int number)
-        {
-            if (stamper != null) return stamper.GetUnderContent(number);
-            if (Layout != null) return Layout.UnderContent;
-            throw new InvalidOperationException("The page has no content stream to draw on yet.");
-        }
-
         public void Close()
         {
             if (closed) return;
             closed = true;
             if (writer == null) { reader.Close(); return; }
-            if (Layout != null) { Layout.Close(); return; }
-            WriteImported();
+            if (Layout != null) Layout.Close();
+            else WriteImported();
             writer.Close();
         }
 
@@ -424,7 +386,7 @@ namespace iText.Kernel.Pdf
                 doc.Open();
                 if (Imported.Count == 0)
                 {
-                    doc.SetPageSize(defaultPageSize.ToSharp());
+                    doc.SetPageSize(PageSize.A4.ToSharp());
                     copy.PageEmpty = false;
                     doc.NewPage();
                 }
@@ -436,15 +398,15 @@ namespace iText.Kernel.Pdf
 
             var output = writer.Open();
             var mergedReader = new TSP.PdfReader(merged);
-            stamper = new TSP.PdfStamper(mergedReader, output);
-            stamper.Writer.CloseStream = false;
+            Stamper = new TSP.PdfStamper(mergedReader, output);
+            Stamper.Writer.CloseStream = false;
             for (int i = 1; i <= mergedReader.NumberOfPages; i++)
                 foreach (var handler in HandlersOf(PdfDocumentEvent.INSERT_PAGE))
-                    handler.HandleEvent(new PdfDocumentEvent(PdfDocumentEvent.INSERT_PAGE, new PdfPage(this, i)));
-            if (!outlinesDropped && outlines != null && outlines.GetAllChildren().Count > 0)
-                stamper.Outlines = outlines.ToBookmarks();
-            stamper.Close();
-            stamper = null;
+                    handler.HandleEvent(new PdfDocumentEvent(new PdfPage(this, i)));
+            if (outlines != null && outlines.GetAllChildren().Count > 0)
+                Stamper.Outlines = outlines.ToBookmarks();
+            Stamper.Close();
+            Stamper = null;
         }
     }
 
@@ -454,7 +416,6 @@ namespace iText.Kernel.Pdf
         readonly List<PdfOutline> children = new List<PdfOutline>();
         string title;
         PdfDestination destination;
-        PdfOutline parent;
         bool open;
 
         PdfOutline(PdfDocument document, string title) { this.document = document; this.title = title; }
@@ -467,7 +428,7 @@ namespace iText.Kernel.Pdf
 
         public PdfOutline AddOutline(string title)
         {
-            var child = new PdfOutline(document, title) { parent = this };
+            var child = new PdfOutline(document, title);
             children.Add(child);
             return child;
         }
@@ -479,17 +440,13 @@ namespace iText.Kernel.Pdf
             if (action.Destination != null) destination = action.Destination;
         }
 
-        internal void Adopt(PdfOutline child)
-        {
-            child.parent = this;
-            children.Add(child);
-        }
+        internal void Adopt(PdfOutline child) { children.Add(child); }
 
         /// <summary>A copy for another document whose destinations point at that document's pages.</summary>
         internal PdfOutline CopyTo(PdfDocument to)
         {
             var copy = new PdfOutline(to, title) { open = open };
-            if (destination != null) copy.destination = destination.CopyTo(to);
+            if (destination != null) copy.destination = (PdfDestination)destination.CopyTo(to);
             foreach (var child in children) copy.Adopt(child.CopyTo(to));
             return copy;
         }
@@ -545,7 +502,6 @@ namespace iText.Kernel.Pdf.Navigation
 
         internal abstract int PageIn(PdfDocument document);
         internal virtual string View { get { return "Fit"; } }
-        internal abstract PdfDestination CopyTo(PdfDocument document, bool _ = true);
 
         public static PdfDestination MakeDestination(PdfObject pdfObject)
         {
@@ -578,7 +534,7 @@ namespace iText.Kernel.Pdf.Navigation
             return array.Page.Document == document ? array.Page.PageNumber : document.MapImportedPage(array.Page.Document, array.Page.PageNumber);
         }
 
-        internal override PdfDestination CopyTo(PdfDocument document, bool _ = true)
+        public override PdfObject CopyTo(PdfDocument document)
         {
             if (array == null) return this;
             return new PdfExplicitDestination((PdfArray)array.CopyTo(document));
@@ -597,8 +553,6 @@ namespace iText.Kernel.Pdf.Navigation
 
         /// <summary>Named destinations are not carried into another document, so the outline gets no page.</summary>
         internal override int PageIn(PdfDocument document) { return 0; }
-
-        internal override PdfDestination CopyTo(PdfDocument document, bool _ = true) { return this; }
     }
 }
 
@@ -617,19 +571,18 @@ namespace iText.Kernel.Pdf.Extgstate
 {
     public class PdfExtGState : iText.Kernel.Pdf.PdfObject
     {
-        internal float? FillOpacity;
+        internal float FillOpacity = 1f;
         public PdfExtGState SetFillOpacity(float fillingAlphaConstant) { FillOpacity = fillingAlphaConstant; return this; }
     }
 }
 
 namespace iText.Kernel.Pdf.Xobject
 {
-    /// <summary>A form XObject: its box and the text lines a layout Canvas wrote into it.</summary>
+    /// <summary>A form XObject. Text written into one shows only where it is placed, and the project
+    /// places none, so it keeps nothing.</summary>
     public class PdfFormXObject : iText.Kernel.Pdf.PdfObject
     {
-        public PdfFormXObject(Rectangle bBox) { BBox = bBox; }
-        internal Rectangle BBox { get; private set; }
-        internal List<string> Texts { get; } = new List<string>();
+        public PdfFormXObject(Rectangle bBox) { }
     }
 }
 
@@ -644,11 +597,9 @@ namespace iText.Kernel.Pdf.Canvas
         public PdfCanvas(PdfStream contentStream, PdfResources resources, PdfDocument document)
         {
             Content = contentStream.Content;
-            Document = document;
         }
 
         internal TSP.PdfContentByte Content { get; private set; }
-        internal PdfDocument Document { get; private set; }
 
         public PdfCanvas BeginText() { Content.BeginText(); return this; }
         public PdfCanvas EndText() { Content.EndText(); return this; }
@@ -661,9 +612,7 @@ namespace iText.Kernel.Pdf.Canvas
 
         public PdfCanvas SetExtGState(PdfExtGState extGState)
         {
-            var state = new TSP.PdfGState();
-            if (extGState.FillOpacity.HasValue) state.FillOpacity = extGState.FillOpacity.Value;
-            Content.SetGState(state);
+            Content.SetGState(new TSP.PdfGState { FillOpacity = extGState.FillOpacity });
             return this;
         }
     }

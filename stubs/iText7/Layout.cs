@@ -19,9 +19,9 @@ using TSP = iTextSharp.text.pdf;
 
 namespace iText.Layout.Properties
 {
-    public enum TextAlignment { LEFT, CENTER, RIGHT, JUSTIFIED, JUSTIFIED_ALL }
-    public enum VerticalAlignment { TOP, MIDDLE, BOTTOM }
-    public enum TabAlignment { LEFT, RIGHT, CENTER, ANCHOR }
+    public enum TextAlignment { LEFT, CENTER }
+    public enum VerticalAlignment { MIDDLE }
+    public enum TabAlignment { RIGHT }
 }
 
 namespace iText.Layout
@@ -41,21 +41,14 @@ namespace iText.Layout
 
         internal static int ToSharp(TextAlignment? alignment)
         {
-            switch (alignment)
-            {
-                case TextAlignment.CENTER: return TS.Element.ALIGN_CENTER;
-                case TextAlignment.RIGHT: return TS.Element.ALIGN_RIGHT;
-                case TextAlignment.JUSTIFIED: return TS.Element.ALIGN_JUSTIFIED;
-                case TextAlignment.JUSTIFIED_ALL: return TS.Element.ALIGN_JUSTIFIED_ALL;
-                default: return TS.Element.ALIGN_LEFT;
-            }
+            return alignment == TextAlignment.CENTER ? TS.Element.ALIGN_CENTER : TS.Element.ALIGN_LEFT;
         }
     }
 
     public abstract class RootElement<T> : ElementPropertyContainer<T> where T : RootElement<T>
     {
         /// <summary>The iTextSharp font for text inside this root: the element's own settings over the root's.</summary>
-        internal TS.Font FontFor<TE>(ElementPropertyContainer<TE> element, ElementPropertyContainer<Paragraph> parent = null) where TE : ElementPropertyContainer<TE>
+        internal TS.Font FontFor<TE>(ElementPropertyContainer<TE> element, ElementPropertyContainer<Paragraph> parent) where TE : ElementPropertyContainer<TE>
         {
             var font = element.Font ?? parent?.Font ?? Font;
             var size = element.FontSize ?? parent?.FontSize ?? FontSize ?? 12f;
@@ -71,7 +64,7 @@ namespace iText.Layout
             {
                 if (part is Text text)
                     result.Add(new TS.Chunk(text.GetText(), FontFor(text, paragraph)));
-                else if (part is Tab)
+                else
                 {
                     var stop = paragraph.TabStops.FirstOrDefault();
                     var leader = stop?.Leader as DottedLine;
@@ -80,21 +73,19 @@ namespace iText.Layout
                         : (TSP.draw.IDrawInterface)new TSP.draw.VerticalPositionMark();
                     result.Add(new TS.Chunk(separator));
                 }
-                else if (part is Image image)
-                    result.Add(new TS.Chunk(image.ToSharp(), 0, 0, true));
             }
             return result;
         }
     }
 
-    public class Document : RootElement<Document>, IDisposable
+    public class Document : RootElement<Document>
     {
         readonly PdfDocument pdfDocument;
         readonly TS.Document document;
         readonly TSP.PdfWriter writer;
         bool closed;
 
-        public Document(PdfDocument pdfDoc) : this(pdfDoc, pdfDoc.DefaultPageSize) { }
+        public Document(PdfDocument pdfDoc) : this(pdfDoc, PageSize.A4) { }
 
         public Document(PdfDocument pdfDoc, PageSize pageSize)
         {
@@ -107,11 +98,10 @@ namespace iText.Layout
         }
 
         internal int PageCount { get { return writer.PageNumber; } }
-        internal TSP.PdfContentByte UnderContent { get { return writer.DirectContentUnder; } }
 
-        public Document Add(IBlockElement element)
+        public Document Add(Paragraph paragraph)
         {
-            if (element is Paragraph paragraph) document.Add(ToSharp(paragraph));
+            document.Add(ToSharp(paragraph));
             return this;
         }
 
@@ -131,31 +121,18 @@ namespace iText.Layout
             closed = true;
             writer.PageEmpty = false;
             document.Close();
-            pdfDocument.Writer.Close();
             pdfDocument.Close();
         }
-
-        public void Dispose() { Close(); }
     }
 
     public class Canvas : RootElement<Canvas>
     {
         readonly PdfCanvas canvas;
-        readonly PdfDocument document;
 
-        public Canvas(PdfCanvas pdfCanvas, PdfDocument pdfDocument, Rectangle rootArea)
-        {
-            canvas = pdfCanvas;
-            document = pdfDocument;
-        }
+        public Canvas(PdfCanvas pdfCanvas, PdfDocument pdfDocument, Rectangle rootArea) { canvas = pdfCanvas; }
 
-        public Canvas(iText.Kernel.Pdf.Xobject.PdfFormXObject formXObject, PdfDocument pdfDocument)
-        {
-            form = formXObject;
-            document = pdfDocument;
-        }
-
-        readonly iText.Kernel.Pdf.Xobject.PdfFormXObject form;
+        /// <summary>On a form XObject (see PdfFormXObject): writes nothing that would show.</summary>
+        public Canvas(iText.Kernel.Pdf.Xobject.PdfFormXObject formXObject, PdfDocument pdfDocument) { }
 
         /// <summary>Writes the paragraph at (x, y); radAngle is in radians, as in iText 7.</summary>
         public Canvas ShowTextAligned(Paragraph p, float x, float y, int pageNumber, TextAlignment textAlign, VerticalAlignment vertAlign, float radAngle)
@@ -163,8 +140,8 @@ namespace iText.Layout
             var phrase = new TS.Phrase();
             foreach (TS.IElement chunk in ToSharp(p)) phrase.Add(chunk);
             var size = p.FontSize ?? FontSize ?? 12f;
-            // iTextSharp puts the baseline at y; move it along the text's normal for MIDDLE/TOP.
-            var shift = vertAlign == VerticalAlignment.MIDDLE ? size * 0.35f : vertAlign == VerticalAlignment.TOP ? size * 0.8f : 0f;
+            // iTextSharp puts the baseline at y; move it along the text's normal for MIDDLE.
+            var shift = size * 0.35f;
             var dx = (float)(Math.Sin(radAngle) * shift);
             var dy = (float)(-Math.Cos(radAngle) * shift);
             var degrees = (float)(radAngle * 180.0 / Math.PI % 360.0);
@@ -172,48 +149,34 @@ namespace iText.Layout
             return this;
         }
 
-        public Canvas ShowTextAligned(string text, float x, float y, TextAlignment textAlign)
-        {
-            if (form != null) { form.Texts.Add(text); return this; }
-            return ShowTextAligned(new Paragraph(text), x, y, document.GetNumberOfPages(), textAlign, VerticalAlignment.BOTTOM, 0);
-        }
+        public Canvas ShowTextAligned(string text, float x, float y, TextAlignment textAlign) { return this; }
     }
 }
 
 namespace iText.Layout.Element
 {
-    public interface IElement { }
-    public interface IBlockElement : IElement { }
-    public interface ILeafElement : IElement { }
+    public interface ILeafElement { }
 
-    public abstract class AbstractElement<T> : ElementPropertyContainer<T>, IElement where T : AbstractElement<T>
-    {
-    }
-
-    public class Text : AbstractElement<Text>, ILeafElement
+    public class Text : ElementPropertyContainer<Text>, ILeafElement
     {
         readonly string text;
         public Text(string text) { this.text = text ?? ""; }
         public string GetText() { return text; }
     }
 
-    public class Tab : AbstractElement<Tab>, ILeafElement { }
+    public class Tab : ILeafElement { }
 
+    /// <summary>The leader is drawn up to the right margin, where the project's one right tab stop sits.</summary>
     public class TabStop
     {
-        public TabStop(float tabPosition, TabAlignment tabAlignment, iText.Kernel.Pdf.Canvas.Draw.ILineDrawer tabLeader)
-        {
-            Position = tabPosition; TabAlignment = tabAlignment; Leader = tabLeader;
-        }
+        public TabStop(float tabPosition, TabAlignment tabAlignment, iText.Kernel.Pdf.Canvas.Draw.ILineDrawer tabLeader) { Leader = tabLeader; }
 
-        internal float Position { get; private set; }
-        internal TabAlignment TabAlignment { get; private set; }
         internal iText.Kernel.Pdf.Canvas.Draw.ILineDrawer Leader { get; private set; }
     }
 
-    public class Paragraph : AbstractElement<Paragraph>, IBlockElement
+    public class Paragraph : ElementPropertyContainer<Paragraph>
     {
-        internal readonly List<IElement> Children = new List<IElement>();
+        internal readonly List<ILeafElement> Children = new List<ILeafElement>();
         internal readonly List<TabStop> TabStops = new List<TabStop>();
 
         public Paragraph() { }
@@ -225,7 +188,7 @@ namespace iText.Layout.Element
         public Paragraph AddTabStops(params TabStop[] tabStops) { TabStops.AddRange(tabStops); return this; }
     }
 
-    public class Image : AbstractElement<Image>, ILeafElement, IBlockElement
+    public class Image
     {
         readonly ImageData data;
         public Image(ImageData img) { data = img; }

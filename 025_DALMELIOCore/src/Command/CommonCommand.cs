@@ -6,9 +6,6 @@ namespace DALMELIO.Core.Command
     /// </summary>
     public abstract class CommonCommand
     {
-        /// <summary>The object that built the command, if any.</summary>
-        public object Owner { get; set; }
-
         public abstract void Run();
     }
 }

@@ -18,13 +18,12 @@ namespace DALMELIO.Core.Reports2
     {
         readonly string _connection;
         readonly List<IParameter> _parameters;
-        readonly string _connType;
 
+        /// <summary>connType names the database kind; SQLite is the only one.</summary>
         public DBConnHelper(string connection, List<IParameter> parameters, string connType)
         {
             _connection = connection;
             _parameters = parameters ?? new List<IParameter>();
-            _connType = connType;
         }
 
         public static bool ExistsSQLiteTable(string connection, string table)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -18,34 +17,17 @@ namespace DALMELIO.Core.Util
             File.Copy(src, dest, overwrite);
         }
 
-        /// <summary>
-        /// Copies the contents of sourceDir into destDir (with includeRoot, the folder itself into
-        /// destDir). Files and folders whose name is in excludeNames are skipped; with overwrite
-        /// false, files already in the target are kept.
-        /// </summary>
-        public static void CopyDirectory(string sourceDir, string destDir, bool overwrite = true, string[] excludeNames = null, bool includeRoot = false)
+        /// <summary>Copies the contents of sourceDir into destDir, overwriting files already there.</summary>
+        public static void CopyDirectory(string sourceDir, string destDir)
         {
             var src = new DirectoryInfo(sourceDir);
             if (!src.Exists)
                 throw new DirectoryNotFoundException(sourceDir);
-            string target = includeRoot ? Path.Combine(destDir, src.Name) : destDir;
-            Directory.CreateDirectory(target);
-            var excludes = excludeNames ?? new string[0];
+            Directory.CreateDirectory(destDir);
             foreach (var file in src.GetFiles())
-            {
-                if (excludes.Contains(file.Name, StringComparer.OrdinalIgnoreCase))
-                    continue;
-                var to = Path.Combine(target, file.Name);
-                if (!overwrite && File.Exists(to))
-                    continue;
-                file.CopyTo(to, true);
-            }
+                file.CopyTo(Path.Combine(destDir, file.Name), true);
             foreach (var dir in src.GetDirectories())
-            {
-                if (excludes.Contains(dir.Name, StringComparer.OrdinalIgnoreCase))
-                    continue;
-                CopyDirectory(dir.FullName, Path.Combine(target, dir.Name), overwrite, excludeNames, false);
-            }
+                CopyDirectory(dir.FullName, Path.Combine(destDir, dir.Name));
         }
 
         /// <summary>Deletes a folder and everything in it; a missing folder is ignored. True once it is gone.</summary>

@@ -1,6 +1,4 @@
-using System.IO;
-using System.Security.Cryptography;
-using System.Text;
+using DALMELIO.Core.Util;
 
 namespace DALMELIO.Extension.Ixsatia.Plugin.Util
 {
@@ -14,13 +12,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
         /// </summary>
         public static string MD5FileHash(string file)
         {
-            using (var md5 = MD5.Create())
-            using (var stream = File.OpenRead(file))
-            {
-                var sb = new StringBuilder();
-                foreach (var b in md5.ComputeHash(stream)) sb.Append(b.ToString("x2"));
-                return sb.ToString();
-            }
+            return FileHelper.GetMD5HashFromFile(file);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System.IO;
-using System.Security.Cryptography;
 using System.Text;
+using DALMELIO.Core.Util;
 using RazorEngine.Templating;
 
 namespace DALMELIO.Core.RazorEngine.Helper
@@ -20,15 +20,7 @@ namespace DALMELIO.Core.RazorEngine.Helper
         {
             encoding = encoding ?? Encoding.UTF8;
             string content = File.ReadAllText(filePath, encoding);
-            string key;
-            using (var md5 = MD5.Create())
-            {
-                var hash = md5.ComputeHash(Encoding.UTF8.GetBytes(content));
-                var sb = new StringBuilder();
-                foreach (var b in hash) sb.Append(b.ToString("x2"));
-                key = sb.ToString();
-            }
-            return service.RunCompile(content, key, null, model);
+            return service.RunCompile(content, MD5Helper.GetMD5(content), null, model);
         }
     }
 }

@@ -21,9 +21,6 @@ namespace DALMELIO.Template.Models
 
         public string FilePath { get; private set; }
 
-        /// <summary>章节根</summary>
-        public NavTreeNode Root { get; private set; }
-
         public ObservableCollection<NavTreeNode> Nodes
         {
             get { return _nodes; }
@@ -44,14 +41,7 @@ namespace DALMELIO.Template.Models
         /// <summary>从数据文件重建章节树</summary>
         public void InitNodes()
         {
-            if (Node == null)
-            {
-                Root = null;
-                Nodes = new ObservableCollection<NavTreeNode>();
-                return;
-            }
-            Root = new NavTreeNode(Node, null);
-            Nodes = Root.Items;
+            Nodes = Node == null ? new ObservableCollection<NavTreeNode>() : new NavTreeNode(Node, null).Items;
         }
     }
 }

@@ -13,7 +13,6 @@ namespace DALMELIO.Template.Models
     {
         private ObservableCollection<NavTreeNode> _items;
         private bool _isSelected;
-        private bool _isExpanded = true;
 
         public NavTreeNode(XmlNode node, NavTreeNode parent) : base(node)
         {
@@ -38,12 +37,6 @@ namespace DALMELIO.Template.Models
         {
             get { return _isSelected; }
             set { _isSelected = value; OnPropertyChanged("IsSelected"); }
-        }
-
-        public bool IsExpanded
-        {
-            get { return _isExpanded; }
-            set { _isExpanded = value; OnPropertyChanged("IsExpanded"); }
         }
 
         /// <summary>同级的上一个节点，没有时为null</summary>

@@ -10,8 +10,6 @@ namespace DALMELIO.Template.Models
     {
         public enum ShowWindowCommands
         {
-            SwHide = 0,
-            SwShowNormal = 1,
             SwShow = 5
         }
 
