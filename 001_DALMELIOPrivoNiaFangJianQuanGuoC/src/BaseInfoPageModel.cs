@@ -136,6 +136,20 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
                 return string.IsNullOrEmpty(投标单位名称);
             }
         }
+        /// <summary>
+        /// 单独投标时投标单位的统一社会信用代码（获取官方数据、信用核查按它查询）。
+        /// </summary>
+        public string 社会统一信用代码
+        {
+            get { return DataModel<Model>.Current.投标信息.社会统一信用代码; }
+            set
+            {
+                if (string.Equals(社会统一信用代码, value, StringComparison.Ordinal)) return;
+
+                DataModel<Model>.Current.投标信息.社会统一信用代码 = value;
+                RaisePropertyChanged("社会统一信用代码");
+            }
+        }
         #endregion
         #region 投标人联合体属性可见性
         public Visibility 显示联合体投标内容

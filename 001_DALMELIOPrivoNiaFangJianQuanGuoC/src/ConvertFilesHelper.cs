@@ -8,7 +8,7 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
 {
     /// <summary>
     /// 签章前转换：把商务文件、技术文件的章节合并为带指纹水印的PDF（示范文本\商务文件.pdf、示范文本\技术文件.pdf），
-    /// 返回签章页菜单。行为取自006的ConvertFilesHelper。
+    /// 返回签章页菜单。行为取自006的ConvertFilesHelper（先合并章节树，再加水印）。
     /// </summary>
     public class ConvertFilesHelper
     {
@@ -25,8 +25,12 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
                 var signedPDF = SignedFile(part);
                 if (!converted)
                 {
+                    // 先按章节树合并（子章节随其上级，各有书签），再加指纹水印，如006。
                     Directory.CreateDirectory(Path.GetDirectoryName(signedPDF));
-                    PDFHelperOfIText7.MergePdfFilesWithWatermark(signedPDF, GetOutLines(nodes, null), fingerprint);
+                    var tempPDF = Path.GetTempFileName();
+                    PDFHelper.MergePdfFilesInsertFileName(tempPDF + ".work", tempPDF, GetOutLines(nodes, null), false, false, false);
+                    PDFHelper.AddWordWatermark2PDF(tempPDF, signedPDF, fingerprint);
+                    File.Delete(tempPDF);
                 }
                 navMenus.Add(new NavMenu(part, new SignaturePageModel(signedPDF, true, true), ""));
             }
