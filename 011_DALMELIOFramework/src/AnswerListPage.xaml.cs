@@ -35,7 +35,9 @@ namespace DALMELIO.Framework
                 if (item != null && model != null)
                 {
                     // A new AnswerPage is built on every selection, so no view state carries over
-                    // between answers.
+                    // between answers. The old page lets go of its model first, so the tab views the
+                    // models hold can be shown again in the new page.
+                    if (model.SelectedPage != null) model.SelectedPage.DataContext = null;
                     model.SelectedPage = new AnswerPage() { DataContext = item };
                 }
             }
@@ -47,8 +49,8 @@ namespace DALMELIO.Framework
         }
 
         /// <summary>
-        /// Delete icon inside each tree item template; the model receives the Image as sender, not
-        /// the tree item.
+        /// Delete mark inside each tree item template; the model receives that TextBlock as sender,
+        /// not the tree item.
         /// </summary>
         private void btn_Del_MouseDown(object sender, MouseButtonEventArgs e)
         {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace DALMELIO.Framework {
     public partial class NavTree : UserControl {
         public static readonly DependencyProperty LabelProperty =
-            DependencyProperty.Register("Label", typeof(string), typeof(Input), new PropertyMetadata("Label"));
+            DependencyProperty.Register("Label", typeof(string), typeof(NavTree), new PropertyMetadata("Label"));
 
         /// <summary>
         /// InitializeComponent loads NavTree.xaml, and it must run before the control is used.

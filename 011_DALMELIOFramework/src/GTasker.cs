@@ -5,8 +5,9 @@ using System.Threading.Tasks;
 namespace DALMELIO.Framework
 {
     /// <summary>
-    /// Runs work on a background thread (its own thread when longRunning). An exception of the work is logged and ends
-    /// the task; it is not passed on, so an awaiting caller (ProgressBarTasker.StartAsync) always reaches its finally.
+    /// Runs work on a background thread (its own thread when longRunning). An exception of the work carries a message
+    /// for the user: it is logged and shown (ServiceManager.LogAndShow) and ends the task; it is not passed on, so an
+    /// awaiting caller (ProgressBarTasker.StartAsync) always reaches its finally.
     /// </summary>
     public static class GTasker
     {
@@ -20,7 +21,7 @@ namespace DALMELIO.Framework
                 }
                 catch (Exception ex)
                 {
-                    ServiceManager.LogError(ex);
+                    ServiceManager.LogAndShow(ex);
                 }
             }, CancellationToken.None, longRunning ? TaskCreationOptions.LongRunning : TaskCreationOptions.None, TaskScheduler.Default);
         }

@@ -24,6 +24,8 @@ namespace DALMELIO.Framework
             {
                 this.Browser = new Browser();
             }
+            // A WinForms control shows only as the child of the WindowsFormsHost.
+            if (host.Child != this.Browser) host.Child = this.Browser;
             this.DataContext = this;
         }
 

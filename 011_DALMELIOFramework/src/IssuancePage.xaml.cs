@@ -10,7 +10,7 @@ namespace DALMELIO.Framework
     public partial class IssuancePage : System.Windows.Controls.UserControl
     {
         /// <summary>
-        /// Empty grid page; the constructor only loads the XAML.
+        /// The constructor only loads the XAML; the page binds its IssuancePageModel.
         /// </summary>
         public IssuancePage()
         {

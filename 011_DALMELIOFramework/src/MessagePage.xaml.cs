@@ -14,6 +14,22 @@ namespace DALMELIO.Framework
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The notice is HTML in the model's WinForms browser, which shows only inside the host.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                var model = this.DataContext as MessagePageModel;
+                if (model != null) host.Child = model.Browser;
+            }
+            catch (Exception ex)
+            {
+                ServiceManager.LogAndShow(ex);
+            }
+        }
         private void btn_OK_Click(object sender, RoutedEventArgs e)
         {
             try

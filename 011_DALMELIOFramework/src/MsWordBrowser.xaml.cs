@@ -22,6 +22,8 @@ namespace DALMELIO.Framework
             {
                 this.Browser = new WordOcx();
             }
+            // A WinForms control shows only as the child of the WindowsFormsHost.
+            if (host.Child != this.Browser) host.Child = this.Browser;
             this.DataContext = this;
         }
 

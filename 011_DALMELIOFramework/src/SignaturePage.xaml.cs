@@ -32,6 +32,9 @@ namespace DALMELIO.Framework
 
                 if (null != pagemodel)
                 {
+                    // The WinForms signing control is placed in the host first: OpenFile binds
+                    // the signing component to its window handle.
+                    host.Child = pagemodel.Browser;
                     pagemodel.OpenFile();
                 }
             }

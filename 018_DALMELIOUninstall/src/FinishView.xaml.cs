@@ -181,6 +181,7 @@ namespace DALMELIO.Uninstall
                     var rootpath = AppDomain.CurrentDomain.BaseDirectory;
                     GFileHelper.FileMove(System.IO.Path.Combine(rootpath, "DALMELIO.Uninstall.exe"), System.IO.Path.GetTempFileName());
                     GFileHelper.FileMove(System.IO.Path.Combine(rootpath, "Newtonsoft.Json.dll"), System.IO.Path.GetTempFileName());
+                    GFileHelper.FileMove(System.IO.Path.Combine(rootpath, "DALMELIO.Framework.dll"), System.IO.Path.GetTempFileName());
                     GFileHelper.DirectoryDelete(AppDomain.CurrentDomain.BaseDirectory);
                 }
             }

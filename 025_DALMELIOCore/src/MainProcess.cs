@@ -26,7 +26,6 @@ namespace DALMELIO.Core
         投标,
         // The members below are the names other programs and add-ins use for solution types.
         AnswerFile,
-        FHGCZB,
         APP,
         Develop,
         New

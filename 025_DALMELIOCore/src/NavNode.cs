@@ -1,3 +1,4 @@
+using System;
 using DALMELIO.Core.ViewModels;
 using System.Collections.ObjectModel;
 using System.Xml;
@@ -68,11 +69,10 @@ namespace DALMELIO.Core
             set { _isSelected = value; OnPropertyChanged("IsSelected"); }
         }
 
-        private bool _visible = true;
+        /// <summary>The bound data node's Visible (e.g. 清单抽取, BIM文件@Visible); shown when it has none.</summary>
         public bool Visible
         {
-            get { return _visible; }
-            set { _visible = value; OnPropertyChanged("Visible"); }
+            get { return GetValueAsString("Visible", "Visible").ToSafeBoolean(true); }
         }
 
         /// <summary>The ErrorCount child value of the bound data node.</summary>
@@ -99,7 +99,6 @@ namespace DALMELIO.Core
             n.ReadOnly = ReadOnly;
             n.IsCacheNav = IsCacheNav;
             n.IsSelected = IsSelected;
-            n.Visible = Visible;
             return n;
         }
 

@@ -240,6 +240,12 @@ namespace DALMELIO.Extension.Ixsatia
             {
 
                 DataModel dm = new DataModel("投标基本信息/投标人基本信息");
+                // The bidder is asked for the CA type while none is chosen; Cancel (空) leaves it empty.
+                if (string.IsNullOrEmpty(DALMELIO.Extension.Ixsatia.Command.CATypeClass.选择的CA方式))
+                {
+                    var chosen = SelectCA.SelectCAType();
+                    DALMELIO.Extension.Ixsatia.Command.CATypeClass.选择的CA方式 = chosen == SelectCA.CA方式类型.空 ? string.Empty : chosen.ToString();
+                }
                 // This is set before the profession switch. It is therefore written even when the
                 // profession turns out to be unsupported and the method throws.
                 dm.SetValue("CA类型", DALMELIO.Extension.Ixsatia.Command.CATypeClass.选择的CA方式);

@@ -58,7 +58,8 @@ namespace DALMELIO.Extension.Ixsatia
             {
                 description = ServiceDescription.Read(stream);
             }
-            var importer = new ServiceDescriptionImporter();
+            // Reply types get properties (not bare fields), which data-bound grids list as columns.
+            var importer = new ServiceDescriptionImporter { CodeGenerationOptions = System.Xml.Serialization.CodeGenerationOptions.GenerateProperties };
             importer.AddServiceDescription(description, "", "");
             var codeNamespace = new CodeNamespace(ProxyNamespace);
             var unit = new CodeCompileUnit();

@@ -1,4 +1,6 @@
+using System;
 using System.Windows;
+using System.Windows.Threading;
 using DALMELIO.Core;
 
 namespace DALMELIO
@@ -14,12 +16,36 @@ namespace DALMELIO
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
+            DispatcherUnhandledException += App_OnDispatcherUnhandledException;
             StartOptions.Parse(e.Args, GEB7ServiceManager.OptionsService.options);
             GEB7ServiceManager.LaunchAddins();
 
             var window = new MainWindow();
             MainWindow = window;
             window.Show();
+        }
+
+        /// <summary>
+        /// As BidViewer's App: an exception on the UI thread (the messages the code throws for the user among them) is
+        /// shown and the shell goes on; when the main window could not be built and shown, the shell ends after the message.
+        /// </summary>
+        private void App_OnDispatcherUnhandledException(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            GEB7Logger.Error("App_OnDispatcherUnhandledException", e.Exception);
+            try
+            {
+                System.Windows.MessageBox.Show(e.Exception.Message);
+                e.Handled = true;
+            }
+            catch (Exception ex)
+            {
+                GEB7Logger.Error("Warning!!!不可恢复的UI线程全局异常", ex);
+                System.Windows.MessageBox.Show("应用程序发生不可恢复的异常，将要退出！");
+            }
+            if (MainWindow == null || !MainWindow.IsVisible)
+            {
+                Shutdown();
+            }
         }
     }
 }

@@ -52,6 +52,8 @@ namespace SelbeZa
                 try
                 {
                     await socket.ConnectAsync(new Uri(ServiceUrl), timeout.Token);
+                    // ReadXml keeps the version in MainForm.m_version; it goes out with the component settings.
+                    param.m_caShareComponentConfig.version = MainForm.m_version;
                     byte[] request = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(param));
                     await socket.SendAsync(new ArraySegment<byte>(request), WebSocketMessageType.Text, true, timeout.Token);
 

@@ -18,7 +18,7 @@ namespace DALMELIO.ServiceHost
             }
             var server = new HproseHttpListenerServer(url);
             server.Add(new ServiceHost(server, create => create()));
-            server.Start();
+            if (!ServiceHost.Start(server)) return 0;
             ServiceHost.WaitForParent(parentId);
             server.Stop();
             return 0;

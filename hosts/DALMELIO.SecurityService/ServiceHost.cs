@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 
@@ -117,6 +119,21 @@ namespace DALMELIO.ServiceHost
             if (args.Length < 2 || !int.TryParse(args[0], out parentId)) return false;
             url = args[1];
             return true;
+        }
+
+        /// <summary>
+        /// Starts the server; false when another host already serves its address (StartIpcLinker starts a host both
+        /// through runas and directly, so two can start for one url), and this one then ends quietly.
+        /// </summary>
+        public static bool Start(HproseHttpListenerServer server)
+        {
+            try
+            {
+                server.Start();
+                return true;
+            }
+            catch (HttpListenerException ex) when (ex.ErrorCode == 183 || ex.ErrorCode == 32) { return false; }
+            catch (SocketException ex) when (ex.SocketErrorCode == SocketError.AddressAlreadyInUse) { return false; }
         }
 
         /// <summary>Blocks until the parent process has ended.</summary>

@@ -24,7 +24,7 @@ namespace DALMELIO.ServiceHost
             ui.CreateControl();
             var server = new HproseHttpListenerServer(url);
             server.Add(new ServiceHost(server, create => ui.Invoke(create)));
-            server.Start();
+            if (!ServiceHost.Start(server)) return 0;
             new Thread(() => { ServiceHost.WaitForParent(parentId); ui.BeginInvoke(new Action(Application.ExitThread)); }) { IsBackground = true }.Start();
             Application.Run();
             server.Stop();

@@ -1,6 +1,7 @@
-// Replacement for the CA share signing service program (CAShareDetectInstallTool): serves the sign
-// WebSocket on 127.0.0.1 (port from the first argument, else 18731, SelbeZa's SignServiceUrl) until it is
-// idle (no open connection) for 30 s, printing each request it receives.
+// Stand-in for the CA share signing service program (CAShareDetectInstallTool): serves the sign WebSocket
+// (SignSocketServer: signs the awaiting file with a software key pair, or refuses a missing one) on 127.0.0.1
+// (port from the first argument, else 18731, SelbeZa's SignServiceUrl) until it is idle (no open connection)
+// for 30 s, printing each request it receives.
 using System;
 using System.Threading;
 
@@ -14,7 +15,7 @@ namespace CAShareSignService
             using (var server = new SignSocketServer(port))
             {
                 server.RequestReceived += request => Console.WriteLine("sign request: " + request);
-                Console.WriteLine("CA share sign service replacement on " + server.Url);
+                Console.WriteLine("CA share sign service stand-in on " + server.Url);
                 while (server.IdleSeconds < 30)
                 {
                     Thread.Sleep(1000);

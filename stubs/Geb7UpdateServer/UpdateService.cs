@@ -4,6 +4,10 @@
 //   <root>\<pkgkey>\<package file>.note.txt  its note (optional)
 //   <root>\<pkgkey>\notice.txt               the notice shown for this key (optional)
 // pkgkey is what the client asks for: GTB_App / GZB_App, GTB_<专业标识>, GTB_<专业标识>_BV_<业务版本>.
+// A framework package (GTB_App\app_<version>.gip) is unpacked by the 7z stand-in (app\7.8.x\7zip\7z.exe, SharpCompress):
+// a zip (or 7z) archive holding app\app.g7z, itself a zip (or 7z) archive of the program folder with its md5s.txt
+// (<relative path>|<MD5 hex> lines); a region package (GTB_<专业标识>\<name>_<version>.zip) is a zip of the region folder
+// with its md5s.txt.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,43 +1,44 @@
 // Stand-in for NetOffice.WordApi and NetOffice.OfficeApi: the window, view and command-bar members 031 sets to embed
-// Word (interfaces: only reachable once a Word Application exists, which this stand-in never creates).
+// Word. The stand-in shows no window, so these only keep what is set on them, and Word has no command bars here.
+using System.Collections;
 using System.Collections.Generic;
 using NetOffice.OfficeApi.Enums;
 using NetOffice.WordApi.Enums;
 
 namespace NetOffice.WordApi
 {
-    public interface View
+    public class View
     {
-        bool ShowHiddenText { get; set; }
-        bool ShowTabs { get; set; }
-        bool ShowSpaces { get; set; }
-        bool ShowParagraphs { get; set; }
-        bool ShowHyphens { get; set; }
-        bool ShowAll { get; set; }
-        bool ShowOptionalBreaks { get; set; }
-        bool ShowObjectAnchors { get; set; }
-        bool ShowHighlight { get; set; }
-        WdViewType Type { get; set; }
-        Zoom Zoom { get; }
+        public bool ShowHiddenText { get; set; }
+        public bool ShowTabs { get; set; }
+        public bool ShowSpaces { get; set; }
+        public bool ShowParagraphs { get; set; }
+        public bool ShowHyphens { get; set; }
+        public bool ShowAll { get; set; }
+        public bool ShowOptionalBreaks { get; set; }
+        public bool ShowObjectAnchors { get; set; }
+        public bool ShowHighlight { get; set; }
+        public WdViewType Type { get; set; }
+        public Zoom Zoom { get; } = new Zoom();
     }
 
-    public interface Zoom
+    public class Zoom
     {
-        WdPageFit PageFit { get; set; }
+        public WdPageFit PageFit { get; set; }
     }
 
-    public interface Pane
+    public class Pane
     {
-        View View { get; }
+        public View View { get; } = new View();
     }
 
-    public interface Options
+    public class Options
     {
-        bool UpdateFieldsAtPrint { get; set; }
-        bool UpdateLinksAtPrint { get; set; }
-        bool PrintBackgrounds { get; set; }
-        bool PrintProperties { get; set; }
-        bool PrintHiddenText { get; set; }
+        public bool UpdateFieldsAtPrint { get; set; }
+        public bool UpdateLinksAtPrint { get; set; }
+        public bool PrintBackgrounds { get; set; }
+        public bool PrintProperties { get; set; }
+        public bool PrintHiddenText { get; set; }
     }
 }
 
@@ -50,13 +51,17 @@ namespace NetOffice.WordApi.Enums
 
 namespace NetOffice.OfficeApi
 {
-    public interface CommandBar
+    public class CommandBar
     {
-        bool Visible { get; set; }
-        MsoBarProtection Protection { get; set; }
+        public bool Visible { get; set; }
+        public MsoBarProtection Protection { get; set; }
     }
 
-    public interface CommandBars : IEnumerable<CommandBar> { }
+    public class CommandBars : IEnumerable<CommandBar>
+    {
+        public IEnumerator<CommandBar> GetEnumerator() { yield break; }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
 }
 
 namespace NetOffice.OfficeApi.Enums

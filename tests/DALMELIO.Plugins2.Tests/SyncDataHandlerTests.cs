@@ -68,7 +68,7 @@ namespace DALMELIO.Plugins2.Tests
         }
 
         const string Project =
-            "<DALMELIO><投标基本信息><项目情况><招标项目编号 Value=''/><标段编号 Value=''/></项目情况><投标人基本信息/></投标基本信息>" +
+            "<DALMELIO><投标基本信息><项目情况><招标项目编号 Value=''/><标段编号 Value=''/></项目情况><投标人基本信息 CA类型=''/></投标基本信息>" +
             "<是否添加水印><GUID Value=''/></是否添加水印><评标办法/></DALMELIO>";
 
         /// <summary>As a new bid project does: the bidder-side provider unpacks, checks and syncs the tender file.</summary>
@@ -84,6 +84,8 @@ namespace DALMELIO.Plugins2.Tests
                 Assert.Equal("B-1", GEB7SyncDataService.PreGetBidSections(ref multiple).Single().BidCode);
                 Assert.False(multiple);
 
+                // The type the bidder picks in SelectCA.SelectCAType() (a WinForms dialog, which needs a display).
+                DALMELIO.Extension.Ixsatia.Command.CATypeClass.选择的CA方式 = "手机移动证书";
                 GEB7SyncDataService.SyncData();
 
                 var data = new System.Xml.XmlDocument();
@@ -91,6 +93,7 @@ namespace DALMELIO.Plugins2.Tests
                 Assert.Equal("P-1", data.SelectSingleNode("DALMELIO/投标基本信息/项目情况/招标项目编号/@Value").Value);
                 Assert.Equal("B-1", data.SelectSingleNode("DALMELIO/投标基本信息/项目情况/标段编号/@Value").Value);
                 Assert.Equal("G-1", data.SelectSingleNode("DALMELIO/是否添加水印/GUID/@Value").Value);
+                Assert.Equal("手机移动证书", data.SelectSingleNode("DALMELIO/投标基本信息/投标人基本信息/@CA类型").Value);
                 Assert.NotNull(data.SelectSingleNode("DALMELIO/评标办法/初步评审"));
                 Assert.True(File.Exists(Path.Combine(sln.Dir, "招标书", "GEFile", "招标文件.pdf")));
             }

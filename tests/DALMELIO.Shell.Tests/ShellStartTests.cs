@@ -105,9 +105,9 @@ namespace DALMELIO.Shell.Tests
             }
         }
 
-        static void MakeTenderFile(string path, bool withTenderPdf)
+        internal static void MakeTenderFile(string path, bool withTenderPdf, string settings = "")
         {
-            const string data = "<DALMELIO><投标基本信息><开标一览表信息 /></投标基本信息>" +
+            var data = "<DALMELIO>" + settings + "<投标基本信息><开标一览表信息 /></投标基本信息>" +
                                 "<签章><签章文件目录><招标><工程量清单 Value=\"False\" /></招标></签章文件目录></签章></DALMELIO>";
             var inner = new MemoryStream();
             using (var zip = new ZipFile(Encoding.UTF8))

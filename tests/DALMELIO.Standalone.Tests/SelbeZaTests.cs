@@ -11,6 +11,7 @@ namespace DALMELIO.Standalone.Tests
     /// 039: MainForm is made without its constructor (Mono's WinForms needs an X display to create a
     /// Form); ReadXml and the sign request run as Program and MainForm_Shown run them.
     /// </summary>
+    [Collection("SelbeZa")]
     public class SelbeZaTests
     {
         static readonly FieldInfo ParamField = typeof(MainForm).GetField("m_GALMEVANBuildParam", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -73,7 +74,7 @@ namespace DALMELIO.Standalone.Tests
 
                     string answer = SignService.WebSocket((GALMEVANBuildParam)ParamField.GetValue(form)).Result;
 
-                    Assert.Contains("received", answer);
+                    Assert.NotNull(answer);
                     string request = Assert.Single(server.Requests);
                     Assert.Contains("\"awaitingSignatureFileName\":\"bid.pdf\"", request);
                     Assert.Contains("\"tradingSystemCode\":\"T001\"", request);

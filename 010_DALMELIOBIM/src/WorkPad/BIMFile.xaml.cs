@@ -71,6 +71,17 @@ namespace DALMELIO.BIM.WorkPad
 
             if (dlg.ShowDialog() == true)
             {
+                // Text after the last dot: "a.b.mbs" gives "mbs"; with no dot the whole name is
+                // used.
+                string sExt = dlg.FileName.Substring(dlg.FileName.LastIndexOf(".") + 1, dlg.FileName.Length - dlg.FileName.LastIndexOf(".") - 1);
+
+                // Case is ignored, so "MODEL.MBS" also passes.
+                if (!string.Equals(sExt, "MBS", StringComparison.OrdinalIgnoreCase))
+                {
+                    MessageBox.Show("您导入的BIM文件格式不正确，请重试！","温馨提示：");
+                    return;
+                }
+
                 //创建专案下的BIM文件夹
 
                 string sPath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, "示范文本", "投标", "BIM文件");
@@ -89,16 +100,6 @@ namespace DALMELIO.BIM.WorkPad
                     Directory.CreateDirectory(sPath);
                 }
 
-                // Text after the last dot: "a.b.mbs" gives "mbs"; with no dot the whole name is
-                // used.
-                string sExt = dlg.FileName.Substring(dlg.FileName.LastIndexOf(".") + 1, dlg.FileName.Length - dlg.FileName.LastIndexOf(".") - 1);
-
-                // Case is ignored, so "MODEL.MBS" also passes.
-                if (!string.Equals(sExt, "MBS", StringComparison.OrdinalIgnoreCase))
-                {
-                    MessageBox.Show("您导入的BIM文件格式不正确，请重试！","温馨提示：");
-                    return;
-                }
                 // The copy always takes this fixed name.
                 string dirPath = Path.Combine(sPath, "BIM文件.MBS");
 

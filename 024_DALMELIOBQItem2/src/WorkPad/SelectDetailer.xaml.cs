@@ -33,6 +33,12 @@ namespace DALMELIO.BQItem2.WorkPad
             InitializeComponent();
             Model = new SelectDetailerModel(config, connect, realNavs);
             this.DataContext = Model;
+            // The header and every row presenter share one column set, built from the model's Columns.
+            header.Columns = new GridViewColumnCollection();
+            foreach (var column in Model.Columns)
+            {
+                header.Columns.Add(column);
+            }
         }
 
         public void Update(ObservableCollection<SelecterNavItem> RealNavs)

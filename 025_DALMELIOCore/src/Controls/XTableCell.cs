@@ -5,6 +5,9 @@ using System.Windows.Controls.Primitives;
 using System;
 using System.Collections.Generic;
 
+// XTableCell's default style is in this assembly's Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace DALMELIO.Core.Controls
 {
     /// <summary>

@@ -13,7 +13,7 @@ namespace DALMELIO.Core.Util
     /// Opens documents in the viewers add-ins register (AddProvider). A file's type comes from its
     /// extension (ParseType) unless the caller names one; when no viewer is registered under that
     /// type, the first registered viewer of the same kind is used (Word: DOC, DOCX, MsWord,
-    /// WpsOffice, Aspose, Text; PDF: PDF, PDFX, PDFSIGNATURE; HTML: HTML, HTML3, Html).
+    /// WpsOffice, Text; PDF: PDF, PDFX, PDFSIGNATURE, Aspose (027's seal viewer); HTML: HTML, HTML3, Html).
     /// Open documents are kept by full path until closed.
     /// </summary>
     public static class DocumentHelper
@@ -23,8 +23,8 @@ namespace DALMELIO.Core.Util
 
         static readonly DocType[][] kinds =
         {
-            new[] { DocType.DOC, DocType.DOCX, DocType.Doc, DocType.doc, DocType.WORD, DocType.MsWord, DocType.WpsOffice, DocType.Aspose, DocType.Text },
-            new[] { DocType.PDF, DocType.Pdf, DocType.PDFX, DocType.PDFSIGNATURE },
+            new[] { DocType.DOC, DocType.DOCX, DocType.Doc, DocType.doc, DocType.WORD, DocType.MsWord, DocType.WpsOffice, DocType.Text },
+            new[] { DocType.PDF, DocType.Pdf, DocType.PDFX, DocType.PDFSIGNATURE, DocType.Aspose },
             new[] { DocType.HTML, DocType.Html, DocType.HTML3 },
         };
 

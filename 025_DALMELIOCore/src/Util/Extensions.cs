@@ -10,13 +10,16 @@ namespace DALMELIO.Core.Util
     /// </summary>
     public static class Extensions
     {
-        /// <summary>The attribute's text, or an empty string when the node or attribute is missing.</summary>
+        /// <summary>
+        /// The attribute's text; without such an attribute, as DataModel.GetValue reads it, the Value of the child
+        /// element at that path (e.g. "设置/是否多标段"); an empty string when the node or both are missing.
+        /// </summary>
         public static string GetValue(this XmlNode node, string attribute)
         {
             if (node == null || node.Attributes == null || string.IsNullOrEmpty(attribute))
                 return string.Empty;
             var a = node.Attributes[attribute];
-            return a == null ? string.Empty : a.Value;
+            return a != null ? a.Value : node.SelectSingleNode(attribute).GetSafeAttributeValue("Value");
         }
 
         public static string GetValueAsString(this XmlNode node, string attribute)

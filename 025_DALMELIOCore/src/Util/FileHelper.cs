@@ -30,6 +30,28 @@ namespace DALMELIO.Core.Util
                 CopyDirectory(dir.FullName, Path.Combine(destDir, dir.Name));
         }
 
+        /// <summary>
+        /// Copies sourceDir into destDir: with includeRoot the folder itself (destDir\name), else its contents. Files
+        /// and folders named in exclude are passed over; move removes the source once copied.
+        /// </summary>
+        public static void CopyDirectory(string sourceDir, string destDir, bool move, string[] exclude, bool includeRoot)
+        {
+            var src = new DirectoryInfo(sourceDir);
+            if (!src.Exists)
+                throw new DirectoryNotFoundException(sourceDir);
+            if (includeRoot)
+                destDir = Path.Combine(destDir, src.Name);
+            Directory.CreateDirectory(destDir);
+            foreach (var file in src.GetFiles())
+                if (Array.IndexOf(exclude, file.Name) < 0)
+                    file.CopyTo(Path.Combine(destDir, file.Name), true);
+            foreach (var dir in src.GetDirectories())
+                if (Array.IndexOf(exclude, dir.Name) < 0)
+                    CopyDirectory(dir.FullName, Path.Combine(destDir, dir.Name), false, exclude, false);
+            if (move)
+                src.Delete(true);
+        }
+
         /// <summary>Deletes a folder and everything in it; a missing folder is ignored. True once it is gone.</summary>
         public static bool DelFolder(string dir)
         {

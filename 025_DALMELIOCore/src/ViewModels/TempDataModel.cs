@@ -27,7 +27,7 @@ namespace DALMELIO.Core.ViewModels
         {
             // The file lives under the user's temp folder, e.g.
             // "%TEMP%\ZBTempFile\GEFile\Data.xml".
-            return Path.GetTempPath() + "ZBTempFile\\GEFile\\Data.xml";
+            return Path.Combine(Path.GetTempPath(), "ZBTempFile", "GEFile", "Data.xml");
         }
         public override XmlDocument GDoc()
         {

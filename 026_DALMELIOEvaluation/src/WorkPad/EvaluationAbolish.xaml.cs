@@ -26,5 +26,13 @@ namespace DALMELIO.Evaluation.WorkPad
             model = new TabControlModel(currentNav.XPath);
             this.DataContext = model;
         }
+
+        /// <summary>
+        /// The tab contents are read once the control has loaded, as on the other evaluation pages.
+        /// </summary>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            this.model.ReadLoadData(true);
+        }
     }
 }

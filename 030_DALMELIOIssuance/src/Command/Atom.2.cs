@@ -309,30 +309,6 @@ namespace DALMELIO.Issuance.Command
     }
 
     /// <summary>
-    /// 文件夹复制
-    /// </summary>
-    public class CopyDirectoryAtom : Atom
-    {
-        public CopyDirectoryAtom(XmlNode conf, BaseDataModel model, string dir)
-            : base(conf, model, dir)
-        {
-        }
-
-        public override bool Execute()
-        {
-            // IncludeRoot defaults to true when the config omits it.
-            bool isIncludeRoot = (new DataModel(Config).GetValue("IncludeRoot")).ToSafeBoolean(true);
-            FileHelper.CopyDirectory(System.IO.Path.Combine(WorkDir, Source), System.IO.Path.Combine(WorkDir, Dest), false, new string[0], isIncludeRoot);
-            return true;
-        }
-
-        public override string Type()
-        {
-            return "CopyDirectory";
-        }
-    }
-
-    /// <summary>
     /// 使用XSD校验XML文件
     /// </summary>
     public class XsdValidateAtom : Atom

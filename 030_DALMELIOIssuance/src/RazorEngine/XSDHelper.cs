@@ -38,11 +38,8 @@ namespace DALMELIO.Core.RazorEngine.Helper
             var doc = new XmlDocument();
             doc.AppendChild(doc.CreateXmlDeclaration("1.0", "utf-8", null));
             doc.AppendChild(Build(doc, root, model.Node, root.Name));
-            using (var writer = new StringWriter())
-            {
-                doc.Save(writer);
-                return writer.ToString();
-            }
+            // OuterXml keeps the utf-8 declaration (a StringWriter would declare utf-16), as the atom writes UTF-8.
+            return doc.OuterXml;
         }
 
         private static XmlElement Build(XmlDocument doc, XmlSchemaElement schema, XmlNode data, string path)
@@ -57,7 +54,7 @@ namespace DALMELIO.Core.RazorEngine.Helper
             }
             foreach (XmlSchemaAttribute attr in type.AttributeUses.Values)
             {
-                element.SetAttribute(attr.QualifiedName.Name, source?.GetAttribute(attr.QualifiedName.Name) ?? attr.DefaultValue ?? string.Empty);
+                element.SetAttribute(attr.QualifiedName.Name, source != null && source.HasAttribute(attr.QualifiedName.Name) ? source.GetAttribute(attr.QualifiedName.Name) : attr.DefaultValue ?? string.Empty);
             }
             if (type.ContentTypeParticle is XmlSchemaGroupBase group)
             {

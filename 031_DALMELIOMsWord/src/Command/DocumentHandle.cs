@@ -63,7 +63,12 @@ public class DocumentHandle : IDocumentHandler
 
     public bool Print()
     {
-        return false;
+        if (handle._doc == null)
+        {
+            return false;
+        }
+        handle._doc.PrintOut();
+        return true;
     }
 
     public bool GoTo(object dest)

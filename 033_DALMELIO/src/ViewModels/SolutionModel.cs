@@ -352,7 +352,8 @@ namespace DALMELIO.ViewModels
 
         private static string GetTempFolder(string TempFolderName)
         {
-            String TempFolder = AppDomain.CurrentDomain.BaseDirectory;
+            // Under the user's temp folder, where TempDataModel and GEB7Sln.TenderDataToBidder read the tender.
+            String TempFolder = Path.GetTempPath();
             TempFolder = TempFolder + TempFolderName + Path.DirectorySeparatorChar;
             if (!Directory.Exists(TempFolder))
             {

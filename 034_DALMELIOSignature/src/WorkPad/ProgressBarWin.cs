@@ -12,8 +12,9 @@ namespace DALMELIO.Signature.WorkPad
 {
     /// <summary>
     /// Progress pane of the 签章 page, shown while the project's Word documents (示范文本, 答疑文件) are
-    /// converted to PDF beside them. It then sets 签章/文件是否已转换, lists the files to sign through
-    /// the page model (TableItems) and closes itself (BarVisible = false).
+    /// converted to PDF beside them and the files the tabs open are made from them (SealFiles). It then
+    /// sets 签章/文件是否已转换, lists the files to sign through the page model (TableItems) and closes
+    /// itself (BarVisible = false).
     /// </summary>
     public class ProgressBarWin : UserControl
     {
@@ -49,9 +50,11 @@ namespace DALMELIO.Signature.WorkPad
                         if (ext == ".doc" || ext == ".docx")
                         {
                             DocumentHelper.SaveAs(file, Path.ChangeExtension(file, ".pdf"));
+                            DocumentHelper.CloseFile(file);
                         }
                     }
                 }
+                SealFiles.Make(wordDir);
                 new DataModel("签章/文件是否已转换").SetValue("Value", bool.TrueString);
                 model.TableItems.Clear();
                 model.LoadFile();
