@@ -14,7 +14,11 @@ namespace DALMELIO.Framework
             if (string.IsNullOrEmpty(str))
                 return null;
             // Only absolute URIs are accepted. A relative path throws UriFormatException.
-            return new BitmapImage(new Uri(str, UriKind.Absolute));
+            var uri = new Uri(str, UriKind.Absolute);
+            // An icon file that is not there (the toolbar's Images\tools\... beside the program) shows no image:
+            // the binding engine does not catch a converter's exception, and it would end the program.
+            try { return new BitmapImage(uri); }
+            catch (Exception e) when (e is System.IO.IOException || e is System.Net.WebException) { return null; }
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

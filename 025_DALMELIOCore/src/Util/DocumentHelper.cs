@@ -11,7 +11,7 @@ namespace DALMELIO.Core.Util
 {
     /// <summary>
     /// Opens documents in the viewers add-ins register (AddProvider). A file's type comes from its
-    /// extension (ParseType) unless the caller names one; when no viewer is registered under that
+    /// extension (ParseType) unless the caller names one of the same kind; when no viewer is registered under that
     /// type, the first registered viewer of the same kind is used (Word: DOC, DOCX, MsWord,
     /// WpsOffice, Text; PDF: PDF, PDFX, PDFSIGNATURE, Aspose (027's seal viewer); HTML: HTML, HTML3, Html).
     /// Open documents are kept by full path until closed.
@@ -80,8 +80,11 @@ namespace DALMELIO.Core.Util
         {
             if (opt == null || string.IsNullOrEmpty(opt.FileName))
                 return null;
-            if (type == DocType.UNKOWN)
-                type = ParseType(opt.FileName);
+            // A file whose extension names another kind than the type asked for goes to a viewer of its own
+            // kind (021 opens the tender's PDFs as WORD).
+            var own = ParseType(opt.FileName);
+            if (type == DocType.UNKOWN || (own != DocType.UNKOWN && !kinds.Any(k => k.Contains(type) && k.Contains(own))))
+                type = own;
             var key = Key(opt.FileName);
             IDocumentHandler handler;
             if (opened.TryGetValue(key, out handler))
