@@ -1,4 +1,5 @@
 using DALMELIO.Framework;
+using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,8 +7,8 @@ using System.Linq;
 namespace DALMELIO.Tender
 {
     /// <summary>
-    /// Start page model of the tender program: the recent tender projects (.GZB7) and opening one.
-    /// Same as the bidder's, which lists .GTB7.
+    /// Start page model of the tender program: the recent tender projects (.GZB7), a new project and
+    /// opening one. Same as the bidder's, which lists .GTB7.
     /// </summary>
     public class StartUpPageModel
     {
@@ -16,6 +17,39 @@ namespace DALMELIO.Tender
         public StartUpPageModel()
         {
             RecentlyUsedSlns = RecentlyLogHelper.Solution.GetRecentlyFiles().Where(p => p.EndsWith(".GZB7")).ToList();
+        }
+
+        public RelayCommand NewCommand => new RelayCommand(NewHandler);
+
+        void NewHandler(object sender)
+        {
+            try
+            {
+                ServiceManager.MainWindowModel.MainPad = new NewTenderSolution();
+            }
+            catch (Exception ex)
+            {
+                ServiceManager.LogAndShow(ex);
+            }
+        }
+
+        public RelayCommand OpenCommand => new RelayCommand(OpenHandler);
+
+        void OpenHandler(object sender)
+        {
+            try
+            {
+                var dig = new OpenFileDialog() { Filter = "GEB7工程|*.GZB7" };
+                if (dig.ShowDialog() == true)
+                {
+                    ServiceManager.GuxLogFrameworkAction(FnSort.软件启动页_打开工程文件夹);
+                    OpenSln(dig.FileName);
+                }
+            }
+            catch (Exception ex)
+            {
+                ServiceManager.LogAndShow(ex);
+            }
         }
 
         /// <summary>
