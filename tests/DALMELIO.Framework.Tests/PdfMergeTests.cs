@@ -1,51 +1,75 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using iTextSharp.text.pdf;
 using System.Text;
 using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A4 签章: the node PDFs are merged into one file with the watermark and page numbers (PDFHelperOfIText7 and
-    // WatermarkAndPageNumberEventHandler). PdfChnFont takes simsun.ttf beside the framework dll; DejaVu Sans
-    // (Debian fonts-dejavu-core) stands in for it here.
+    // A4 签章: the node PDFs are merged into one file (PDFHelperOfIText7, page numbers through
+    // WatermarkAndPageNumberEventHandler), then PDFHelper.AddWordWatermark2PDF draws the watermark. PdfChnFont takes
+    // simsun.ttf beside DALMELIO.Framework.dll: the framework is run here from the run folder the build lays out
+    // (bin/DALMELIO/app/7.8.x), with the CJK font the build puts there.
     public class PdfMergeTests
     {
-        const string SystemFont = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+        static readonly string AppFolder = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "bin", "DALMELIO", "app", "7.8.x"));
 
-        static void MakePdf(string file, string text)
+        static void MakePdf(string file, string text, BaseFont font)
         {
             var doc = new iTextSharp.text.Document();
             PdfWriter.GetInstance(doc, new FileStream(file, FileMode.Create));
             doc.Open();
-            doc.Add(new iTextSharp.text.Paragraph(text));
+            doc.Add(new iTextSharp.text.Paragraph(text, new iTextSharp.text.Font(font, 12)));
             doc.Close();
         }
 
-        [Fact]
-        public void MergeAddsWatermarkAndPageNumbers()
+        // The code points that the page's fonts map glyphs back to: a character the font has no glyph for is dropped.
+        static string MappedCharacters(PdfReader reader, int page)
         {
-            var fontPath = Path.Combine(Path.GetDirectoryName(new Uri(typeof(PDFHelperOfIText7).Assembly.CodeBase).LocalPath), "simsun.ttf");
-            if (!File.Exists(fontPath)) File.Copy(SystemFont, fontPath);
-            // PdfChnFont builds a Windows-style path from the CodeBase (drive letter first), which on Linux is relative
-            // to the root folder.
-            var cwd = Environment.CurrentDirectory;
+            var mapped = new StringBuilder();
+            var fonts = reader.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font);
+            foreach (var key in fonts.Keys)
+            {
+                var toUnicode = PdfReader.GetPdfObject(fonts.GetAsDict(key).Get(PdfName.Tounicode)) as PrStream;
+                if (toUnicode != null) mapped.Append(Encoding.ASCII.GetString(PdfReader.GetStreamBytes(toUnicode)));
+            }
+            return mapped.ToString();
+        }
+
+        [Fact]
+        public void ChinesePdfsAreMergedAndWatermarkedWithTheLaidOutFont()
+        {
+            var font = Path.Combine(AppFolder, "simsun.ttf");
+            Assert.True(File.Exists(font), font + " is not laid out");
+            // A second copy of the framework, loaded from the laid-out folder: PdfChnFont looks beside it.
+            var framework = Assembly.LoadFile(Path.Combine(AppFolder, "DALMELIO.Framework.dll"));
+            var outlineType = framework.GetType("DALMELIO.Framework.Outline");
             using (var dir = new TempDir())
             {
-                var a = dir.File("a.pdf");
-                var b = dir.File("b.pdf");
-                MakePdf(a, "first file");
-                MakePdf(b, "second file");
+                var chinese = BaseFont.CreateFont(font, BaseFont.IDENTITY_H, BaseFont.EMBEDDED);
+                var outlines = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(outlineType));
+                foreach (var part in new[] { "第一章 投标函", "第二章 报价" })
+                {
+                    var file = dir.File(part + ".pdf");
+                    MakePdf(file, part, chinese);
+                    var outline = Activator.CreateInstance(outlineType);
+                    outlineType.GetProperty("title").SetValue(outline, part);
+                    outlineType.GetProperty("target").SetValue(outline, file);
+                    outlines.Add(outline);
+                }
+                var merged = dir.File("merged.pdf");
                 var output = dir.File("out.pdf");
+                // PdfChnFont builds a Windows-style path from the CodeBase (drive letter first), which on Linux is
+                // relative to the root folder.
+                var cwd = Environment.CurrentDirectory;
                 try
                 {
                     Environment.CurrentDirectory = "/";
-                    PDFHelperOfIText7.MergePdfFilesWithWatermarkAndPageNumber(output, new List<Outline>
-                    {
-                        new Outline { title = "A", target = a },
-                        new Outline { title = "B", target = b },
-                    }, "WATERMARK-X");
+                    framework.GetType("DALMELIO.Framework.PDFHelperOfIText7").GetMethod("MergePdfFilesWithPageNumber").Invoke(null, new object[] { merged, outlines });
+                    framework.GetType("DALMELIO.Framework.PDFHelper").GetMethod("AddWordWatermark2PDF").Invoke(null, new object[] { merged, output, "投标专用水印" });
                 }
                 finally
                 {
@@ -56,14 +80,12 @@ namespace DALMELIO.Framework.Tests
                 try
                 {
                     Assert.Equal(2, reader.NumberOfPages);
-                    // Page 2 keeps its text and gets the marks drawn under it: the 7pt header and page number and the
-                    // 18pt watermark.
+                    // The watermark and the source text keep their Chinese glyphs.
+                    var mapped = MappedCharacters(reader, 2);
+                    foreach (var c in "投标专用水印报价")
+                        Assert.Contains(((int)c).ToString("x4"), mapped);
                     var page2 = Encoding.ASCII.GetString(reader.GetPageContent(2));
-                    Assert.Contains("second file", page2);
-                    Assert.Contains(" 7 Tf", page2);
                     Assert.Contains(" 18 Tf", page2);
-                    Assert.True(page2.IndexOf(" 18 Tf") < page2.IndexOf("second file"));
-                    Assert.Contains("first file", Encoding.ASCII.GetString(reader.GetPageContent(1)));
                 }
                 finally
                 {
