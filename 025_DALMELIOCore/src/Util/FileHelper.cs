@@ -17,17 +17,14 @@ namespace DALMELIO.Core.Util
             File.Copy(src, dest, overwrite);
         }
 
-        /// <summary>Copies the contents of sourceDir into destDir, overwriting files already there.</summary>
+        /// <summary>
+        /// Copies the folder sourceDir into destDir (destDir\name), overwriting files already there; a sourceDir that
+        /// ends with a separator copies its contents into destDir instead.
+        /// </summary>
         public static void CopyDirectory(string sourceDir, string destDir)
         {
-            var src = new DirectoryInfo(sourceDir);
-            if (!src.Exists)
-                throw new DirectoryNotFoundException(sourceDir);
-            Directory.CreateDirectory(destDir);
-            foreach (var file in src.GetFiles())
-                file.CopyTo(Path.Combine(destDir, file.Name), true);
-            foreach (var dir in src.GetDirectories())
-                CopyDirectory(dir.FullName, Path.Combine(destDir, dir.Name));
+            var contents = sourceDir.EndsWith("\\") || sourceDir.EndsWith("/");
+            CopyDirectory(sourceDir.TrimEnd('\\', '/'), destDir, false, new string[0], !contents);
         }
 
         /// <summary>

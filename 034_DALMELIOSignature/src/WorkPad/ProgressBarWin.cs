@@ -13,8 +13,8 @@ namespace DALMELIO.Signature.WorkPad
     /// <summary>
     /// Progress pane of the 签章 page, shown while the project's Word documents (示范文本, 答疑文件) are
     /// converted to PDF beside them and the files the tabs open are made from them (SealFiles). It then
-    /// sets 签章/文件是否已转换, lists the files to sign through the page model (TableItems) and closes
-    /// itself (BarVisible = false).
+    /// lists the files to sign through the page model (TableItems), closes itself (BarVisible = false)
+    /// and sets 签章/文件是否已转换: closing writes 发布标书/是否已签章, and that edit clears the flag.
     /// </summary>
     public class ProgressBarWin : UserControl
     {
@@ -55,10 +55,12 @@ namespace DALMELIO.Signature.WorkPad
                     }
                 }
                 SealFiles.Make(wordDir);
-                new DataModel("签章/文件是否已转换").SetValue("Value", bool.TrueString);
                 model.TableItems.Clear();
                 model.LoadFile();
                 TableItems = new ObservableCollection<NavBar>(model.TableItems);
+                model.BarVisible = false;
+                new DataModel("签章/文件是否已转换").SetValue("Value", bool.TrueString);
+                return;
             }
             catch (Exception ex)
             {
