@@ -26,14 +26,6 @@ namespace DALMELIO.Plugins2.Tests
     /// </summary>
     public class TenderSigningTests
     {
-        static string SampleTemplate()
-        {
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(dir.FullName, "033_DALMELIO")))
-                dir = dir.Parent;
-            return Path.Combine(dir.FullName, "033_DALMELIO", "Template", "福建", "房建市政", "施工");
-        }
-
         /// <summary>
         /// A throwaway certificate of the template's CA颁发者 with its key, put in the current user's "my" store (under
         /// a temporary XDG_CONFIG_HOME on Mono, whose store keeps no key: the key goes into the container Mono looks
@@ -125,7 +117,7 @@ namespace DALMELIO.Plugins2.Tests
         [Fact]
         public void Tender_from_the_sample_template_is_signed_and_its_signature_checked_by_the_bid_side()
         {
-            var template = SampleTemplate();
+            var template = TenderTemplateTests.SampleTemplate();
             var config = Path.Combine(Path.GetTempPath(), "xdg-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             var packages = Path.Combine(Path.GetTempPath(), "packages-" + Guid.NewGuid().ToString("N"));
@@ -179,7 +171,7 @@ namespace DALMELIO.Plugins2.Tests
         [Fact]
         public void Answer_round_keeps_the_project_folders_under_the_answer_folder()
         {
-            var template = SampleTemplate();
+            var template = TenderTemplateTests.SampleTemplate();
             using (var tender = NewProject(template))
             {
                 Assert.True(File.Exists(Path.Combine(tender.Dir, "标书生成", "模板", "CAInfo.xml")));

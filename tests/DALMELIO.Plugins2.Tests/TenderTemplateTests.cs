@@ -16,7 +16,7 @@ namespace DALMELIO.Plugins2.Tests
     /// </summary>
     public class TenderTemplateTests
     {
-        static string SampleTemplate()
+        internal static string SampleTemplate()
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!Directory.Exists(Path.Combine(dir.FullName, "033_DALMELIO")))
