@@ -4,13 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using iTextSharp.text.pdf;
-using System.Text;
 using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A4 签章: the node PDFs are merged into one file (PDFHelperOfIText7, page numbers through
-    // WatermarkAndPageNumberEventHandler), then PDFHelper.AddWordWatermark2PDF draws the watermark. PdfChnFont takes
+    // A4 签章 (006/001 ConvertFilesHelper): the node PDFs are merged into one file, then PDFHelper.AddWordWatermark2PDF
+    // stamps the fingerprint and the header (WatermarkAndPageNumberEventHandler). 签章's own merge call,
+    // PDFHelper.MergePdfFilesInsertFileName, copies its result through GFileHelper, which Mono cannot load (it logs
+    // through ServiceManager); the merge here is iText7's with page numbers (PDFHelperOfIText7). PdfChnFont takes
     // simsun.ttf beside DALMELIO.Framework.dll: the framework is run here from the run folder the build lays out
     // (bin/DALMELIO/app/7.8.x), with the CJK font the build puts there.
     public class PdfMergeTests
@@ -26,21 +27,8 @@ namespace DALMELIO.Framework.Tests
             doc.Close();
         }
 
-        // The code points that the page's fonts map glyphs back to: a character the font has no glyph for is dropped.
-        static string MappedCharacters(PdfReader reader, int page)
-        {
-            var mapped = new StringBuilder();
-            var fonts = reader.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font);
-            foreach (var key in fonts.Keys)
-            {
-                var toUnicode = PdfReader.GetPdfObject(fonts.GetAsDict(key).Get(PdfName.Tounicode)) as PrStream;
-                if (toUnicode != null) mapped.Append(Encoding.ASCII.GetString(PdfReader.GetStreamBytes(toUnicode)));
-            }
-            return mapped.ToString();
-        }
-
         [Fact]
-        public void ChinesePdfsAreMergedAndWatermarkedWithTheLaidOutFont()
+        public void SectionPdfsAreMergedAndStampedWithTheFingerprintInTheLaidOutFont()
         {
             var font = Path.Combine(AppFolder, "simsun.ttf");
             Assert.True(File.Exists(font), font + " is not laid out");
@@ -62,6 +50,8 @@ namespace DALMELIO.Framework.Tests
                 }
                 var merged = dir.File("merged.pdf");
                 var output = dir.File("out.pdf");
+                // The fingerprint 签章 stamps (006 ConvertFilesHelper): a GUID and a timestamp.
+                var fingerprint = Guid.NewGuid().ToString("N") + "-" + DateTime.Now.ToString("yyyyMMddHHmmssfff");
                 // PdfChnFont builds a Windows-style path from the CodeBase (drive letter first), which on Linux is
                 // relative to the root folder.
                 var cwd = Environment.CurrentDirectory;
@@ -69,27 +59,24 @@ namespace DALMELIO.Framework.Tests
                 {
                     Environment.CurrentDirectory = "/";
                     framework.GetType("DALMELIO.Framework.PDFHelperOfIText7").GetMethod("MergePdfFilesWithPageNumber").Invoke(null, new object[] { merged, outlines });
-                    framework.GetType("DALMELIO.Framework.PDFHelper").GetMethod("AddWordWatermark2PDF").Invoke(null, new object[] { merged, output, "投标专用水印" });
+                    framework.GetType("DALMELIO.Framework.PDFHelper").GetMethod("AddWordWatermark2PDF").Invoke(null, new object[] { merged, output, fingerprint });
                 }
                 finally
                 {
                     Environment.CurrentDirectory = cwd;
                 }
 
-                var reader = new PdfReader(output);
-                try
+                using (var pdf = UglyToad.PdfPig.PdfDocument.Open(output))
                 {
-                    Assert.Equal(2, reader.NumberOfPages);
-                    // The watermark and the source text keep their Chinese glyphs.
-                    var mapped = MappedCharacters(reader, 2);
-                    foreach (var c in "投标专用水印报价")
-                        Assert.Contains(((int)c).ToString("x4"), mapped);
-                    var page2 = Encoding.ASCII.GetString(reader.GetPageContent(2));
-                    Assert.Contains(" 18 Tf", page2);
-                }
-                finally
-                {
-                    reader.Close();
+                    Assert.Equal(2, pdf.NumberOfPages);
+                    // A font without Latin glyphs leaves the fingerprint and the header's Latin part empty.
+                    foreach (var page in pdf.GetPages())
+                    {
+                        var text = page.Text;
+                        Assert.Contains(fingerprint, text);
+                        Assert.Contains("@Quality In Every Page", text);
+                        Assert.Contains(page.Number == 1 ? "投标函" : "报价", text);
+                    }
                 }
             }
         }
