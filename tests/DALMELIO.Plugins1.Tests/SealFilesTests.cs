@@ -75,5 +75,35 @@ namespace DALMELIO.Plugins1.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// Without a 示范文本/响应文件 folder in the project, 036 imports a chapter as 示范文本/&lt;name&gt;.pdf:
+        /// 签章 still joins it into the 响应文件 tab file.
+        /// </summary>
+        [Fact]
+        public void BidSealFiles_FindChaptersImportedWithoutTheEntryFolder()
+        {
+            var type = GEB7ServiceManager.OptionsService.options.SlnType;
+            using (var sln = new Solution(
+                "<DALMELIO><签章><签章文件目录><投标><示范文本 Value='True'><响应文件/></示范文本></投标></签章文件目录></签章>" +
+                "<示范文本><投标><响应文件><Nodes><Node Name='投标函' Value='投标函.pdf' IsVisible='true'/></Nodes></响应文件></投标></示范文本></DALMELIO>"))
+            {
+                try
+                {
+                    GEB7ServiceManager.OptionsService.options.SlnType = "投标";
+                    Pdf(sln, "示范文本/投标函.pdf", PageSize.A4, 2);
+
+                    SealFiles.Make(sln.Dir);
+
+                    var reader = new PdfReader(Path.Combine(sln.Dir, "示范文本", "投标", "响应文件", "响应文件.pdf"));
+                    Assert.Equal(2, reader.NumberOfPages);
+                    reader.Close();
+                }
+                finally
+                {
+                    GEB7ServiceManager.OptionsService.options.SlnType = type;
+                }
+            }
+        }
     }
 }

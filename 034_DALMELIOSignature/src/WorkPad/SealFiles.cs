@@ -28,9 +28,9 @@ namespace DALMELIO.Signature.WorkPad
 
         /// <summary>
         /// X.pdf joins the visible chapters of 示范文本/投标/X/Nodes in their order (a hidden chapter drops
-        /// with its attachments). A chapter's file is found as 036 finds it: under 示范文本/X, in the
-        /// evaluation-method folder, then common, then the folder itself; a Word chapter gives the PDF
-        /// converted beside it.
+        /// with its attachments). A chapter's file is found where 036 puts it: under 示范文本/X when that
+        /// folder exists, else under 示范文本 (ResponseView's rule); there in the evaluation-method folder,
+        /// then common, then the folder itself; a Word chapter gives the PDF converted beside it.
         /// </summary>
         static void MergeChapters(string wordDir)
         {
@@ -48,7 +48,8 @@ namespace DALMELIO.Signature.WorkPad
                     continue;
                 }
                 var pdfs = new List<string>();
-                CollectChapters(nodes, Path.Combine(wordDir, "示范文本", entry.Name), method, pdfs);
+                var root = Path.Combine(wordDir, "示范文本", entry.Name);
+                CollectChapters(nodes, Directory.Exists(root) ? root : Path.Combine(wordDir, "示范文本"), method, pdfs);
                 if (pdfs.Count == 0)
                 {
                     continue;
