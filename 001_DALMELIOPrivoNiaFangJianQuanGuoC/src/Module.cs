@@ -432,7 +432,7 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             // it back to "有".
             DataModel<Model>.Current.项目信息.有无清单 = "无";
             ///设置统一值
-            DataModel<Model>.Current.项目信息.创建工程时间 = DateTime.Now.ToString("yyyy-MM-ddThh:mm:ss");
+            DataModel<Model>.Current.项目信息.创建工程时间 = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
             DataModel<Model>.Current.项目信息.创建工程GUID = Guid.NewGuid().ToString();
 
             //项目用户与招标单位
