@@ -24,11 +24,13 @@ namespace DALMELIO.WixBA.PageView
         {
             TextRange textRange = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
 
-            // OpenOrCreate means a missing file is created empty rather than throwing, and the
-            // empty stream is then loaded as RTF.
-            using (FileStream fs = new FileStream(rtfFileName, FileMode.OpenOrCreate))
+            // The file is opened read-only; a missing file leaves the text box empty.
+            if (File.Exists(rtfFileName))
             {
-                textRange.Load(fs, DataFormats.Rtf);
+                using (FileStream fs = new FileStream(rtfFileName, FileMode.Open, FileAccess.Read))
+                {
+                    textRange.Load(fs, DataFormats.Rtf);
+                }
             }
 
         }
