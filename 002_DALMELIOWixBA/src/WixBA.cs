@@ -179,8 +179,8 @@ namespace DALMELIO.WixBA
         }
 
         /// <summary>
-        /// If apply finishes without execution ever starting, the user is told to close antivirus
-        /// software, and the process is ended at once.
+        /// If apply fails without execution ever starting, and the user did not cancel, the user
+        /// is told to close antivirus software. Completion then carries on as normal.
         /// </summary>
         protected override void OnApplyComplete(ApplyCompleteEventArgs args)
         {
@@ -188,19 +188,16 @@ namespace DALMELIO.WixBA
             // Matches any entry ending ":OnExecuteBegin", such as
             // "...12:30:05.123:OnExecuteBegin". Only OnExecuteBegin appends that suffix, so the
             // test is true exactly when execution began at least once during this run.
-            if (!logs.Any(p => p.EndsWith(":OnExecuteBegin")))
+            // 0x80070642 is the status the engine reports when the user cancels.
+            if (!logs.Any(p => p.EndsWith(":OnExecuteBegin")) && args.Status < 0 && args.Status != unchecked((int)0x80070642))
             {
                 // The message asks the user to exit antivirus software and make sure they have
                 // installation rights before installing again.
                 System.Windows.MessageBox.Show("安装失败，请先退出杀毒软件并且确保拥有系统安装权限，再安装!");
-                // Kill ends the process immediately. The OnApplyComplete entry is never logged,
-                // base.OnApplyComplete is not raised, and Engine.Quit in Run is never reached.
-                Process.GetCurrentProcess().Kill();
             }
 
 
-            // Reached only when execution began, so a log file that ends with this entry shows a
-            // run that got past the check above.
+            // Logged on every completion, whether or not execution began.
             logs.Add($"{DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff:")}OnApplyComplete");
             if (!string.IsNullOrEmpty(logpath))
             {
@@ -478,7 +475,7 @@ namespace DALMELIO.WixBA
 
         /// <summary>
         /// The marker that OnApplyComplete searches for. If this entry is renamed or its format
-        /// changes, every install counts as never having started and the process is killed.
+        /// changes, every failed install counts as never having started and the message is shown.
         /// </summary>
         protected override void OnExecuteBegin(ExecuteBeginEventArgs args)
         {
