@@ -554,7 +554,7 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
         /// </summary>
         public static ENodeEnum NodeEnum(this TemplateNode node)
         {
-            if (System.IO.Path.GetExtension(node.File).ToLower() == ".html")
+            if (string.Equals(System.IO.Path.GetExtension(node.File), ".html", StringComparison.OrdinalIgnoreCase))
             {
                 return node.MarkNode ? ENodeEnum.HtmlMark : ENodeEnum.HtmlNode;
             }
