@@ -171,8 +171,8 @@ namespace DALMELIO.BidViewer
 
                     if (_pdfxControl != null)
                         this._pdfxControl.Close();
-                    _model = new Model();
-                    string objError = _model.OpenFile(objDlg.FileName);
+                    var newModel = new Model();
+                    string objError = newModel.OpenFile(objDlg.FileName);
 
                     if (objError != null)
                     {
@@ -186,6 +186,7 @@ namespace DALMELIO.BidViewer
 
                     this.Title = "标书查看工具   " + objDlg.FileName;
                     // The DataContext switches to the new model only after a successful open.
+                    _model = newModel;
                     this.DataContext = _model;
 
                     LogServ.Info($"1-10.All: {objStopWatch.Elapsed}");
@@ -480,7 +481,11 @@ namespace DALMELIO.BidViewer
                         if (objDlg.ShowDialog() == true)
                         {
                             DocumentHelper.CloseAllFile();
-                            OpenFile(objDlg.FileName);
+                            string objError = OpenFile(objDlg.FileName);
+                            if (objError != null)
+                            {
+                                new Message(objError, MessageType.Fail).ShowDialog();
+                            }
                         }
                     },
                     () => true);
@@ -751,10 +756,10 @@ namespace DALMELIO.BidViewer
 
                 #region 左侧文件目录数据处理
                 tableItems = bvService.GetAllTableItems();
-                this._tabItems = new ObservableCollection<NavBar>(tableItems);
+                var newTabItems = new ObservableCollection<NavBar>(tableItems);
                 // The setter marks the first child of every tab as selected when the first tab has
                 // children.
-                this.TableItems = this._tabItems;
+                this.TableItems = newTabItems;
                 if (this._tabItems.Count > 0)
                 {
                     // The first tab becomes current so that Print and Export have a target before
