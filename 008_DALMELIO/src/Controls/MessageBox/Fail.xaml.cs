@@ -20,6 +20,7 @@ namespace DALMELIO.Controls.MessageBox
         }
         private void UserControl_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
+            if (dTimer != null) dTimer.Stop();
             this.Close();
         }
         /// <summary>
@@ -30,13 +31,13 @@ namespace DALMELIO.Controls.MessageBox
             dTimer = new System.Windows.Threading.DispatcherTimer();
             //设置提示信息显示时间 3s
             dTimer.Interval = new System.TimeSpan(0, 0, 3);
-            // The timer is never stopped, so it keeps ticking every 3 s after the panel is gone.
-            // Each tick calls Close again, which finds no host.
+            // The timer is stopped on its first tick or on touch, so Close runs once.
             dTimer.Tick += new System.EventHandler(this.dispatcherTimer_Tick);
             dTimer.Start();
         }
         private void dispatcherTimer_Tick(object sender, System.EventArgs e)
         {
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
             this.Close();
         }
         public class MessageModel

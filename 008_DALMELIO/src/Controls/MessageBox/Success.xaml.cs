@@ -20,12 +20,13 @@ namespace DALMELIO.Controls.MessageBox
         }
         private void UserControl_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
+            if (dTimer != null) dTimer.Stop();
             this.Close();
         }
         private void UserControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            // A new timer is created on every Loaded event. If the control is re-attached, earlier
-            // timers keep running.
+            // A new timer is created on every Loaded event. It is stopped on its first tick or on
+            // touch, so Close runs once.
             dTimer = new System.Windows.Threading.DispatcherTimer();
             //设置提示信息显示时间 3s
             dTimer.Interval = new System.TimeSpan(0, 0, 3);
@@ -34,6 +35,7 @@ namespace DALMELIO.Controls.MessageBox
         }
         private void dispatcherTimer_Tick(object sender, System.EventArgs e)
         {
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
             this.Close();
         }
         public class MessageModel
