@@ -101,6 +101,8 @@ namespace DALMELIO.Controls.MessageBox
             // Reset on every click so that a second export also starts at row 5 and not where the
             // previous one ended.
             _RowsCount = 5;
+            // Without a base path the template and the export are under the program folder.
+            if (string.IsNullOrEmpty(_BasePath)) _BasePath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\');
 
             string srcPath = this._BasePath + @"\ExcelTemplate\ErrorInfoTemplate.xlsx"; 
             // A GUID file name keeps each export separate and leaves the template untouched.
@@ -143,7 +145,7 @@ namespace DALMELIO.Controls.MessageBox
                     // has already advanced _RowsCount past them. Each table takes its rows plus 2
                     // more before the next one starts. With 3 messages and a 10-row table, the
                     // table starts at row 8 and the next at row 20.
-                    foreach (DataTable item in this._ListOfErrorDataTables)
+                    foreach (DataTable item in this._ListOfErrorDataTables ?? (_DtOfNullOrEmptyData != null ? new List<DataTable> { _DtOfNullOrEmptyData } : new List<DataTable>()))
                     {
                         //先把错误数据的数据信息写入Excel
                         OpenXmlHelper.ExportDataTable2Excel(item, sheetData, _RowsCount);
@@ -153,9 +155,9 @@ namespace DALMELIO.Controls.MessageBox
                 // Opens the file only after the using block has saved and closed the package.
                 Process.Start(desPath);
             }
-            catch (Exception)
+            catch (Exception err)
             {
-
+                global::System.Windows.MessageBox.Show("导出Excel出错" + err.Message);
             }
         }
 
