@@ -63,8 +63,16 @@ namespace DALMELIO.Framework
             if (NativeMethods.GetWindowRect(hwnd, ref winRect))
             {
                 // -2 is passed as the insert-after handle, and the window is resized to this
-                // popup's Width and Height.
-                NativeMethods.SetWindowPos(hwnd, -2, winRect.Left, winRect.Top, (int)this.Width, (int)this.Height, 0);
+                // popup's Width and Height when both are set.
+                if (double.IsNaN(this.Width) || double.IsNaN(this.Height))
+                {
+                    // 0x0001 (SWP_NOSIZE) keeps the current size.
+                    NativeMethods.SetWindowPos(hwnd, -2, winRect.Left, winRect.Top, 0, 0, 0x0001);
+                }
+                else
+                {
+                    NativeMethods.SetWindowPos(hwnd, -2, winRect.Left, winRect.Top, (int)this.Width, (int)this.Height, 0);
+                }
             }
         }
     }
