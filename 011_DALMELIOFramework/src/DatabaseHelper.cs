@@ -25,6 +25,9 @@ namespace DALMELIO.Framework
             catch (Exception ex)
             {
                 ServiceManager.LogError(ex);
+                if (conn != null)
+                    conn.Dispose();
+                conn = null;
             }
             return conn;
         }
@@ -174,8 +177,8 @@ namespace DALMELIO.Framework
                 }
                 System.Data.SQLite.SQLiteDataAdapter adapter = new System.Data.SQLite.SQLiteDataAdapter(commd);
                 System.Data.DataTable dtRes = new System.Data.DataTable();
-                // A failed query is logged together with its SQL and yields an empty DataTable.
-                // Callers cannot tell a failure apart from a query that found no rows.
+                // A failed query is logged together with its SQL and then rethrown, so a caller
+                // inside a transaction can roll back.
                 try
                 {
                     adapter.Fill(dtRes);
@@ -184,6 +187,7 @@ namespace DALMELIO.Framework
                 {
                     ServiceManager.LogDebug(sql);
                     ServiceManager.LogError(ex);
+                    throw;
                 }
                 return dtRes;
             }
@@ -218,6 +222,7 @@ namespace DALMELIO.Framework
                 {
                     ServiceManager.LogDebug(sql);
                     ServiceManager.LogError(ex);
+                    throw;
                 }
                 return dtRes;
             }
@@ -461,7 +466,7 @@ namespace DALMELIO.Framework
                 }
                 System.Data.SQLite.SQLiteDataAdapter adapter = new System.Data.SQLite.SQLiteDataAdapter(commd);
                 System.Data.DataTable dtRes = new System.Data.DataTable();
-                // Failures are logged and return an empty table, just as in the static version.
+                // Failures are logged and then rethrown so that a caller inside a transaction can roll back.
                 try
                 {
                     adapter.Fill(dtRes);
@@ -470,6 +475,7 @@ namespace DALMELIO.Framework
                 {
                     ServiceManager.LogDebug(sql);
                     ServiceManager.LogError(ex);
+                    throw;
                 }
                 return dtRes;
             }

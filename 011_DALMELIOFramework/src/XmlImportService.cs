@@ -1080,10 +1080,10 @@ namespace DALMELIO.Framework
             }
             finally
             {
-                zbconn.Close();
-                tbconn.Close();
-                zbconn.Dispose();
-                tbconn.Dispose();
+                zbconn?.Close();
+                tbconn?.Close();
+                zbconn?.Dispose();
+                tbconn?.Dispose();
             }
 
         }
@@ -1167,8 +1167,8 @@ namespace DALMELIO.Framework
                 finally
                 {
                     reader.Close();
-                    conn.Close();
-                    conn.Dispose();
+                    conn?.Close();
+                    conn?.Dispose();
                 }
             }
 
@@ -1207,8 +1207,8 @@ namespace DALMELIO.Framework
             }
             finally
             {
-                conn.Close();
-                conn.Dispose();
+                conn?.Close();
+                conn?.Dispose();
             }
             return dt;
         }
@@ -1233,8 +1233,8 @@ namespace DALMELIO.Framework
             }
             finally
             {
-                conn.Close();
-                conn.Dispose();
+                conn?.Close();
+                conn?.Dispose();
             }
             return result;
         }
@@ -1260,8 +1260,8 @@ namespace DALMELIO.Framework
             }
             finally
             {
-                conn.Close();
-                conn.Dispose();
+                conn?.Close();
+                conn?.Dispose();
             }
             return result;
         }
@@ -1290,8 +1290,8 @@ namespace DALMELIO.Framework
             }
             finally
             {
-                conn.Close();
-                conn.Dispose();
+                conn?.Close();
+                conn?.Dispose();
             }
             return VersionData;
         }
