@@ -345,6 +345,8 @@ namespace DALMELIO.Framework
         /// </summary>
         private static Dictionary<string, Action> FileWatcherActions = new Dictionary<string, Action>();
 
+        private static Dictionary<string, FileSystemWatcher> FileWatchers = new Dictionary<string, FileSystemWatcher>();
+
 
         /// <summary>
         /// Registers at most one callback per path; a later call for the same path keeps the first
@@ -356,8 +358,8 @@ namespace DALMELIO.Framework
 
             if (!FileWatcherActions.ContainsKey(source))
             {
-                // The watcher is referenced only by its event handlers, and the dictionary stores
-                // only the action.
+                // The watcher is kept in FileWatchers so it stays alive, and the action is stored
+                // in FileWatcherActions.
                 var _watcher = new FileSystemWatcher(Path.GetDirectoryName(source), Path.GetFileName(source));
                 _watcher.EnableRaisingEvents = true;
                 _watcher.IncludeSubdirectories = false;
@@ -366,6 +368,7 @@ namespace DALMELIO.Framework
                 _watcher.Deleted += FileWatcher_Changed;
                 _watcher.Error+= GFileHelper_Error;
                 FileWatcherActions.Add(source, action);
+                FileWatchers.Add(source, _watcher);
             }
         }
 
