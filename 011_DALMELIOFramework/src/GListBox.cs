@@ -49,11 +49,12 @@ namespace DALMELIO.Framework {
     // 通过listbox调用RaiseEvent()方法 传入构造的滚动事件 获取scrollviewer滚动方法。
     private void _ListBox_PreviewMouseWheel(object sender, MouseWheelEventArgs e) {
       try {
-        // The copy is raised on the list box with the sender as its source. The original event is
-        // not marked handled.
+        // The copy is raised on the list box with the sender as its source, so it bubbles to the
+        // outer container. The original event is marked handled, so the list itself does not scroll.
         var eventArg = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) {
           RoutedEvent = MouseWheelEvent, Source = sender,
         };
+        e.Handled = true;
         (sender as ListBox).RaiseEvent(eventArg);
       } catch (Exception ex) {
         ServiceManager.LoggerFacade.Error(ex);
