@@ -110,6 +110,8 @@ namespace DALMELIO.Framework
                 while (!IsInit) Thread.Sleep(50);
                 
                 domain.SetData("file", zbfile);
+                domain.SetData("UpdateToBusinessVers", null);
+                domain.SetData("UpdateToRegionKey", null);
                 domain.DoCallBack(MatchRegionCrossAppDomain);
                 // Results come back through domain data written by the callback's finally block.
                 var key = domain.GetData("RegionKey") as string;
@@ -242,7 +244,7 @@ namespace DALMELIO.Framework
             {
                 AppDomain.CurrentDomain.SetData("RegionKey", regionKey);
                 // ErrorMsg is cleared on success so a stale error is not reported; UpdateTo values
-                // are not cleared and may persist from an earlier call.
+                // are cleared by MatchRegion before each call.
                 AppDomain.CurrentDomain.SetData("ErrorMsg", string.IsNullOrEmpty(regionKey) ? err : "");
             }
         }
