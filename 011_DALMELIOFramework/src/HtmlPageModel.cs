@@ -75,37 +75,40 @@ namespace DALMELIO.Framework
         private Dictionary<string, string> SerializeStrings = new Dictionary<string, string>();
 
         /// <summary>
-        /// Every instance starts an endless background poller that keeps the object alive until the
-        /// process exits.
+        /// Every instance starts a background poller that ends once the object has been
+        /// collected.
         /// </summary>
         public HtmlPageModel()
         {
-            var th = new System.Threading.Thread(DoNotify);
+            var weak = new WeakReference<HtmlPageModel>(this);
+            var th = new System.Threading.Thread(() => DoNotify(weak));
             th.IsBackground = true;
             th.Start();
         }
-        private void DoNotify()
+        private static void DoNotify(WeakReference<HtmlPageModel> weak)
         {
             try
             {
                 while (true)
                 {
+                    HtmlPageModel model;
+                    if (!weak.TryGetTarget(out model)) return;
                     try
                     {
                         // Every 200 ms each writable property is serialized to JSON; a change in
                         // the text raises PropertyChanged for that property.
-                        var properties = this.GetType().GetProperties();
+                        var properties = model.GetType().GetProperties();
                         foreach (var property in properties)
                         {
                             if (!property.CanWrite) continue;
                             var name = property.Name;
-                            var value = JsonHelper.SerializeObject(property.GetValue(this));
+                            var value = JsonHelper.SerializeObject(property.GetValue(model));
                             // The first observation only records a baseline and raises nothing.
-                            if (!SerializeStrings.ContainsKey(name)) SerializeStrings.Add(name, value);
-                            if (value != SerializeStrings[name])
+                            if (!model.SerializeStrings.ContainsKey(name)) model.SerializeStrings.Add(name, value);
+                            if (value != model.SerializeStrings[name])
                             {
-                                SerializeStrings[name] = value;
-                                RaisePropertyChanged(name);
+                                model.SerializeStrings[name] = value;
+                                model.RaisePropertyChanged(name);
                             }
                         }
                     }
@@ -115,6 +118,7 @@ namespace DALMELIO.Framework
                     }
                     finally
                     {
+                        model = null;
                         System.Threading.Thread.Sleep(200);
                     }
                 }
