@@ -184,8 +184,15 @@ namespace DALMELIO.Framework
                 // Decrypts dest into a temp file, compares it with the source MD5, then checks the
                 // signature on the result.
                 var temp = Path.GetTempFileName();
-                Decrypt(dest, temp, caxml, smd5);
-                VerifySign(temp, caxml);
+                try
+                {
+                    Decrypt(dest, temp, caxml, smd5);
+                    VerifySign(temp, caxml);
+                }
+                finally
+                {
+                    File.Delete(temp);
+                }
             });
         }
 
