@@ -254,6 +254,7 @@ namespace DALMELIO.Framework
                         {
                             AutoSavePercent = 5;
                             IsShowSaveProgress = true;
+                            bool saveDone = false;
                             GTasker.Run(() =>
                             {
                                 try
@@ -270,16 +271,17 @@ namespace DALMELIO.Framework
                                 }
                                 finally
                                 {
-                                    // Setting 100 in finally is what ends the polling loop below,
+                                    // Setting saveDone in finally is what ends the polling loop below,
                                     // even when the save fails.
+                                    Volatile.Write(ref saveDone, true);
                                     AutoSavePercent = 100;
                                     Thread.Sleep(500);
                                 }
                             }, true);
                             // Simulated progress: every 400 ms it moves a tenth of the remaining
                             // gap to 95, so 5, 14, 22.1, and so on. It never reaches 95 by this
-                            // step alone; only the 100 set by the save ends the loop.
-                            while (AutoSavePercent < 95)
+                            // step alone; only the completion of the save ends the loop.
+                            while (!Volatile.Read(ref saveDone) && AutoSavePercent < 95)
                             {
                                 Thread.Sleep(400);
                                 AutoSavePercent += (95 - AutoSavePercent) / 10;

@@ -116,13 +116,14 @@ namespace DALMELIO.Framework
 
         /// <summary>
         /// Moves a tenth of the way to 95 every 400 ms, approaching 95 without reaching it: from 0
-        /// it goes 9.5, then 18.05. The final 100 comes from the caller.
+        /// it goes 9.5, then 18.05. The final 100 comes from the caller; the loop also ends with the
+        /// run, so a step that overwrites that 100 does not keep it going.
         /// </summary>
         private void StartAutoPercent()
         {
             Task.Run(() =>
             {
-                while (Percent < 95)
+                while (IsRunning && Percent < 95)
                 {
                     Thread.Sleep(400);
                     Percent += (95d - Percent) / 10;
@@ -131,13 +132,14 @@ namespace DALMELIO.Framework
         }
 
         /// <summary>
-        /// Counts 1 to 99 every 100 ms and wraps to 1, looping until something sets Percent to 100.
+        /// Counts 1 to 99 every 100 ms and wraps to 1, looping until something sets Percent to 100
+        /// or the run ends.
         /// </summary>
         private void StartRepeatModel()
         {
             Task.Run(() =>
             {
-                while (Percent < 100)
+                while (IsRunning && Percent < 100)
                 {
                     Thread.Sleep(100);
                     if (Percent < 99)
