@@ -85,9 +85,9 @@ namespace DALMELIO.Framework
                         try
                         {
                             var value = properyInfo2.GetValue(this);
-                            // ChangeType(null, T) gives null for reference and nullable types and
-                            // throws for other value types. The finally still clears the mark.
-                            var nouse = Convert.ChangeType(null, properyInfo2.PropertyType);
+                            // Reference and nullable types take null; other value types take
+                            // their default. The finally still clears the mark.
+                            var nouse = properyInfo2.PropertyType.IsValueType && Nullable.GetUnderlyingType(properyInfo2.PropertyType) == null ? Activator.CreateInstance(properyInfo2.PropertyType) : null;
                             properyInfo2.SetValue(this, nouse, null);
                             properyInfo2.SetValue(this, value, null);
                         }
