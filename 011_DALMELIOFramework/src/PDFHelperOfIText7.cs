@@ -84,9 +84,10 @@ namespace DALMELIO.Framework
             PdfDocument sourcePdfDoc = new PdfDocument(new PdfReader(sourceCopyFile));//pdfDoc为准备制作目录的文件
 
             // Outline entries are collected into the static TheRevenantNominations list, which is
-            // never cleared here, so entries from earlier calls stay in later catalogs.
+            // cleared first so the catalog holds only this file's entries.
             PdfOutline SourceOutLine= sourcePdfDoc.GetOutlines(true);
             PdfNameTree SourcenameTree = sourcePdfDoc.GetCatalog().GetNameTree(PdfName.Dests);
+            TheRevenantNominations.Clear();
             InitListOutLines(SourceOutLine, sourcePdfDoc, SourcenameTree);
 
             // The catalog file has a fixed name in the same folder, so two calls on files in one
@@ -172,8 +173,10 @@ namespace DALMELIO.Framework
                 PdfReader reader = new PdfReader(file);
                 try
                 {
+                    PdfDocument pdfDoc = new PdfDocument(reader);
                     if (reader.IsOpenedWithFullPermission())
                         isPdf = true;
+                    pdfDoc.Close();
                 }
                 finally
                 {
@@ -234,11 +237,11 @@ namespace DALMELIO.Framework
                 PdfReader pdfReader = new PdfReader(sourcePdf.target).SetUnethicalReading(true);
                 tempDoc = new PdfDocument(pdfReader);
                 pdfMerge.Merge(tempDoc, 1, tempDoc.GetNumberOfPages());
+                tempDoc.Close();
             }
             
             pdfMerge.Close();
-            // tempDoc is null when sourcePdfs is empty.
-            tempDoc.Close();
+            tempDoc?.Close();
             targetPdf.Close();
         }
             
@@ -257,7 +260,7 @@ namespace DALMELIO.Framework
                 targetPdf.AddEventHandler(PdfDocumentEvent.INSERT_PAGE, ap);
             }
             
-            PdfMerger pdfMerge = new PdfMerger(targetPdf);
+            PdfMerger pdfMerge = new PdfMerger(targetPdf, true, false);
             PdfDocument tempDoc = null;
             // One top-level bookmark per source file, pointing at that file's first page in the
             // merged output.
@@ -274,10 +277,11 @@ namespace DALMELIO.Framework
                 // Running 1-based start page: sources of 3 and 5 pages start at 1 and 4, and the
                 // next would start at 9.
                 startings += tempDoc.GetNumberOfPages();
+                tempDoc.Close();
             }            
             
             pdfMerge.Close();
-            tempDoc.Close();
+            tempDoc?.Close();
             targetPdf.Close();
         }
 

@@ -638,13 +638,18 @@ namespace iText.Kernel.Utils
     public class PdfMerger
     {
         readonly PdfDocument document;
+        readonly bool mergeOutlines = true;
 
         public PdfMerger(PdfDocument pdfDocument) { document = pdfDocument; }
+
+        /// <summary>Tags are not kept here; mergeOutlines false leaves the sources' outlines out.</summary>
+        public PdfMerger(PdfDocument pdfDocument, bool mergeTags, bool mergeOutlines) { document = pdfDocument; this.mergeOutlines = mergeOutlines; }
 
         /// <summary>Appends the pages and, as iText 7 does by default, the outlines that point into them.</summary>
         public PdfMerger Merge(PdfDocument from, int fromPage, int toPage)
         {
             from.CopyPagesTo(fromPage, toPage, document);
+            if (!mergeOutlines) return this;
             var root = document.GetOutlines(false);
             foreach (var child in from.GetOutlines(false).GetAllChildren()) root.Adopt(child.CopyTo(document));
             return this;
