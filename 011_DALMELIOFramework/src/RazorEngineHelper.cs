@@ -16,6 +16,8 @@ namespace DALMELIO.Framework
     /// </summary>
     public class RazorEngineHelper
     {
+        private static readonly object tmpFileLock = new object();
+
         /// <summary>
         /// 获取某个文件的哈希值
         /// </summary>
@@ -25,7 +27,7 @@ namespace DALMELIO.Framework
         {
             try
             {
-                FileStream file = new FileStream(fileAbsolutePath, FileMode.Open);
+                FileStream file = new FileStream(fileAbsolutePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] retVal = md5.ComputeHash(file);
                 file.Close();
@@ -70,8 +72,11 @@ namespace DALMELIO.Framework
             // The rewritten template is saved beside the source as filePath + ".tmp" and hashed,
             // so the key tracks the final text, included files and v-if/v-for rewrite included.
             // Each run overwrites that file.
-            File.WriteAllText(filePath + ".tmp", content, encoding);
-            templateKey = RazorEngineHelper.GetMD5HashFromFile(filePath + ".tmp");
+            lock (tmpFileLock)
+            {
+                File.WriteAllText(filePath + ".tmp", content, encoding);
+                templateKey = RazorEngineHelper.GetMD5HashFromFile(filePath + ".tmp");
+            }
             return Engine.RunCompile(content, templateKey, model);
         }
 
@@ -206,7 +211,7 @@ namespace DALMELIO.Framework
                     // A value equal to a model name or starting with "name." gets "@":
                     // "item.Title" becomes "@item.Title".
                     if (attr.Value == item || attr.Value.StartsWith(item + "."))
-                        attr.Value = "@" + attr.Value;
+                        attr.Value = "@" + attr.Value.Replace("'", @"""");
                 }
                 attr.Value = RazorEngineHelper.MatchEvaluator(attr.Value);
             }
@@ -224,12 +229,11 @@ namespace DALMELIO.Framework
         }
         private static string MatchEvaluator(string value)
         {
-            value = value.Replace("'", @"""");
             string szPattern = @"\{\{\s*(.*?)\s*\}\}";
             var Regex4 = new Regex(szPattern, RegexOptions.IgnoreCase);
             return Regex4.Replace(value, match =>
             {
-                return "@" + match.Groups[1].Value;
+                return "@" + match.Groups[1].Value.Replace("'", @"""");
             });
         }
         // v-if v-for
