@@ -133,7 +133,9 @@ namespace DALMELIO.Framework
             if (Recursive)
             {
                 DBConnHelper dbConnHelper = new DBConnHelper(Report, this.Report.Connection, data.Parameters, this.Report.ConnType);
-                if (dbConnHelper.CanRecursive(RecursiveCmd, this.RecursiveCmdParametersStr))
+                bool canRecursive = dbConnHelper.CanRecursive(RecursiveCmd, this.RecursiveCmdParametersStr);
+                dbConnHelper.Dispose();
+                if (canRecursive)
                 {
 
                     foreach (IReportItem reportItem in ReportItems)

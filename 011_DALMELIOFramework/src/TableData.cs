@@ -208,7 +208,9 @@ namespace DALMELIO.Framework
                             if (row.Recursive)
                             {
                                 DBConnHelper dBConnHelper2 = new DBConnHelper(Report, Report.Connection, rowData.Parameters, Report.ConnType);
-                                if (dBConnHelper2.CanRecursive(row.RecursiveCmd, row.RecursiveCmdParametersStr))
+                                bool canRecursive = dBConnHelper2.CanRecursive(row.RecursiveCmd, row.RecursiveCmdParametersStr);
+                                dBConnHelper2.Dispose();
+                                if (canRecursive)
                                 {
                                     GetRowsPDFElment(table, row, rowData);
                                 }
