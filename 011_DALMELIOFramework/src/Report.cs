@@ -105,7 +105,7 @@ namespace DALMELIO.Framework
         }
 
         /// <summary>
-        /// Used only for Landscape, rotated. Portrait always uses A4 whatever this holds.
+        /// The page size for Portrait; Landscape uses it rotated.
         /// </summary>
         public iText.Kernel.Geom.PageSize PageSize
         {

@@ -21,13 +21,13 @@ namespace DALMELIO.Framework
 				// uses it.
 				if (report.Orientation == "Portrait")
 				{
-					pdfDocument.SetDefaultPageSize(iText.Kernel.Geom.PageSize.A4);
+					pdfDocument.SetDefaultPageSize(report.PageSize);
 				}
 				if (report.Orientation == "Landscape")
 				{
 					pdfDocument.SetDefaultPageSize(report.PageSize.Rotate());
 				}
-				doc.SetMargins(report.MarginLeft, report.MarginRight, report.MarginTop, report.MarginBottom);
+				doc.SetMargins(report.MarginTop, report.MarginRight, report.MarginBottom, report.MarginLeft);
 
 				// The root outline. Each item gets it as parent, so its bookmarks nest under the
 				// root.
