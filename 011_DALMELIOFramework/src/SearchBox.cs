@@ -71,7 +71,7 @@ namespace DALMELIO.Framework {
 
         public double SearchBoxWidth {
             get {
-                double value = (double)this.GetValue(TextWidthProperty);
+                double value = System.Convert.ToDouble(this.GetValue(TextWidthProperty), System.Globalization.CultureInfo.InvariantCulture);
                 return value + 60;
             }
             set {
