@@ -9,7 +9,7 @@ namespace DALMELIO.Framework
     {
         public bool IsLoadedFile
         {
-            get { return ProcessId != 0; }
+            get { return !string.IsNullOrEmpty(FilePath) && GSignatureCache.Files.ContainsKey(SecurityHelper.MD5StringHash(FilePath)) && ReferenceEquals(GSignatureCache.Files[SecurityHelper.MD5StringHash(FilePath)], this); }
         }
         static List<int> LoadCache = new List<int>();
 
