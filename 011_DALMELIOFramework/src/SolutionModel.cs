@@ -199,7 +199,7 @@ namespace DALMELIO.Framework {
       this.WorkRoot = Path.Combine(
         ServiceManager.AppRoot, "datas", "solutions", MD5Helper.GetMD5FromString(sln), GetTimeStamp());
       //每次答疑都是新目录，避免老目录被删除后程序异常
-      string latestdir = this.Project.Answers.Count > 0 ? this.Project.Answers.Max((Answer p) => p.Folder) : "工程文件";
+      string latestdir = this.Project.Answers.Count > 0 ? this.Project.Answers.OrderByDescending((Answer p) => p.No).First().Folder : "工程文件";
       this.WorkDir = Path.Combine(WorkRoot, latestdir);
       TempSwapDir = WorkRoot + "SWAP";
       // Starts from an empty work root so that leftover files are not packed into the next save.
@@ -339,7 +339,7 @@ namespace DALMELIO.Framework {
             }
         });
         //更新当前工作目录
-        string curdir = this.Project.Answers.Count > 0 ? this.Project.Answers.Max((Answer p) => p.Folder) : "工程文件";
+        string curdir = this.Project.Answers.Count > 0 ? this.Project.Answers.OrderByDescending((Answer p) => p.No).First().Folder : "工程文件";
         // WorkDir falls back to the newest remaining round, or to "工程文件".
         this.WorkDir = Path.Combine(this.WorkRoot, curdir);
 
