@@ -60,7 +60,12 @@ namespace DALMELIO.Framework
             }
             set
             {
-                Items[index] = value;
+                while (Items.Count < index)
+                {
+                    Items.Add(new SqliteDataSource(Table.Rows[Items.Count], Parameters, Name, Conn));
+                }
+                if (Items.Count == index) Items.Add(value);
+                else Items[index] = value;
             }
         }
 
