@@ -37,6 +37,7 @@ namespace DALMELIO.Framework
         /// </summary>
         public static void CloseAll() {
             try{
+                lock (LoadCache)
                 foreach (var proc in LoadCache) { 
                     try{
                         var db = Process.GetProcessById(proc);
@@ -63,7 +64,7 @@ namespace DALMELIO.Framework
                 try
                 {
                     var db = Process.GetProcessById(ProcessId);
-                    if (db != null)
+                    if (db != null && LoadCache.Contains(ProcessId))
                     {
                         db.Kill();
                     }
@@ -125,6 +126,16 @@ namespace DALMELIO.Framework
                 var process = new Process();
                 process.StartInfo.FileName = path;
                 process.StartInfo.Arguments = cmdLine;
+                process.EnableRaisingEvents = true;
+                process.Exited += (s, a) =>
+                {
+                    lock (LoadCache)
+                    {
+                        LoadCache.Remove(process.Id);
+                    }
+                };
+                lock (LoadCache)
+                {
                 process.Start();
                 // Set from the worker thread; until then IsLoadedFile is false and Print throws.
                 this.ProcessId = process.Id;
@@ -132,6 +143,7 @@ namespace DALMELIO.Framework
                 if (!LoadCache.Contains(process.Id))
                 {
                     LoadCache.Add(process.Id);
+                }
                 }
 
 
