@@ -234,9 +234,8 @@ namespace DALMELIO.Framework
         }
         /// <summary>
         /// Numbers top-level rows 1, 2, 3… and their children 2.1, 2.2… by matching PRID against
-        /// RID, wherever in the list the children sit. The prefix is added twice to child numbers,
-        /// once directly and once inside the parent's 序号. The inner scan makes this quadratic in
-        /// the row count.
+        /// RID, wherever in the list the children sit. The prefix reaches child numbers through the
+        /// parent's 序号. The inner scan makes this quadratic in the row count.
         /// </summary>
         static void UpdateRowNum<T>(this ObservableCollection<T> source, string prefix = "") where T : G7TableRow
         {
@@ -251,7 +250,7 @@ namespace DALMELIO.Framework
                     {
                         if (child.PRID == item.RID)
                         {
-                            child.序号 = $"{prefix}{item.序号}.{++childindex}";
+                            child.序号 = $"{item.序号}.{++childindex}";
                         }
                     }
                 }

@@ -262,7 +262,7 @@ namespace System
 
         public static string GetXPath(this XmlNode node)
         {
-            if (node == null || node.ParentNode == null)
+            if (node == null || (node.ParentNode == null && !(node is XmlAttribute)))
                 return "";
 
             if (node is XmlAttribute)
@@ -277,7 +277,7 @@ namespace System
                 if (i == 0)
                     return string.Format("{0}/{1}", GetXPath(node.ParentNode), node.Name);
                 else
-                    return string.Format("{0}/{1}[{2}]", GetXPath(node.ParentNode), node.Name, i);
+                    return string.Format("{0}/{1}[{2}]", GetXPath(node.ParentNode), node.Name, i + 1);
             }
             return "";
         }
@@ -582,7 +582,7 @@ namespace System
                     {
                         if (item2.父级编号 == item.编号)
                         {
-                            item2.序号 = string.Format("{0}{1}.{2}", prefix, item.序号, ++index2);
+                            item2.序号 = string.Format("{0}.{1}", item.序号, ++index2);
                         }
                     }
                 }
