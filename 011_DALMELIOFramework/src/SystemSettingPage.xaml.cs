@@ -73,9 +73,9 @@ namespace DALMELIO.Framework
                 // Closing without a set DialogResult, such as the title bar close button, is
                 // refused; only the two buttons close the window.
                 if (!DialogResult.HasValue) e.Cancel = true;
-                // Runs even when closing is refused, so validation stops polling for a window that
-                // is still open.
-                GNotifyManager.UnRegistListener(RegistLink);
+                // Runs only when closing goes ahead, so validation stops polling once the window
+                // is gone.
+                if (!e.Cancel) GNotifyManager.UnRegistListener(RegistLink);
             }
             catch (Exception ex)
             {
