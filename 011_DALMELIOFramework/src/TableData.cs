@@ -244,7 +244,12 @@ namespace DALMELIO.Framework
                 dBConnHelper.Dispose();
             }
             UnitValue[] ves = UnitValue.CreatePercentArray(ColumnWidths);
-            Table table = new Table(ves).SetWidth(document.GetPdfDocument().GetDefaultPageSize().GetWidth() - 60).SetFixedLayout();
+            Table table = new Table(ves).SetWidth(XMLConfig.Attribute("TableWidth") != null ? TableWidth : document.GetPdfDocument().GetDefaultPageSize().GetWidth() - 60).SetFixedLayout();
+            table.SetMarginTop(SpacingBefore).SetMarginBottom(SpacingAfter);
+            if (XMLConfig.Attribute("TableAlign") != null)
+            {
+                table.SetHorizontalAlignment(TableAlign == 0 ? HorizontalAlignment.LEFT : TableAlign == 2 ? HorizontalAlignment.RIGHT : HorizontalAlignment.CENTER);
+            }
             PdfOutline tableOutline = null;
             if (!string.IsNullOrEmpty(Outline))
             {
