@@ -55,9 +55,14 @@ namespace DALMELIO.Framework
             CurrentTablePageNumber++;
             TotalTablePageNumber++;
             //创建一个画布，向占位符输出内容（这里主要用来先预留一个指定大小的矩形，以更新页码）
+            PdfPage page = docEvent.GetPage();
+            iText.Kernel.Geom.Rectangle pageSize = page.GetPageSize();
+            CurrentPlaceholder = new PdfFormXObject(new iText.Kernel.Geom.Rectangle(0, 0, 20, 20));
             Canvas canvas = new Canvas(CurrentPlaceholder, pdfDoc);
             //location: 0为水平最左距离左边距的距离，3为垂直距离下边距的距离
             canvas.ShowTextAligned(CurrentTablePageNumber.ToString(), 0, 3, iText.Layout.Properties.TextAlignment.LEFT);
+            new iText.Kernel.Pdf.Canvas.PdfCanvas(page).AddXObjectAt(CurrentPlaceholder, pageSize.GetLeft(), pageSize.GetBottom());
+            new iText.Kernel.Pdf.Canvas.PdfCanvas(page).AddXObjectAt(TotalPlaceholder, pageSize.GetLeft() + 20, pageSize.GetBottom());
         }
 
         /// <summary>

@@ -46,6 +46,8 @@ namespace iText.Kernel.Geom
             this.x = x; this.y = y; this.width = width; this.height = height;
         }
 
+        public float GetLeft() { return x; }
+        public float GetBottom() { return y; }
         public float GetWidth() { return width; }
         public float GetHeight() { return height; }
 
@@ -578,8 +580,8 @@ namespace iText.Kernel.Pdf.Extgstate
 
 namespace iText.Kernel.Pdf.Xobject
 {
-    /// <summary>A form XObject. Text written into one shows only where it is placed, and the project
-    /// places none, so it keeps nothing.</summary>
+    /// <summary>A form XObject. Text written into one keeps nothing here, so placing one
+    /// (PdfCanvas.AddXObjectAt) draws nothing.</summary>
     public class PdfFormXObject : iText.Kernel.Pdf.PdfObject
     {
         public PdfFormXObject(Rectangle bBox) { }
@@ -599,6 +601,8 @@ namespace iText.Kernel.Pdf.Canvas
             Content = contentStream.Content;
         }
 
+        public PdfCanvas(PdfPage page) : this(page.NewContentStreamBefore(), page.GetResources(), page.GetDocument()) { }
+
         internal TSP.PdfContentByte Content { get; private set; }
 
         public PdfCanvas BeginText() { Content.BeginText(); return this; }
@@ -609,6 +613,7 @@ namespace iText.Kernel.Pdf.Canvas
         public PdfCanvas SetStrokeColor(Color color) { Content.SetColorStroke(color.ToSharp()); return this; }
         public PdfCanvas SaveState() { Content.SaveState(); return this; }
         public PdfCanvas RestoreState() { Content.RestoreState(); return this; }
+        public PdfCanvas AddXObjectAt(iText.Kernel.Pdf.Xobject.PdfFormXObject xObject, float x, float y) { return this; }
 
         public PdfCanvas SetExtGState(PdfExtGState extGState)
         {
