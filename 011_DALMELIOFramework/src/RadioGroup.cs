@@ -17,7 +17,7 @@ namespace DALMELIO.Framework
     {
         static RadioGroup()
         {
-            LabelProperty = DependencyProperty.Register("Lable", typeof(object), typeof(RadioGroup), new PropertyMetadata("Lable", OnLabelChanged));
+            LabelProperty = DependencyProperty.Register("Label", typeof(object), typeof(RadioGroup), new PropertyMetadata("Lable", OnLabelChanged));
             LabelFromProperty = DependencyProperty.Register("LabelFrom", typeof(string), typeof(RadioGroup), new PropertyMetadata(""));
             LabelWidthProperty = DependencyProperty.Register("LabelWidth", typeof(object), typeof(RadioGroup), new PropertyMetadata(160d));
             // Group starts as an empty string, which OnLabelChanged treats as unset.

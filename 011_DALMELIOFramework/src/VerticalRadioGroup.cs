@@ -30,7 +30,7 @@ namespace DALMELIO.Framework {
         ///     第一行的标题文字，用于显示该组单选框的说明文字
         /// </summary>
         public static readonly DependencyProperty LabelProperty = DependencyProperty.Register(
-            "Lable", typeof(object), typeof(VerticalRadioGroup), new PropertyMetadata("Lable", OnLabelChanged));
+            nameof(Label), typeof(object), typeof(VerticalRadioGroup), new PropertyMetadata("Lable", OnLabelChanged));
 
         public static readonly DependencyProperty LabelFromProperty = DependencyProperty.Register(
             nameof(LabelFrom), typeof(string), typeof(VerticalRadioGroup), new PropertyMetadata(""));
