@@ -35,7 +35,7 @@ namespace DALMELIO.Framework
             // Conversion runs through the document linker's client; true is returned whenever
             // ConvertToPDF does not throw.
             var service = ServiceManager.ProcessLinker.Document.NewClient(86400000 );
-            service.ConvertToPDF ( wordpath, pdfpath, Color.Empty ,true);
+            service.ConvertToPDF ( wordpath, pdfpath, color ,true);
             return true;
         }
 
@@ -257,7 +257,7 @@ namespace DALMELIO.Framework
             var service = ServiceManager.ProcessLinker.Document.NewClient(86400000);  
             // Blocks until the document service's ConvertToPDF returns; the bookmark flag is
             // passed through.
-            service.ConvertToPDF ( source, dest,Color.Empty, bookmark );
+            service.ConvertToPDF ( source, dest,color, bookmark );
         }
 
         public static bool IsWord(string path)
