@@ -36,25 +36,30 @@ namespace DALMELIO.Framework {
             try {
                 // Without an embedded window, CloseDoc does nothing.
                 if (_appWnd != IntPtr.Zero) {
-                    _wordApp.Visible = false;
-                    _wordApp.ActiveWindow.ToggleRibbon();
-                    var save = tosave ? WdSaveOptions.wdSaveChanges : WdSaveOptions.wdDoNotSaveChanges;
-                    object OriginalFormat = Type.Missing;
-                    object RouteDocument = Type.Missing;
-                    _wordApp.Documents.Close(save, OriginalFormat, RouteDocument);
-                    // The window is handed back to its old parent before Quit and WM_CLOSE, so it
-                    // is not destroyed as a child of this control.
-                    WindowsHelper.SetParent(_appWnd, _parentWnd);
-                    _wordApp.Quit();
-                    // Clearing these makes the next ShowDoc start a new Word Application.
-                    _doc = null;
-                    _docs = null;
-                    _wordApp = null;
-                    WindowsHelper.SendMessage(_appWnd, WindowsHelper.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
-                    _curFilePath = string.Empty;
+                    try {
+                        _wordApp.Visible = false;
+                        _wordApp.ActiveWindow.ToggleRibbon();
+                        var save = tosave ? WdSaveOptions.wdSaveChanges : WdSaveOptions.wdDoNotSaveChanges;
+                        object OriginalFormat = Type.Missing;
+                        object RouteDocument = Type.Missing;
+                        _wordApp.Documents.Close(save, OriginalFormat, RouteDocument);
+                    } finally {
+                        // The window is handed back to its old parent before Quit and WM_CLOSE, so it
+                        // is not destroyed as a child of this control.
+                        WindowsHelper.SetParent(_appWnd, _parentWnd);
+                        _wordApp.Quit();
+                        // Clearing these makes the next ShowDoc start a new Word Application.
+                        _doc = null;
+                        _docs = null;
+                        _wordApp = null;
+                        WindowsHelper.SendMessage(_appWnd, WindowsHelper.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+                        _appWnd = IntPtr.Zero;
+                        _curFilePath = string.Empty;
+                    }
                 }
             } catch (Exception ex) {
                 Console.WriteLine(ex.Message);
+                throw;
             }
         }
 
@@ -83,10 +88,12 @@ namespace DALMELIO.Framework {
                         this._wordApp = new NetOffice.WordApi.Application();
                         if (decimal.Parse(_wordApp.Version) < 12) {
                             MessageBox.Show("系统需要安装 Microsoft Office 2007 或更高版本!");
+                            DropWordApp();
                             return;
                         }
                     } catch {
                         MessageBox.Show("系统需要安装 Microsoft Office 2007 或更高版本!");
+                        DropWordApp();
                         return;
                     }
                     this._docs = _wordApp.Documents;
@@ -116,6 +123,13 @@ namespace DALMELIO.Framework {
             } catch (Exception ex) {
                 Console.WriteLine(ex.Message + "     " + ex.InnerException);
             }
+        }
+
+        private void DropWordApp() {
+            var app = _wordApp;
+            _wordApp = null;
+            if (app == null) return;
+            try { app.Quit(); } catch (Exception ex) { Console.WriteLine(ex.Message); }
         }
 
         public void WordOcx_SizeChanged(object sender, EventArgs e) {
