@@ -9,7 +9,7 @@ namespace DALMELIO.Framework
         public void RunCompile(string source, string dest, DataInterfaceBase model, System.Type extension = null)
         {
             var folder = Path.GetDirectoryName(dest);
-            if (!Directory.Exists(folder))
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
 
             var xml = XmlEngineHelper.RunCompile(source, Encoding.UTF8, model, extension);
@@ -21,7 +21,7 @@ namespace DALMELIO.Framework
         public void RunCompile(string source, string dest, GDataInterface model, System.Type extension = null)
         {
             var folder = Path.GetDirectoryName(dest);
-            if (!Directory.Exists(folder))
+            if (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
 
             var xml = XmlEngineHelper.RunCompile(source, Encoding.UTF8, model, extension);
