@@ -241,7 +241,7 @@ namespace DALMELIO.Framework
                     var sb = new StringBuilder();
                     // Removing InnerXml leaves just the tags. For example, <a x="1">t</a> becomes
                     // <a x="1"></a>, and splitting on '>' gives "<a x=\"1\"" and "</a".
-                    string xml = string.IsNullOrEmpty(node.InnerXml) ? node.OuterXml : node.OuterXml.Replace(node.InnerXml, "");
+                    string xml = string.IsNullOrEmpty(node.InnerXml) ? node.OuterXml : node.OuterXml.Remove(node.OuterXml.Length - node.Name.Length - 3 - node.InnerXml.Length, node.InnerXml.Length);
                     if (xml.EndsWith("/>"))
                     {
                         sb.Append(MatchText(xml, models));

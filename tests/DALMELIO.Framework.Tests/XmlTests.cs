@@ -19,6 +19,7 @@ namespace DALMELIO.Framework.Tests
                     "<root title=\"{M.Title}\">" +
                     "<item v-for=\"x in {M.Items}\" v-if=\"{x.Price} &gt; 10 &amp;&amp; {x.Name} != 'b'\" name=\"{x.Name}\" no=\"{x.@idx}\"/>" +
                     "<none v-if=\"!({M.Title} == 'T')\"/>" +
+                    "<unit code=\"m2\">m2</unit>" +
                     "</root>");
                 var model = new Model
                 {
@@ -32,6 +33,8 @@ namespace DALMELIO.Framework.Tests
                 Assert.DoesNotContain("name=\"b\"", xml);
                 Assert.DoesNotContain("name=\"c\"", xml);
                 Assert.DoesNotContain("<none", xml);
+                // An attribute holding the same text as the element keeps it.
+                Assert.Contains("<unit code=\"m2\">m2</unit>", xml);
             }
         }
     }
