@@ -95,7 +95,7 @@ namespace DALMELIO.Framework
                     // GetProperty throws AmbiguousMatchException if the type has more than one
                     // property with that name.
                     var p = obj?.GetType()?.GetProperty(node.Name);
-                    ReadNodeValidators(node as XmlElement, p?.GetValue(obj));
+                    ReadNodeValidators(node as XmlElement, p != null && p.GetIndexParameters().Length == 0 ? p.GetValue(obj) : null);
                 }
             }
         }
