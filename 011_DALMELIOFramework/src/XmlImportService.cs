@@ -134,8 +134,10 @@ namespace DALMELIO.Framework
                     if (File.Exists(strQDCheck))
                     {
                         //弹出清单检查工具，传入获取清单的路径
-                        Process ps = System.Diagnostics.Process.Start(strQDCheck, xml);
-                        ps.WaitForExit();
+                        using (Process ps = System.Diagnostics.Process.Start(strQDCheck, "\"" + xml + "\""))
+                        {
+                            ps.WaitForExit();
+                        }
                         //检查结果文件路径
                         string strQDResult = Path.Combine(ServiceManager.SlnService.CurrentSln.WorkDir, @"示范文本\获取签章信息程序\Result.txt");
                         if (File.Exists(strQDResult))
@@ -289,8 +291,9 @@ namespace DALMELIO.Framework
                         }
                     }
 
-                    if ((row["类型"] + "") != "单位工程")
+                    if ((row["类型"] + "") != "单位工程" || zb.Rows.Count != 1)
                         continue;
+                    object zbUnitId = zb.Rows[0]["ID"];
 
 
                     #region 771/981
@@ -304,7 +307,7 @@ namespace DALMELIO.Framework
                         + " and 单位 = @unit and 数量 = @qty ";
                         zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, new SQLiteParameter[]
                         {
-                            new SQLiteParameter("@unitId", zb.Rows[0]["ID"] + ""),
+                            new SQLiteParameter("@unitId", zbUnitId + ""),
                             new SQLiteParameter("@code", rowg["编码"] + ""),
                             new SQLiteParameter("@name", rowg["名称"] + ""),
                             new SQLiteParameter("@spec", rowg["规格型号"] + ""),
@@ -313,7 +316,7 @@ namespace DALMELIO.Framework
                         });
                         if (zb.Rows.Count <= 0)
                         {
-                            ErrString = "投标清单中的人材机 " + row["编码"] + " " + row["名称"] + " " + row["规格型号"] + " " + row["单位"] + " " + row["数量"] + " 招标清单中不存在！";
+                            ErrString = "投标清单中的人材机 " + rowg["编码"] + " " + rowg["名称"] + " " + rowg["规格型号"] + " " + rowg["单位"] + " " + rowg["数量"] + " 招标清单中不存在！";
                             continue;
                         }
 
@@ -324,7 +327,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 人材机 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -355,7 +358,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 其它项目 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的其它项目 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -369,7 +372,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 其它项目 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -400,7 +403,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 分部分项标题 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的分部分项标题 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -414,7 +417,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 分部分项标题 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -445,7 +448,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 分部分项清单 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的分部分项清单 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -459,7 +462,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 分部分项清单 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -490,7 +493,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 分部分项清单子目 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的分部分项清单子目 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -504,7 +507,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 分部分项清单子目 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -535,7 +538,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 分部分项清单人材机 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的分部分项清单人材机 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -549,7 +552,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 分部分项清单人材机 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -580,7 +583,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 措施项目标题 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的措施项目标题 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -594,7 +597,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 措施项目标题 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -625,7 +628,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 措施项目清单 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的措施项目清单 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -639,7 +642,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 措施项目清单 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -670,7 +673,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 措施项目清单子目 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的措施项目清单子目 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -684,7 +687,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 措施项目清单子目 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -715,7 +718,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 措施项目清单人材机 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的措施项目清单人材机 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -729,7 +732,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 措施项目清单人材机 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -760,7 +763,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 暂估材料 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的暂估材料 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -774,7 +777,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 暂估材料 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -805,7 +808,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 暂列金额 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的暂列金额 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -819,7 +822,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 暂列金额 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -850,7 +853,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 甲方评标材料 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的甲方评标材料 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -864,7 +867,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 甲方评标材料 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -895,7 +898,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 计日工标题 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的计日工标题 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -909,7 +912,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 计日工标题 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -940,7 +943,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 计日工 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的计日工 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -954,7 +957,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 计日工 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -985,7 +988,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 设备及价格 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的设备及价格 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -999,7 +1002,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 设备及价格 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -1030,7 +1033,7 @@ namespace DALMELIO.Framework
                     {
                         sqlz = "select * from 费用汇总表 where 单位工程ID = @unitId and 编码 = @code"
                         + " and 名称 = @name ";
-                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zb.Rows[0]["ID"], rowg));
+                        zb = SQLiteHelper.ExecuteQuery(zbconn, sqlz, CodeNameParameters(zbUnitId, rowg));
                         if (zb.Rows.Count <= 0)
                         {
                             ErrString = "投标清单中的费用汇总表 " + row["编码"] + " " + row["名称"] + " 招标清单中不存在！";
@@ -1044,7 +1047,7 @@ namespace DALMELIO.Framework
                         }
 
                         sql = "update 费用汇总表 set MatchID = @matchId where ID = @id ";
-                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", tb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
+                        result = ExecuteUpdate(tbconn, sql, new SQLiteParameter("@matchId", zb.Rows[0]["ID"] + ""), new SQLiteParameter("@id", rowg["ID"] + ""));
                         if (result >= 1)
                         {
                             ErrString = "更新成功！";
@@ -1073,8 +1076,9 @@ namespace DALMELIO.Framework
                 tranz.Commit();
                 trant.Commit();
             }
-            catch
+            catch (Exception ex)
             {
+                ErrString = ex.Message;
                 tranz.Rollback();
                 trant.Rollback();
             }
@@ -1159,10 +1163,12 @@ namespace DALMELIO.Framework
                         }
                     });
                     tran.Commit();
+                    return true;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     tran.Rollback();
+                    ErrString = ex.Message;
                 }
                 finally
                 {
@@ -1372,8 +1378,10 @@ namespace DALMELIO.Framework
                                     tranCheck.Commit();
                                     tranSource.Commit();
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
+                                    result = false;
+                                    _listResultInfo.Add(ex.Message);
                                     tranCheck.Rollback();
                                     tranSource.Rollback();
                                 }
@@ -1424,8 +1432,10 @@ namespace DALMELIO.Framework
                                     tranCheck.Commit();
                                     tranSource.Commit();
                                 }
-                                catch
+                                catch (Exception ex)
                                 {
+                                    result = false;
+                                    _listResultInfo.Add(ex.Message);
                                     tranCheck.Rollback();
                                     tranSource.Rollback();
                                 }
