@@ -287,7 +287,7 @@ namespace DALMELIO.Framework
                                                     NavTree.Add(parent != null ? parent : new NavMenu(parent_path, null));
                                                 }
                                             }
-                                            NavTree.Add(nav);
+                                            if (!NavTree.Contains(nav)) NavTree.Add(nav);
                                         }
                                         // Each node is attached to the node whose path matches its
                                         // own path minus the last segment. Root nodes have no
