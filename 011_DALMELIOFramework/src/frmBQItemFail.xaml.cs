@@ -68,7 +68,7 @@ namespace DALMELIO.Framework
                 // guard.
                 if (!sfd.ShowDialog().GetValueOrDefault()) return;
                 var newfile = sfd.FileName;
-                var tplfile = this._BasePath + @"\ExcelTemplate\ErrorInfoTemplate.xlsx";
+                var tplfile = (string.IsNullOrEmpty(this._BasePath) ? AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\') : this._BasePath) + @"\ExcelTemplate\ErrorInfoTemplate.xlsx";
                 // The template is copied over the chosen file first, so the export always opens a
                 // fresh copy of the template's layout.
                 GFileHelper.FileCopy(tplfile, newfile,5);

@@ -24,6 +24,7 @@ namespace DALMELIO.Framework
         {
             _ListErroInfo = listErroInfo;
             _DtOfNullOrEmptyData = dtOfNullOrEmptyData;
+            _ListOfErrorDataTables = dtOfNullOrEmptyData != null ? new List<DataTable> { dtOfNullOrEmptyData } : new List<DataTable>();
             InitializeComponent();
             InitGridData();
         }
@@ -161,7 +162,7 @@ namespace DALMELIO.Framework
             btnDownLoadErrorInfo.IsEnabled = false;
             try
             {
-                var dirPath = _BasePath + "\\" + @"ExcelTemplate\" + "ErrorInfoTemplate.xlsx";//模板路径
+                var dirPath = (string.IsNullOrEmpty(_BasePath) ? AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\') : _BasePath) + "\\" + @"ExcelTemplate\" + "ErrorInfoTemplate.xlsx";//模板路径
                 // Each export gets a new GUID-named file, so File.Copy never meets an existing
                 // target and earlier exports are kept.
                 var billeExportPath = AppDomain.CurrentDomain.BaseDirectory + string.Format(@"清单错误导出\{0}.xlsx", Guid.NewGuid().ToString());
@@ -172,10 +173,11 @@ namespace DALMELIO.Framework
                 }
                 catch (Exception ex)
                 {
-                    // A copy failure leaves this handler as an exception after the finally
+                    // A copy failure is logged and shown, then the handler returns and the finally
                     // re-enables the button. Errors while filling or opening the file are logged
-                    // and shown instead.
-                    throw new Exception("复制Excel文件出错" + ex.Message);
+                    // and shown as well.
+                    ServiceManager.LogAndShow(new Exception("复制Excel文件出错" + ex.Message, ex));
+                    return;
                 }
                 try
                 {
