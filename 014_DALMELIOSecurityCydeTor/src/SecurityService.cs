@@ -80,9 +80,10 @@ namespace DALMELIO.Security.CydeTor
         public void DecryptFile(string source, string dest, string key)
         {
 
-            // The boolean result is discarded; a return other than 1 is not reported, only thrown
-            // errors surface.
-            CryptoHelper.DeEncryptFile(source, dest, key);
+            // A false result becomes an exception here, so a failed decryption is reported to the
+            // caller.
+            if (!CryptoHelper.DeEncryptFile(source, dest, key))
+                throw new Exception("未能解密，请确认CA密钥及有效期");
 
         }
 
