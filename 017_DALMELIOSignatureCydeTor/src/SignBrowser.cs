@@ -6,8 +6,8 @@ using System.Windows.Forms;
 namespace DALMELIO.Signature.CydeTor
 {
     /// <summary>
-    /// Borderless form that wraps the CamView control. ToolPanel.Visible doubles as the "signing
-    /// mode" flag, and Save writes only while it is set.
+    /// Borderless form that wraps the CamView control. _signMode, set together with
+    /// ToolPanel.Visible, is the "signing mode" flag, and Save writes only while it is set.
     /// </summary>
     public class SignBrowser : System.Windows.Forms.Form
     {
@@ -15,6 +15,7 @@ namespace DALMELIO.Signature.CydeTor
         private System.Windows.Forms.Panel ToolPanel;
         private AxCamView.AxCamViewOCX axCamViewOCX1;
         private DALMELIO.Framework.PicButton pbtn_BookMark;
+        private bool _signMode = false;
 
 
         /// <summary>
@@ -135,7 +136,7 @@ namespace DALMELIO.Signature.CydeTor
             {
                 // A document opened without signing is never written, even if the control reports
                 // unsaved changes.
-                if (ToolPanel.Visible)
+                if (_signMode)
                     if (!axCamViewOCX1.bSaved)
                         axCamViewOCX1.save(_CurrentFile, "");
 
@@ -172,6 +173,7 @@ namespace DALMELIO.Signature.CydeTor
                 // Every open resets signing mode, so opening a file with sign set to false also
                 // turns saving off.
                 ToolPanel.Visible = sign;
+                _signMode = sign;
 
                 returnValue = true;
             }
