@@ -224,6 +224,10 @@ namespace DALMELIO.Uninstall
             grdBar.Visibility = System.Windows.Visibility.Hidden;
             lbl_Text.Visibility = System.Windows.Visibility.Visible;
             btn_OK.Visibility = System.Windows.Visibility.Visible;
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message);
+            }
             // Set again on the UI thread after the work finishes; App_Exit reads it when the
             // window closes.
             RootViewModel.IsUninstall = IsUninstallAll;
