@@ -513,12 +513,14 @@ namespace DALMELIO.BidViewer
                             if (svaeFileDlg.ShowDialog() == true)
                             {
                                 // The existing target is deleted first because File.Copy without
-                                // overwrite throws when the destination exists.
-                                if (File.Exists(svaeFileDlg.FileName))
+                                // overwrite throws when the destination exists, unless it is the source itself.
+                                bool samePath = string.Equals(Path.GetFullPath(this.CurrNavBar.FilePath), Path.GetFullPath(svaeFileDlg.FileName), StringComparison.OrdinalIgnoreCase);
+                                if (!samePath && File.Exists(svaeFileDlg.FileName))
                                 {
                                     File.Delete(svaeFileDlg.FileName);
                                 }
-                                File.Copy(this.CurrNavBar.FilePath, svaeFileDlg.FileName);
+                                if (!samePath)
+                                    File.Copy(this.CurrNavBar.FilePath, svaeFileDlg.FileName);
                             }
                         }
                     },

@@ -107,14 +107,16 @@ namespace DALMELIO.BidDocument
                         if (File.Exists(ExportFilename))
                         {
                             // File.Copy without overwrite throws if the target exists, so any file
-                            // already at the chosen path is deleted first.
-                            if (File.Exists(dlg.FileName))
+                            // already at the chosen path is deleted first, unless it is the source itself.
+                            bool samePath = string.Equals(Path.GetFullPath(ExportFilename), Path.GetFullPath(dlg.FileName), System.StringComparison.OrdinalIgnoreCase);
+                            if (!samePath && File.Exists(dlg.FileName))
                             {
                                 File.Delete(dlg.FileName);
                             }
                             // If the copy fails after the delete, the previous target is already
                             // gone; the exception is only logged.
-                            File.Copy(ExportFilename, dlg.FileName);
+                            if (!samePath)
+                                File.Copy(ExportFilename, dlg.FileName);
                             DALMELIO.Core.Controls.MessageBox.MessageInfo.Success("导出工程量清单成功！");
                         }
                     }
@@ -151,11 +153,13 @@ namespace DALMELIO.BidDocument
                         // A missing source file ends the export silently.
                         if (File.Exists(ExportFilename))
                         {
-                            if (File.Exists(dlg.FileName))
+                            bool samePath = string.Equals(Path.GetFullPath(ExportFilename), Path.GetFullPath(dlg.FileName), System.StringComparison.OrdinalIgnoreCase);
+                            if (!samePath && File.Exists(dlg.FileName))
                             {
                                 File.Delete(dlg.FileName);
                             }
-                            File.Copy(ExportFilename, dlg.FileName);
+                            if (!samePath)
+                                File.Copy(ExportFilename, dlg.FileName);
                             DALMELIO.Core.Controls.MessageBox.MessageInfo.Success("导出招标文件成功！");
                         }
                     }
