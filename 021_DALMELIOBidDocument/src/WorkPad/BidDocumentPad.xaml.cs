@@ -452,12 +452,14 @@ namespace DALMELIO.BidDocument.WorkPad
                     if (saveFileDialog.ShowDialog() == true)
                     {
                         // File.Copy without overwrite throws when the target exists, so the file
-                        // the user chose to replace is deleted first.
-                        if (File.Exists(saveFileDialog.FileName))
+                        // the user chose to replace is deleted first, unless it is the source itself.
+                        bool samePath = string.Equals(Path.GetFullPath(model.CurrNavBar.FilePath), Path.GetFullPath(saveFileDialog.FileName), StringComparison.OrdinalIgnoreCase);
+                        if (!samePath && File.Exists(saveFileDialog.FileName))
                         {
                             File.Delete(saveFileDialog.FileName);
                         }
-                        File.Copy(model.CurrNavBar.FilePath, saveFileDialog.FileName);
+                        if (!samePath)
+                            File.Copy(model.CurrNavBar.FilePath, saveFileDialog.FileName);
                         isOk = true;
                     }
 
@@ -628,7 +630,7 @@ namespace DALMELIO.BidDocument.WorkPad
                         }
                     }
                 }
-                tempPath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, "控制价", "签章工程量清单.pdf");
+                tempPath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, "清单", "控制价", "签章工程量清单.pdf");
                 if (File.Exists(tempPath))
                 {
                     pdfpaths += tempPath + ",";
