@@ -277,6 +277,13 @@ namespace DALMELIO.BidDocument.WorkPad
                         model.TableItems.Add(nav);
                         #endregion
                     }
+                    else
+                    {
+                        NavBar nav = new NavBar(curr.target);
+                        nav.Title = Path.GetFileNameWithoutExtension(curr.target);
+                        model.CurrNavBar = nav;
+                        model.TableItems.Add(nav);
+                    }
 
                     #endregion 
                 }
@@ -337,12 +344,14 @@ namespace DALMELIO.BidDocument.WorkPad
                 if (true == Result)
                 {
                     // File.Copy without overwrite throws when the target exists, so the old file
-                    // is deleted first.
-                    if (File.Exists(saveNavWin.FileName))
+                    // is deleted first, unless it is the source itself.
+                    bool samePath = string.Equals(Path.GetFullPath(outline.target), Path.GetFullPath(saveNavWin.FileName), StringComparison.OrdinalIgnoreCase);
+                    if (!samePath && File.Exists(saveNavWin.FileName))
                     {
                         File.Delete(saveNavWin.FileName);
                     }
-                    File.Copy(outline.target, saveNavWin.FileName);
+                    if (!samePath)
+                        File.Copy(outline.target, saveNavWin.FileName);
                     isExport = true;
                 }
 
