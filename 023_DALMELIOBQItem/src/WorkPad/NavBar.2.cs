@@ -176,12 +176,11 @@ namespace DALMELIO.BQItem.WorkPad
 
                                     if (new DataModel("清单/招标").Node.Attributes["Name"] != null)
                                     {
-                                        // If no tender node has that exact name, SelectSingleNode
-                                        // returns null and the chained call fails. So the tender
-                                        // Name must follow the stem + "工程量清单" pattern.
-                                        string msg = new DataModel("清单").Node.SelectSingleNode("招标[@Name='" + strBidName + "工程量清单']").SelectSingleNode("招标清单").GetValue("是否导入");
+                                        // If no tender node has that exact name, msg is null and
+                                        // the check is skipped.
+                                        string msg = new DataModel("清单").Node.SelectSingleNode("招标[@Name='" + strBidName + "工程量清单']")?.SelectSingleNode("招标清单").GetValue("是否导入");
 
-                                        if (msg.Equals("False"))
+                                        if ("False".Equals(msg))
                                         {
                                             MessageInfo.ShowWarningInfo("请先导入工程量清单");
                                             return;
@@ -601,9 +600,8 @@ namespace DALMELIO.BQItem.WorkPad
                                                 {
                                                     // Amounts are filled only for the bid list in bid
                                                     // mode, or for the tender and control-price lists in
-                                                    // tender mode. In bid mode this path reads the 金额计算
-                                                    // children without first checking that the node
-                                                    // exists.
+                                                    // tender mode. A missing 金额计算 node leaves the
+                                                    // amounts unfilled.
                                                     if ((GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标 && this.Title== "投标清单"))
                                                     {
                                                        
@@ -615,8 +613,9 @@ namespace DALMELIO.BQItem.WorkPad
 
                                                         
 
-                                                        var amountNodes = new DataModel("清单/投标/投标清单/金额计算").Node.ChildNodes;
+                                                        var amountNodes = new DataModel("清单/投标/投标清单/金额计算").Node?.ChildNodes;
 
+                                                        if (amountNodes != null)
                                                         foreach (System.Xml.XmlNode node in amountNodes)
                                                         {
                                                               this.InitMoney(xmlDoc, node);
@@ -647,12 +646,24 @@ namespace DALMELIO.BQItem.WorkPad
                                                             }
                                                         }
                                                     }
-                                                    // On this path the conversion is not wrapped in a
-                                                    // try block, so an exception thrown by the
-                                                    // conversion escapes the dispatched action. The
-                                                    // flags below are set whatever IsImportSuccess ends
-                                                    // up as.
-                                                    this.IsImportSuccess = ConvertToPDF.Run(file1, this.FilePath, this);
+                                                    // A conversion exception counts as a failure. The
+                                                    // flags below are set only after a successful
+                                                    // conversion.
+                                                    try
+                                                    {
+                                                        this.IsImportSuccess = ConvertToPDF.Run(file1, this.FilePath, this);
+                                                    }
+                                                    catch (Exception)
+                                                    {
+                                                        this.IsImportSuccess = false;
+                                                    }
+
+                                                    if (!this.IsImportSuccess)
+                                                    {
+                                                        DocumentHelper.CloseFile(System.IO.Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, FilePath));
+                                                        MessageInfo.Fail("文件转换失败，请检查文件是否正确");
+                                                        return;
+                                                    }
                                                     // Storing the current section name here is what
                                                     // RefreshVisible later compares with, to show that
                                                     // project information has changed since the import.
