@@ -193,7 +193,7 @@ namespace DALMELIO.BQItem.WorkPad
                                         // matching bill has been imported.
                                         if (
                                             new DataModel("清单").Node.SelectSingleNode("招标[@Name='" + controlFileName + "工程量清单']")
-                                            .SelectSingleNode("招标清单").GetValue("是否导入").Equals("False")
+                                            ?.SelectSingleNode("招标清单").GetValue("是否导入") == "False"
 
 
                                             )
@@ -429,7 +429,7 @@ namespace DALMELIO.BQItem.WorkPad
                                                 if (string.IsNullOrEmpty(checkFile))
                                                 {
                                                     //未配置校验文件路径时，按照方案类型取对应的比对文件
-                                                    checkFile = SlnService.SlnType.ToString() == "招标" ? saveFile.Replace("控制价", "招标") : Path.Combine(SlnService.CurrentSln.TempDir, "招标书", "GEFile", fileName + ".xml");
+                                                    checkFile = SlnService.SlnType == SlnEnum.Tender ? saveFile.Replace("控制价", "招标") : Path.Combine(SlnService.CurrentSln.TempDir, "招标书", "GEFile", fileName + ".xml");
                                                 }
                                                 // A Type not listed here leaves bValidate true, so
                                                 // the check silently passes.
@@ -531,6 +531,7 @@ namespace DALMELIO.BQItem.WorkPad
                                                         {//投标 金额计算
                                                             XmlDocument doc = new XmlDocument();
                                                             doc.Load(saveFile);
+                                                            if (new DataModel(@"清单/投标/投标清单/金额计算").Node != null)
                                                             foreach (XmlNode configNode in new DataModel(@"清单/投标/投标清单/金额计算").Node.ChildNodes)
                                                             {
                                                                 InitMoney(doc, configNode);
@@ -560,7 +561,20 @@ namespace DALMELIO.BQItem.WorkPad
                                                             }
                                                         }
                                                         //进行数据转换
-                                                        IsImportSuccess = ConvertToPDF.Run(saveFile, FilePath, this);
+                                                        try
+                                                        {
+                                                            IsImportSuccess = ConvertToPDF.Run(saveFile, FilePath, this);
+                                                        }
+                                                        catch (Exception)
+                                                        {
+                                                            IsImportSuccess = false;
+                                                        }
+                                                        if (!IsImportSuccess)
+                                                        {
+                                                            DocumentHelper.CloseFile(Path.Combine(SlnService.CurrentSln.WordDir, FilePath));
+                                                            MessageInfo.Fail("文件转换失败，请检查文件是否正确");
+                                                            return;
+                                                        }
                                                         SetValue("项目名称_BAK", projectName);
                                                         SetValue("是否导入", true);
 
