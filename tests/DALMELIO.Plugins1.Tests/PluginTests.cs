@@ -106,6 +106,22 @@ namespace DALMELIO.Plugins1.Tests
             }
         }
 
+        /// <summary>A bill whose 名称 is not the project's is refused, though a later agreement check passes.</summary>
+        [Fact]
+        public void XmlImport_RefusesABillThatFailsAnEarlierAgreementCheck()
+        {
+            var data = Data.Replace("<总价 Value=''/>", "<总价 Value='15'/>")
+                .Replace("<Item Type='Extention'/>", "<Item Type='IsAgreement' 表名='工程' DataPath='项目/总价' 数据字段='{总价}'/>");
+            using (var sln = new Solution(data))
+            {
+                sln.File("清单/Schema/清单.xsd", Schema);
+                var xml = sln.File("清单/投标/工程量清单.xml", Bq("02").Replace("名称='示例工程'", "名称='别的工程'"));
+                Assert.True(SQLiteHelper.ConverXml2DB(xml, Path.ChangeExtension(xml, ".sqlite")));
+                string msg = "";
+                Assert.False(new XmlImportHandle().Check(Path.ChangeExtension(xml, ".pdf"), new DataModel("清单/投标"), ref msg));
+            }
+        }
+
         /// <summary>
         /// B3/B7: the add-in's launch command (run by the shell from DALMELIO.BQItem2.addin) registers the
         /// import handlers; the XML handler it registers refuses a bill with a repeated 编码 (XSD unique

@@ -182,9 +182,9 @@ namespace DALMELIO.BQItem2.Command
                             // Warning mismatches can be confirmed by the user. Others block the
                             // import.
                             if (item.GetValue("ErrorType") == "Warning")
-                                success = CheckProjectInfo(conn, item, ref listWarningMsgs);
+                                success = CheckProjectInfo(conn, item, ref listWarningMsgs) && success;
                             else
-                                success = CheckProjectInfo(conn, item, ref listErrMsgs);
+                                success = CheckProjectInfo(conn, item, ref listErrMsgs) && success;
                             break;
                         case "Extention":
                             List<BusinessCommand> commandLst = AddInHelper.BuildBusinessItems("清单检查");
@@ -246,7 +246,7 @@ namespace DALMELIO.BQItem2.Command
                     }
                     bool result = false;
                     MessageInfo.Question("温馨提示：" + msg + " 是否继续导入？", () => result = true);
-                    // Declining still returns dest, with no sync or PDF.
+                    // Declining returns an empty result, with no sync or PDF.
                     if (result)
                     {
                         ProgressBarWin win = new ProgressBarWin();
@@ -262,6 +262,14 @@ namespace DALMELIO.BQItem2.Command
                         }, cost);
                         GEB7ServiceManager.WorkBenchService.ModelWorkbenchPadVisible = false;
                     }
+                    else
+                    {
+                        return string.Empty;
+                    }
+                }
+                else
+                {
+                    return string.Empty;
                 }
             }
             else
