@@ -192,9 +192,9 @@ namespace DALMELIO.BQItem2.Command
                             // user may accept. Any other type sends them to the error list, which
                             // blocks the import.
                             if (item.GetValue("ErrorType") == "Warning")
-                                success = CheckProjectInfo(conn, item, ref listWarningMsgs);
+                                success = CheckProjectInfo(conn, item, ref listWarningMsgs) && success;
                             else
-                                success = CheckProjectInfo(conn, item, ref listErrMsgs);
+                                success = CheckProjectInfo(conn, item, ref listErrMsgs) && success;
                             break;
                         case "Extention":
                             // Runs every add-in command registered under 清单检查, and the first
@@ -274,7 +274,7 @@ namespace DALMELIO.BQItem2.Command
                     bool result = false;
                     // result becomes true only if the user confirms in the callback.
                     MessageInfo.Question("温馨提示：" + msg + " 是否继续导入？", () => result = true);
-                    // If the user declines, dest is still returned without a sync or PDF being
+                    // If the user declines, the import stops without a sync or PDF being
                     // produced.
                     if (result)
                     {
@@ -292,6 +292,14 @@ namespace DALMELIO.BQItem2.Command
                         }, cost);
                         GEB7ServiceManager.WorkBenchService.ModelWorkbenchPadVisible = false;
                     }
+                    else
+                    {
+                        return string.Empty;
+                    }
+                }
+                else
+                {
+                    return string.Empty;
                 }
             }
             else
