@@ -121,13 +121,14 @@ namespace DALMELIO.BQItem.WorkPad
         }
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Queued so the selection has settled before SelectedItem is read; _nb is used without
-            // a null check.
+            // Queued so the selection has settled before SelectedItem is read; nothing is opened
+            // when no NavBar is selected.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
                 TabControl tab = sender as TabControl;
                 NavBar _nb = tab.SelectedItem as NavBar;
                 model.CurrNavBar = _nb;
+                if (_nb == null) return;
                 string path = _nb.GetValueAsString("FilePath");
                 path = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, path);
 

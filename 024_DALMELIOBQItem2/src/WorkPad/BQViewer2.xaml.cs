@@ -64,10 +64,11 @@ namespace DALMELIO.BQItem2.WorkPad
             // change has finished.
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                // Throws if the selection is cleared, because currentNavBar is dereferenced before
-                // the null check.
+                // Nothing is opened if the selection is cleared or the selected item is not a
+                // NavBar.
                 NavBar currentNavBar = (sender as TabControl).SelectedItem as NavBar;
                 model.CurrNavBar = currentNavBar;
+                if (currentNavBar == null) return;
                 String path = currentNavBar.GetValueAsString("FilePath");
                 path = Path.Combine(SlnService.CurrentSln.WordDir, path);
                 if (model.CurrNavBar != null)
