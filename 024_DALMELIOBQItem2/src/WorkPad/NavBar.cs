@@ -209,9 +209,10 @@ namespace DALMELIO.BQItem2.WorkPad
                                       if (strZhaoBiaoRight != null && new DataModel("清单/招标").Node.Attributes["Name"] != null)
                                       {
                                           // Looks up the tender entry named base name plus
-                                          // "工程量清单"; if no such entry exists, SelectSingleNode
-                                          // returns null and this throws.
-                                          if ((new DataModel("清单").Node.SelectSingleNode("招标[@Name='" + strZhaoBiaoRight + "工程量清单']").SelectSingleNode("招标清单")).GetValue("是否导入").Equals("False"))
+                                          // "工程量清单"; if no such entry exists, the check is
+                                          // skipped.
+                                          XmlNode zhaoBiaoNode = new DataModel("清单").Node.SelectNodes("招标").Cast<XmlNode>().FirstOrDefault(n => n.Attributes != null && n.Attributes["Name"] != null && n.Attributes["Name"].Value == strZhaoBiaoRight + "工程量清单");
+                                          if (zhaoBiaoNode != null && zhaoBiaoNode.SelectSingleNode("招标清单") != null && zhaoBiaoNode.SelectSingleNode("招标清单").GetValue("是否导入").Equals("False"))
                                           {
                                               MessageInfo.ShowWarningInfo("请先导入工程量清单");
                                               return;
