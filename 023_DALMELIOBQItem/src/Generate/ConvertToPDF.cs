@@ -49,13 +49,15 @@ namespace DALMELIO.BQItem.Generate
                 DocumentHelper.CloseFile(pdfPath);
                 //添加等待写文件操作 for刷新的时候PDF没有生成
                 bool flag = true;
-                // Spins until the file is released, closing it again on every pass; this blocks
-                // the calling thread and has no timeout.
+                // A file still in use after the close (held by another program) ends the run
+                // with false.
                 while (flag)
                 {
                     if (DocumentHelper.IsFileInUse(pdfPath))
                     {
                         DocumentHelper.CloseFile(pdfPath);
+                        if (DocumentHelper.IsFileInUse(pdfPath))
+                            return false;
                         continue;
                     }
                     else

@@ -46,8 +46,8 @@ namespace DALMELIO.BQItem2.Generate
             // and name.
             var destfile = System.IO.Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, dest);
 
-            // An open copy of the output is closed until it is released, then deleted before
-            // writing.
+            // An open copy of the output is closed, then deleted before writing. A file still in
+            // use after the close (held by another program) ends the run with false.
             if (System.IO.File.Exists(destfile))
             {
                 Core.Util.DocumentHelper.CloseFile(destfile);
@@ -57,6 +57,8 @@ namespace DALMELIO.BQItem2.Generate
                     if (Core.Util.DocumentHelper.IsFileInUse(destfile))
                     {
                         Core.Util.DocumentHelper.CloseFile(destfile);
+                        if (Core.Util.DocumentHelper.IsFileInUse(destfile))
+                            return false;
                     }
                     else
                     {

@@ -89,8 +89,8 @@ namespace DALMELIO.BQItem2.WorkPad
 
                 var destfile = reportxml;
 
-                // An open copy of the output is closed repeatedly until it is no longer in use. It
-                // is then deleted, so CreatePDF writes a fresh file.
+                // An open copy of the output is closed, and the user may retry or skip while it is
+                // still in use. It is then deleted, so CreatePDF writes a fresh file.
                 if (System.IO.File.Exists(destfile))
                 {
                     Core.Util.DocumentHelper.CloseFile(destfile);
@@ -100,6 +100,11 @@ namespace DALMELIO.BQItem2.WorkPad
                         if (Core.Util.DocumentHelper.IsFileInUse(destfile))
                         {
                             Core.Util.DocumentHelper.CloseFile(destfile);
+                            if (Core.Util.DocumentHelper.IsFileInUse(destfile)
+                                && MessageBox.Show("The file " + destfile + " is in use. Close it and click OK to try again, or Cancel to skip.", "PDF", MessageBoxButton.OKCancel) != MessageBoxResult.OK)
+                            {
+                                return;
+                            }
                         }
                         else
                         {
