@@ -132,6 +132,9 @@ namespace DALMELIO.Core.AutoUpdateHelper
                 {
                     process.StartInfo.Arguments = "-q";
                     process.Start();
+                    process.StandardInput.Close();
+                    process.BeginOutputReadLine();
+                    process.BeginErrorReadLine();
                     process.WaitForExit();
                 }
                 else
