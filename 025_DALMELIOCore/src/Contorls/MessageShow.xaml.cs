@@ -124,7 +124,9 @@ namespace DALMELIO.Core.Contorls
                     {
                         UpdateTitleText(sheetData, _ListErroInfo);
                     }
-                    foreach (var dataTable in _ListOfErrorDataTables)
+                    var dataTables = _ListOfErrorDataTables
+                        ?? (_DtOfNullOrEmptyData != null ? new List<DataTable> { _DtOfNullOrEmptyData } : new List<DataTable>());
+                    foreach (var dataTable in dataTables)
                     {
                         OpenXmlHelper.ExportDataTable2Excel(dataTable, sheetData,_RowsCount);
                         // Each table moves the start row down by its row count plus 2. For
