@@ -235,21 +235,21 @@ namespace DALMELIO.Core.Controls
             {
                 get
                 {
-                    // Being opened read-only makes this return false before any "Editable" rule is
+                    // Being opened read-only makes this return true before any "Editable" rule is
                     // consulted.
                     if (_readOnly)
-                        return false;
+                        return true;
 
-                    bool result = true;
+                    bool result = false;
 
                     // A data-level "Editable" value takes precedence over the control
-                    // definition's; with neither, the result is true.
+                    // definition's; with neither, the result is false.
                     if (!string.IsNullOrEmpty(new DataModel(controlPath).GetValueAsString("Editable")))
                     {
-                        result = new DataModel(controlPath).GetValue("Editable", "ReadOnly", this).ToSafeBoolean();
+                        result = !new DataModel(controlPath).GetValue("Editable", "ReadOnly", this).ToSafeBoolean();
                     }
                     else if (!string.IsNullOrEmpty(Control.GetValue("Editable")))
-                        result = Control.GetValue("Editable").ToSafeBoolean();
+                        result = !Control.GetValue("Editable").ToSafeBoolean();
                     return result;
                 }
             }
@@ -296,6 +296,8 @@ namespace DALMELIO.Core.Controls
                     && (Node.SelectSingleNode(item) as XmlElement).HasAttribute("ChangePara"))
                 {
                     string reloadPath = new DataModel(Node.SelectSingleNode(item)).GetValue("ChangePara").ToSafeString();
+                    if (string.IsNullOrEmpty(reloadPath))
+                        return;
                     TabControlModel tableModel = new TabControlModel(reloadPath);
                     tableModel.ReadLoadData(true);
                     var campareNode = Node.SelectSingleNode(reloadPath);
