@@ -42,7 +42,7 @@ namespace DALMELIO.Core.Controls
                 // The order comparison runs on every keystroke of the row's TextBox2. Text that
                 // cannot parse as a decimal, such as "1.", makes Convert.ToDecimal throw from this
                 // handler.
-                if (xx.TextBox1 != "NAL" && xx.TextBox1 != "-" && xx.TextBox2 != "-" && Convert.ToDecimal(xx.TextBox2) <= Convert.ToDecimal(xx.TextBox1))
+                if (xx.TextBox1 != "NAL" && xx.TextBox2 != "NAL" && xx.TextBox1 != "-" && xx.TextBox2 != "-" && Convert.ToDecimal(xx.TextBox2) <= Convert.ToDecimal(xx.TextBox1))
                 {
                     new DataModel(control.SelectSingleNode("XmlDataSet")).SetValue("Validated", "False", false);
                     new DataModel(control).SetValue("ErrorCount", "1", false);
@@ -346,7 +346,7 @@ namespace DALMELIO.Core.Controls
                     // Rows whose bounds are open, empty or only a minus sign are left out, so
                     // Convert.ToDecimal below is reached only with text that has already passed
                     // CheckAndSetXml.
-                    if (item.TextBox1 != "NAL" && item.TextBox1 != "-" && item.TextBox2 != "-" && item.TextBox1 != "" && item.TextBox2 != "")
+                    if (item.TextBox1 != "NAL" && item.TextBox2 != "NAL" && item.TextBox1 != "-" && item.TextBox2 != "-" && item.TextBox1 != "" && item.TextBox2 != "")
                     {
                         XmlNode itemNode = Control.SelectSingleNode("../../../Item[@GUID='" + item.GUID + "']");
                         if (Convert.ToDecimal(item.TextBox1) > Top)
