@@ -31,7 +31,7 @@ namespace DALMELIO.Core.Controls
 
 		static LiteTreeListViewControl()
 		{
-			AllowsColumnReorderProperty = DependencyProperty.Register("AllowsColumnReorder", typeof(bool), typeof(LiteTreeListViewControl), new UIPropertyMetadata(null));
+			AllowsColumnReorderProperty = DependencyProperty.Register("AllowsColumnReorder", typeof(bool), typeof(LiteTreeListViewControl), new UIPropertyMetadata(false));
 			ColumnsProperty = DependencyProperty.Register("Columns", typeof(GridViewColumnCollection), typeof(LiteTreeListViewControl), new UIPropertyMetadata(null));
 			BindableColumnsProperty = DependencyProperty.RegisterAttached("BindableColumns", typeof(ObservableCollection<GridViewColumn>), typeof(LiteTreeListViewControl),
 				new UIPropertyMetadata(null, BindableColumnsPropertyChanged));
