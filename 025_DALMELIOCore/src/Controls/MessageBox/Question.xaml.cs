@@ -10,8 +10,8 @@ namespace DALMELIO.Core.Controls.MessageBox
     public partial class Question : UserControl
     {
         /// <summary>
-        /// Polled by MessageInfo.Question. It is set only by the two button handlers, after the
-        /// callback and the pad clearing.
+        /// Polled by MessageInfo.Question. It is set by the two button handlers, after the
+        /// callback and the pad clearing, and by touch dismissal after the pad clearing.
         /// </summary>
         public bool IsDone { get; set; }
 
@@ -29,13 +29,14 @@ namespace DALMELIO.Core.Controls.MessageBox
         }
 
         /// <summary>
-        /// Touch dismissal clears the pad but runs no callback and leaves IsDone false.
+        /// Touch dismissal clears the pad and sets IsDone, but runs no callback.
         /// </summary>
         private void UserControl_TouchDown(object sender, System.Windows.Input.TouchEventArgs e)
         {
             if (GEB7ServiceManager.WorkBenchService.MessageBoxPad == this) {
                 GEB7ServiceManager.WorkBenchService.MessageBoxPad = null;
             }
+            IsDone = true;
         }
 
         private void dispatcherTimer_Tick(object sender, System.EventArgs e)
