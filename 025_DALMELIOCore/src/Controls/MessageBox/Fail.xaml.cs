@@ -36,6 +36,9 @@ namespace DALMELIO.Core.Controls.MessageBox
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (dTimer != null) {
+                dTimer.Stop();
+            }
             dTimer = new System.Windows.Threading.DispatcherTimer();
             dTimer.Interval = new System.TimeSpan(0, 0, 3);
             dTimer.Tick += dispatcherTimer_Tick;
@@ -44,6 +47,7 @@ namespace DALMELIO.Core.Controls.MessageBox
 
         private void dispatcherTimer_Tick(object sender, System.EventArgs e)
         {
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
             if (GEB7ServiceManager.WorkBenchService.MessageBoxPad == this) {
                 GEB7ServiceManager.WorkBenchService.MessageBoxPad = null;
             }

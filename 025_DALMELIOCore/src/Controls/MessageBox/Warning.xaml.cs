@@ -46,6 +46,10 @@ namespace DALMELIO.Core.Controls.MessageBox
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (dTimer != null)
+            {
+                dTimer.Stop();
+            }
             dTimer = new DispatcherTimer();
             dTimer.Interval = new TimeSpan(0, 0, 3);
             dTimer.Tick += new EventHandler(dispatcherTimer_Tick);
@@ -54,6 +58,7 @@ namespace DALMELIO.Core.Controls.MessageBox
 
         private void dispatcherTimer_Tick(object sender, EventArgs e)
         {
+            ((DispatcherTimer)sender).Stop();
             // The comparison keeps a newer pad from being removed by this control's timer.
             if (GEB7ServiceManager.WorkBenchService.MessageBoxPad == this)
             {
