@@ -80,25 +80,24 @@ namespace DALMELIO.Core.Controls
 
             private bool _readOnly;
             /// <summary>
-            /// An instance-level readOnly flag yields false here, the same as Enabled; otherwise
-            /// Editable on the data node takes precedence over Editable on the control node, and
-            /// true is the default.
+            /// An instance-level readOnly flag yields true here; otherwise Editable on the data node
+            /// takes precedence over Editable on the control node, and false is the default.
             /// </summary>
             public bool ReadOnly
             {
                 get
                 {
                     if (_readOnly)
-                        return false;
-                    bool result = true;
+                        return true;
+                    bool result = false;
                     if (!string.IsNullOrEmpty(new DataModel(controlPath).GetValueAsString("Editable")))
                     {
-                        result = new DataModel(controlPath).GetValue("Editable", "ReadOnly", this)
+                        result = !new DataModel(controlPath).GetValue("Editable", "ReadOnly", this)
                             .ToSafeBoolean(false);
                     }
                     else if (!string.IsNullOrEmpty(Control.GetValue("Editable")))
                     {
-                        result = Control.GetValue("Editable").ToSafeBoolean(false);
+                        result = !Control.GetValue("Editable").ToSafeBoolean(false);
                     }
                     return result;
                 }
@@ -195,9 +194,8 @@ namespace DALMELIO.Core.Controls
 
                     String paras = new DataModel(Node.SelectSingleNode(item)).GetValue("ChangePara").ToSafeString();
                     List<string> pathList = new List<string>();
-                    // An empty ChangePara splits into one empty path, which is still passed to
-                    // TabControlModel.
-                    var parap = paras.Split(';');
+                    // Empty paths, from an empty ChangePara or a trailing ';', are skipped.
+                    var parap = paras.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                     foreach (var param in parap)
                     {
                         TabControlModel tabControlModel = new TabControlModel(param);

@@ -78,18 +78,18 @@ namespace DALMELIO.Core.Controls
                 get
                 {
                     // Read-only mode wins before any "Editable" rule; otherwise data-level
-                    // "Editable" beats the control's, and the default is true.
+                    // "Editable" beats the control's, and the default is false.
                     if (_readOnly)
-                        return false;
+                        return true;
 
-                    bool result = true;
+                    bool result = false;
 
                     if (!string.IsNullOrEmpty(new DataModel(controlPath).GetValueAsString("Editable")))
                     {
-                        result = new DataModel(controlPath).GetValue("Editable", "ReadOnly", this).ToSafeBoolean();
+                        result = !new DataModel(controlPath).GetValue("Editable", "ReadOnly", this).ToSafeBoolean();
                     }
                     else if (!string.IsNullOrEmpty(Control.GetValue("Editable")))
-                        result = Control.GetValue("Editable").ToSafeBoolean();
+                        result = !Control.GetValue("Editable").ToSafeBoolean();
                     return result;
                 }
             }
@@ -172,8 +172,8 @@ namespace DALMELIO.Core.Controls
                         return;
                     }
                     // Otherwise each semicolon-separated path is reloaded and flagged so changed
-                    // data is kept.
-                    foreach (var item1 in ChangePara.Split(';'))
+                    // data is kept; empty paths are skipped.
+                    foreach (var item1 in ChangePara.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         TabControlModel tableModel = new TabControlModel(item1);
                         tableModel.ReadLoadData(true);
