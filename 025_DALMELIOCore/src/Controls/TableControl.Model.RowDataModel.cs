@@ -247,7 +247,7 @@ namespace DALMELIO.Core.Controls
                                                         // example, "../Y#Value" reads Y's Value. If the path
                                                         // is missing, the limit stays equal to the value.
                                                         string xpath = maxValueStr.Split(new char[] { '#' })[0];
-                                                        if (node.SelectSingleNode(xpath) != null)
+                                                        if (maxValueStr.Contains("#") && node.SelectSingleNode(xpath) != null)
                                                         {
                                                             min = node.SelectSingleNode(xpath).GetValueAsDouble(maxValueStr.Split(new char[] { '#' })[1]);
                                                         }
@@ -284,7 +284,7 @@ namespace DALMELIO.Core.Controls
                                                     if (!double.TryParse(maxValueStr, out tmpMaxValue))
                                                     {
                                                         string xpath = maxValueStr.Split(new char[] { '#' })[0];
-                                                        if (node.SelectSingleNode(xpath) != null)
+                                                        if (maxValueStr.Contains("#") && node.SelectSingleNode(xpath) != null)
                                                         {
                                                             max = node.SelectSingleNode(xpath).GetValueAsDouble(maxValueStr.Split(new char[] { '#' })[1]);
                                                         }
@@ -439,7 +439,7 @@ namespace DALMELIO.Core.Controls
                                                 if (!double.TryParse(maxValueStr, out tmpMinValue))
                                                 {
                                                     string[] tmpPath = maxValueStr.Split(new char[] { '#' });
-                                                    // Unlike the overload above, this checks that a '#'
+                                                    // As in the overload above, this checks that a '#'
                                                     // part exists before indexing it.
                                                     if (tmpPath.Length>1 && node.SelectSingleNode(tmpPath[0]) != null)
                                                     {
