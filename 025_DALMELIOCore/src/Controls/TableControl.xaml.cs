@@ -1199,7 +1199,7 @@ namespace DALMELIO.Core.Controls
                                 {
                                     XmlNode selectedNodeZB = ZBControlNode.SelectSingleNode("Control[@GUID='" + selectedNode.GetValue("GUID") + "']");
                                     XmlNode beforeItemNodeZB = ZBControlNode.SelectSingleNode("Control[@GUID='" + beforeItemNode.GetValue("GUID") + "']");
-                                    if (selectedNodeZB != null)
+                                    if (selectedNodeZB != null && beforeItemNodeZB != null)
                                     {
                                         ZBControlNode.RemoveChild(selectedNodeZB);
                                         ZBControlNode.ReplaceChild(selectedNodeZB, beforeItemNodeZB);
@@ -1305,9 +1305,12 @@ namespace DALMELIO.Core.Controls
                                 {
                                     XmlNode selectedNodeZB = ZBControlNode.SelectSingleNode("Control[@GUID='" + selectedNode.GetValue("GUID") + "']");
                                     XmlNode beforeItemNodeZB = ZBControlNode.SelectSingleNode("Control[@GUID='" + beforeItemNode.GetValue("GUID") + "']");
-                                    ZBControlNode.RemoveChild(selectedNodeZB);
-                                    ZBControlNode.ReplaceChild(selectedNodeZB, beforeItemNodeZB);
-                                    ZBControlNode.InsertBefore(beforeItemNodeZB, selectedNodeZB);
+                                    if (selectedNodeZB != null && beforeItemNodeZB != null)
+                                    {
+                                        ZBControlNode.RemoveChild(selectedNodeZB);
+                                        ZBControlNode.ReplaceChild(selectedNodeZB, beforeItemNodeZB);
+                                        ZBControlNode.InsertBefore(beforeItemNodeZB, selectedNodeZB);
+                                    }
                                 }
                             }
 
