@@ -112,6 +112,10 @@ namespace DALMELIO.Core.Controls
         protected override void AddChild(object value)
         {
             ItemsControl itemsControl =itemsContorls.OrderBy(t => t.ActualHeight).FirstOrDefault();
+            if (itemsControl == null)
+            {
+                return;
+            }
             itemsControl.Items.Add(value);
             itemsControl.UpdateLayout();
         }
