@@ -13,7 +13,7 @@ namespace DALMELIO.Core.Controls
     {
         /// <summary>
         /// Static, so all panel instances share one height array, and it is resized whenever
-        /// ColumnCount changes on any of them.
+        /// ColumnCount changes on any of them; Measure and Arrange keep their own arrays.
         /// </summary>
         public static double[] ColumnHeight;
         public WaterfallPanel()
@@ -45,6 +45,7 @@ namespace DALMELIO.Core.Controls
         /// </summary>
         protected override Size MeasureOverride(Size availableSize)
         {
+            var ColumnHeight = new double[ColumnCount];
             for (int i = 0; i < ColumnHeight.Count(); i++)
             {
                 ColumnHeight[i] = 0;
@@ -96,10 +97,11 @@ namespace DALMELIO.Core.Controls
         }
 
         /// <summary>
-        /// The height array is cleared again because Measure left it holding column totals.
+        /// Starts from a fresh height array, so the column totals of Measure are not carried over.
         /// </summary>
         protected override Size ArrangeOverride(Size finalSize)
         {
+            var ColumnHeight = new double[ColumnCount];
             for (int i = 0; i < ColumnHeight.Count(); i++)
             {
                 ColumnHeight[i] = 0;
