@@ -12,7 +12,7 @@ namespace DALMELIO.Core.Converters
 	{
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			if (parameter == null)
+			if (parameter == null || value == null)
 			{
 				return false;
 			}
@@ -22,13 +22,13 @@ namespace DALMELIO.Core.Converters
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			// Unchecking returns null, so the bound value is cleared, not left alone.
+			// Unchecking returns Binding.DoNothing, so the bound value is left alone.
 			if ((bool)value == true)
 			{
 				return ((object[])parameter)[0].ToString();
 			}
 			else
-				return null;
+				return Binding.DoNothing;
 
 		}
 	}
