@@ -445,7 +445,7 @@ namespace DALMELIO.Core{
 
         public void DeleteEvalueatNodesByGUID(XmlDocument doc) {            
             var evaluationNodes = doc.DocumentElement.SelectNodes("评标办法");
-            foreach(XmlNode node in evaluationNodes) {
+            foreach(XmlNode node in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<XmlNode>(evaluationNodes))) {
                 // Nodes without a GUID attribute are kept.
                 if(node.Attributes["GUID"] != null && !node.GetValue("GUID").Equals(GEB7ServiceManager.WorkBenchService.Section_GUID)) {
                     doc.DocumentElement.RemoveChild(node);
@@ -457,7 +457,7 @@ namespace DALMELIO.Core{
             try {
                 string path = string.Empty;
                 var controlNodes = doc.DocumentElement.SelectNodes("基本信息/标包信息/Extension/Controls/Control");
-                foreach(XmlNode node in controlNodes) {
+                foreach(XmlNode node in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<XmlNode>(controlNodes))) {
                     // A control whose Visible expression evaluates false is removed together with
                     // the data node its Path names under 标包信息. Without a Visible attribute, an
                     // empty string is passed with true as the fallback.
@@ -477,7 +477,7 @@ namespace DALMELIO.Core{
 
                 //移除具体的标包信息
                 var bidderPackageNodes = doc.DocumentElement.SelectNodes("基本信息/标包信息/标包信息/Item");
-                foreach(XmlNode node in bidderPackageNodes) {
+                foreach(XmlNode node in System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<XmlNode>(bidderPackageNodes))) {
                     // Only items whose GUID equals Section_GUID survive.
                     string guid = node.GetValue("GUID").ToString();
                     if(!GEB7ServiceManager.WorkBenchService.Section_GUID.Equals(guid)) {
@@ -562,12 +562,13 @@ namespace DALMELIO.Core{
                     SaveData();
                 }
                 #endregion
-                // Autosave runs every 60 s on a thread-pool thread. Disabling the timer during
-                // SaveData keeps a slow save from overlapping the next tick.
+                // Autosave ticks every 60 s on a thread-pool thread and runs SaveData on this
+                // object's dispatcher thread. Disabling the timer during SaveData keeps a slow
+                // save from overlapping the next tick.
                 var timer = new System.Timers.Timer(60000);
                 timer.Elapsed += (sender, e) => {
                     timer.Enabled = false;
-                    SaveData();
+                    Dispatcher.Invoke(new Action(SaveData));
                     timer.Enabled = true;
                 };
                 timer.AutoReset = true;
@@ -653,6 +654,7 @@ namespace DALMELIO.Core{
                 }
             } catch (Exception ex) {
                 GEB7Logger.Error("将解决方案打包save:"+ex.Message);
+                throw;
             }
         }
 

@@ -356,7 +356,14 @@ namespace DALMELIO
             GEB7ServiceManager.UnLoadCommonAddins();
 
             //exit
-            GEB7ServiceManager.SlnService.SaveSln();
+            try
+            {
+                GEB7ServiceManager.SlnService.SaveSln();
+            }
+            catch (Exception ex)
+            {
+                MessageInfo.ShowFailInfo(ex.Message);
+            }
             GEB7ServiceManager.SlnService.Clear();
             e.Cancel = false;
         }
