@@ -157,7 +157,9 @@ namespace DALMELIO.Core
 		public void OpenSln( string fullPath, string srcName = null ) {
 			// The current solution is saved before the new path is checked, even if opening then
 			// fails.
-			CurrentSln.Save();
+			if ( CurrentSln != null ) {
+				CurrentSln.Save();
+			}
 			if ( !File.Exists( fullPath ) && string.IsNullOrEmpty( srcName ) ) {
 				MessageInfo.ShowWarningInfo( "文件不存在" );
 				//判断最近使用文件列表是否保存过此方案路径
@@ -173,7 +175,7 @@ namespace DALMELIO.Core
 				OnSlnClosed( null, null );
 			}
 			CurrentSln = new GEB7Sln();
-			CurrentSln.InitSln( fullPath, null );
+			CurrentSln.InitSln( fullPath, srcName );
 			//判断最近使用文件列表是否保存过此方案路径
 			int index = RecentlyUsedSlns.FindIndex( x => x.Item1.Equals( CurrentSln.FullName ) );
 			if ( index != -1 ) {
