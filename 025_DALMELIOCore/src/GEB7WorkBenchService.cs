@@ -306,6 +306,7 @@ namespace DALMELIO.Core
                 }
                 else
                 {
+                    ModelWorkbenchPadVisible = false;
                     //当工作域有值的，则 FixAirspace＝true 才会使弱来同步前台显示
                     if (ActiveWorkbenchPad != null)
                     {
@@ -314,7 +315,6 @@ namespace DALMELIO.Core
                         FixAirspace = true;
                     }
                     LargeActiveWorkbenchPadVisible = true;
-                    ModelWorkbenchPadVisible = false;
                 }
 
             }
@@ -590,8 +590,8 @@ namespace DALMELIO.Core
         }
         /// <summary>
         /// Order matters. The layers are cleared with the main page last, so its setter resets the
-        /// layer flags. The toolbar is loaded before the navigation tree. WorkPads and NavTable are
-        /// not cleared here.
+        /// layer flags. The toolbar is loaded before the navigation tree. NavTable is not cleared
+        /// here.
         /// </summary>
         public void Load()
         {
@@ -599,6 +599,7 @@ namespace DALMELIO.Core
             LargeActiveWorkbenchPad = null;
             ActiveWorkbenchPad = null;
             Cache.Clear();
+            WorkPads.Clear();
             ToolPads.Clear();
             LoadToolPadParts();
             NavPads.Clear();
