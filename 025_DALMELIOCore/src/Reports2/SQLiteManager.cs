@@ -317,7 +317,7 @@ namespace DALMELIO.Core.Reports2
                 {
                     source = Items[index];
                 }
-                else if (source == null)
+                if (source == null)
                 {
                     source = new SQLiteDataSource(this.Connection, Table.Rows[index],this.TableName, this.Parameters, this);
 
@@ -326,6 +326,10 @@ namespace DALMELIO.Core.Reports2
             }
             set
             {
+                while (Items.Count <= index)
+                {
+                    Items.Add(null);
+                }
                 Items[index] = value;
             }
         }
