@@ -299,8 +299,9 @@ namespace DALMELIO.Core.Reports2
                     {
                         // A child row can continue numbering after its previous sibling. For
                         // example, a sibling whose last record had index 4 makes this row start at
-                        // 5. This happens only when that sibling's max index is above 0.
-                        if( r.ContinueIndex && rowindex > 0 && row.Rows[rowindex -1 ].RowDataMaxIndex > 0)
+                        // 5. A sibling with no records passes on the start it was given, or 0
+                        // when it does not continue.
+                        if( r.ContinueIndex && rowindex > 0)
                         {
                             lastRowIndex = row.Rows[rowindex - 1].RowDataMaxIndex + 1;
                         }
@@ -374,11 +375,11 @@ namespace DALMELIO.Core.Reports2
                         }
                     }
 
-                    // Resetting to 0 on no records stops a following ContinueIndex sibling from
-                    // continuing from a stale value.
+                    // With no records, a following ContinueIndex sibling starts where this row
+                    // would have started (0 when this row does not continue), not at a stale value.
                     if (rowDataSource == null || rowDataSource.Count == 0)
                     {
-                        row.RowDataMaxIndex = 0;
+                        row.RowDataMaxIndex = row.ContinueIndex ? lastRowIndex - 1 : -1;
                     }
                 }
             }
