@@ -97,11 +97,16 @@ namespace System
         {
             // The buffer is sized from the source's full Length.
             var buffer = new byte[descSream.Length];
-            _ = descSream.Read(buffer, 0, buffer.Length);
+            var total = 0;
+            int read;
+            while (total < buffer.Length && (read = descSream.Read(buffer, total, buffer.Length - total)) > 0)
+            {
+                total += read;
+            }
             // After reading, the source is rewound so it can be read again, which requires a
             // seekable source. The target is written at its own current position.
             _ = descSream.Seek(0, SeekOrigin.Begin);
-            stream.Write(buffer, 0, buffer.Length);
+            stream.Write(buffer, 0, total);
         }
 
         /// <summary>
@@ -509,9 +514,10 @@ namespace System
         [SuppressMessage("Microsoft.Design", "CA1062:验证公共方法的参数", Justification = "<挂起>")]
         public static string GetPropertyName<T>(this Expression<Func<T, object>> expr)
         {
-            // Works only when the body is a plain member access. A value-type property is wrapped
-            // in a Convert node, and this cast then throws.
-            return ((MemberExpression)(expr.Body)).Member.Name;
+            // Works only when the body is a member access. A value-type property is wrapped
+            // in a Convert node, which is unwrapped first.
+            var body = expr.Body is UnaryExpression unary ? unary.Operand : expr.Body;
+            return ((MemberExpression)body).Member.Name;
         }
 
         /// <summary>
@@ -919,7 +925,7 @@ namespace System
                 return false;
             }
 
-            return instance.GetType().IsInstanceOfType(typeof(T));
+            return IsInstanceOfType(instance.GetType(), typeof(T));
         }
 
         /// <summary>
@@ -931,7 +937,7 @@ namespace System
         [SuppressMessage("Microsoft.Design", "CA1062:验证公共方法的参数", Justification = "<挂起>")]
         public static bool IsInstanceOfT<T>(this Type instanceType)
         {
-            return instanceType.IsInstanceOfType(typeof(T));
+            return IsInstanceOfType(instanceType, typeof(T));
         }
 
         /// <summary>
@@ -948,7 +954,7 @@ namespace System
                 return false;
             }
 
-            return instance.GetType().IsInstanceOfType(type);
+            return IsInstanceOfType(instance.GetType(), type);
         }
 
         /// <summary>
@@ -976,7 +982,7 @@ namespace System
             }
 
             // Walks the base-class chain up to, but not including, object.
-            while (instanceType != Constants.ObjectType)
+            while (instanceType != null && instanceType != Constants.ObjectType)
             {
                 if (type == instanceType)
                 {
@@ -1502,10 +1508,10 @@ namespace System
             }
             else
             {
-                // From here on the span is measured forward, and whole days are counted with
-                // Math.Floor. For example, 10 days ahead gives "1周后" and 45 days ahead gives
-                // "1月后".
-                ts = dt - DateTime.Now;
+                // From here on the span is measured forward between calendar dates, and whole days
+                // are counted with Math.Floor. For example, 10 days ahead gives "1周后" and 45 days
+                // ahead gives "1月后".
+                ts = dt.Date - DateTime.Now.Date;
 
                 int days = (int)Math.Floor(Math.Abs(ts.TotalDays));
 
@@ -1617,7 +1623,7 @@ namespace System
         /// <param name="value">日期</param>
         public static string ToDateTimeString(this DateTime? value)
         {
-            if (value.IsValid())
+            if (value != null && value.IsValid())
             {
                 return ((DateTime)value).ToDateTimeString();
             }
@@ -2016,7 +2022,7 @@ namespace System
             // Text that contains the current culture's decimal separator is parsed as a double and
             // truncated toward zero, so "3.9" gives 3 and "-3.9" gives -3. If that parse fails,
             // the result is 0 from ToSafeDouble, not defaultValue.
-            if (value.Contains(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
+            if (value != null && value.Contains(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
             {
                 return (int)value.ToSafeDouble();
             }
@@ -2074,7 +2080,7 @@ namespace System
         {
             // Same rule as ToSafeInt: text with a decimal separator is parsed as a double and
             // truncated.
-            if (value.Contains(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
+            if (value != null && value.Contains(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
             {
                 return (long)value.ToSafeDouble();
             }
@@ -2143,9 +2149,9 @@ namespace System
             // When the text is not a plain version, the code looks below for the first run of two
             // to four dot-separated numbers, each with up to eight digits. For example, "v1.2.3
             // beta" gives "1.2.3".
-            if (Version.TryParse(value, out version))
+            if (Version.TryParse(value, out var parsed))
             {
-                return version;
+                return parsed;
             }
 
             var matchs = Regex.Matches(value, @"(\d{1,8}\.){1,3}\d{1,8}", RegexOptions.IgnoreCase);
