@@ -43,7 +43,7 @@ namespace DALMELIO.Core.Util
             public override void Render(Context context, TextWriter result)
             {
                 dynamic first = context[_collectionName, true];
-                if (!string.IsNullOrEmpty(_collectionName))
+                if (string.IsNullOrEmpty(_collectionName))
                 {
                     first = context.Environments.First()["Model"];
                 }
