@@ -89,6 +89,21 @@ namespace DALMELIO.Core.Tests
             }
         }
 
+        [Fact]
+        public void StructureCheckAcceptsAnUnchangedBill()
+        {
+            using (var dir = new TempDir())
+            {
+                const string bill = "<工程><单位工程 名称='一号楼'><清单项 名称='土方开挖'/></单位工程><单位工程 名称='二号楼'><清单项 名称='土方开挖'/></单位工程></工程>";
+                var tender = dir.File("tender.xml", bill);
+                var bid = dir.File("bid.xml", bill);
+                var changed = dir.File("changed.xml", bill.Replace("二号楼", "三号楼"));
+                string msg = string.Empty;
+                Assert.True(XmlHelper.CheckTheStructureConsistent(bid, tender, "工程", "单位工程,清单项", "名称,名称", ref msg), msg);
+                Assert.False(XmlHelper.CheckTheStructureConsistent(changed, tender, "工程", "单位工程,清单项", "名称,名称", ref msg));
+            }
+        }
+
         static DataTable ErrorTable()
         {
             var t = new DataTable();

@@ -575,9 +575,13 @@ namespace DALMELIO.Core.Util
         bool isWhile = true;
         foreach (DataRow item in tableOfBider.Rows)
         {
-          // Unlike CompareTable, CheckNodePrimaryKey is used here as one column name without
-          // splitting on ','. Text is compared without removing line breaks.
-          string[] arrWhere = new string[] { "单项工程名称", CheckNodePrimaryKey, CheckBlockPrimaryKey };
+          // As in CompareTable, CheckNodePrimaryKey is split on ','. Text is compared without
+          // removing line breaks.
+          List<string> listOfWhere = new List<string>();
+          listOfWhere.Add("单项工程名称");
+          listOfWhere.AddRange(CheckNodePrimaryKey.Split(','));
+          listOfWhere.Add(CheckBlockPrimaryKey);
+          string[] arrWhere = listOfWhere.ToArray();
           string str = "1=1 " + InitWhere(arrWhere, item);
 
           items = tableOfTender.Select(str);
@@ -1601,12 +1605,12 @@ namespace DALMELIO.Core.Util
 
         foreach (DataRow item in dtOfCheckData.Rows)
         {
-          // A row is identified by path, name and parent depth. Exactly one counterpart must exist
-          // in the reference table, so two identical entries in the reference also count as an
-          // inconsistency. Single quotes are doubled so that values containing ' do not end the
-          // filter literal.
-          rows = dtOfDataOfDB.Select("节点名称='" + item["节点名称"].ToString().Replace("'", "''") + "' and 名称='" + item["名称"].ToString().Replace("'", "''") + "' and 上级编号='" + item["上级编号"].ToString().Replace("'", "''") + "'");
-          if (rows.Count() != 1)
+          // A row is identified by path, name and parent depth. The reference table must hold as
+          // many matching entries as the checked table. Single quotes are doubled so that values
+          // containing ' do not end the filter literal.
+          string filterOfRow = "节点名称='" + item["节点名称"].ToString().Replace("'", "''") + "' and 名称='" + item["名称"].ToString().Replace("'", "''") + "' and 上级编号='" + item["上级编号"].ToString().Replace("'", "''") + "'";
+          rows = dtOfDataOfDB.Select(filterOfRow);
+          if (rows.Count() != dtOfCheckData.Select(filterOfRow).Length)
           {
             if (rows.Count() == 0)
             {
