@@ -136,7 +136,7 @@ namespace DALMELIO.Framework
 
         /// <summary>
         /// Extracts the entry named filter and returns its path; when the package lacks it, extracts the package and looks
-        /// in the first inner package. "" when not found.
+        /// in each inner package in turn. "" when not found.
         /// </summary>
         public static string UnZipFindOneFile(string zipfile, string to, string filter)
         {
@@ -152,7 +152,10 @@ namespace DALMELIO.Framework
                 {
                     entry.Extract(to, ExtractExistingFileAction.OverwriteSilently);
                     if (IsInnerZip(entry.FileName))
-                        return UnZipFindOneFile(Path.Combine(to, entry.FileName), Path.Combine(to, Path.GetFileNameWithoutExtension(entry.FileName)), filter);
+                    {
+                        var inner = UnZipFindOneFile(Path.Combine(to, entry.FileName), Path.Combine(to, Path.GetFileNameWithoutExtension(entry.FileName)), filter);
+                        if (!string.IsNullOrEmpty(inner)) return inner;
+                    }
                 }
             }
             return "";

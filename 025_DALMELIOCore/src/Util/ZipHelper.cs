@@ -25,7 +25,7 @@ namespace DALMELIO.Core.Util
             {
                 return false;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -118,13 +118,21 @@ namespace DALMELIO.Core.Util
                         if (Path.GetExtension(entry.FileName).ToLower().Equals(".zip")
                          )
                         {
-                            return UnZipFindOneFile(Path.Combine(to, entry.FileName), Path.Combine(to, Path.GetFileNameWithoutExtension(entry.FileName)), filter);
+                            var found = UnZipFindOneFile(Path.Combine(to, entry.FileName), Path.Combine(to, Path.GetFileNameWithoutExtension(entry.FileName)), filter);
+                            if (!string.IsNullOrEmpty(found))
+                            {
+                                return found;
+                            }
 
                         }
                         if (Path.GetExtension(entry.FileName).ToLower().Equals(".gzbs")
                 )
                         {
-                            return UnZipFindOneFile(Path.Combine(to, entry.FileName), Path.Combine(to, Path.GetFileNameWithoutExtension(entry.FileName)), filter);
+                            var found = UnZipFindOneFile(Path.Combine(to, entry.FileName), Path.Combine(to, Path.GetFileNameWithoutExtension(entry.FileName)), filter);
+                            if (!string.IsNullOrEmpty(found))
+                            {
+                                return found;
+                            }
 
                         }
                     }
