@@ -114,7 +114,7 @@ namespace DALMELIO.Extension.Ixsatia.WorkPad
                     if (type != dynamicInfo.GetSafeAttributeValue("标段类型"))
                         continue;
                 }
-                else if (bidtype == "资格预审" && node.SelectSingleNode("资审方式").InnerText == "资格后审")
+                else if (bidtype == "资格预审" && node.SelectSingleNode("资审方式")?.InnerText == "资格后审")
                 {
                     continue;
                 }
