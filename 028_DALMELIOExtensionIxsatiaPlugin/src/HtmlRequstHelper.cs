@@ -165,8 +165,9 @@ namespace DALMELIO.Extension.Ixsatia.Plugin
         {
             dynamic result = null;
             string status = "0";
-            // This loop has no timeout: it polls every second until the status matches or data is
-            // missing.
+            var start = DateTime.Now;
+            // Polls every second until the status matches or data is missing; the caller's cancel
+            // status or 30 seconds from the first request end it with an exception.
             while (true)
             {
                 var responseString = PostUrl(url, postData, headData);
@@ -177,6 +178,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin
                     {
                         break;
                     }
+                    if (!string.IsNullOrEmpty(channelStatus) && (string)result.data.channelStatus == channelStatus) throw new Exception("用户撤销操作！");
                     // A null status never equals a non-null sucessStatus, so polling continues.
                     status = result.data?.status;
                 }
@@ -184,6 +186,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin
                 {
                     break;
                 }
+                if (DateTime.Now.Subtract(start).TotalSeconds > 30) throw new Exception("操作超时，请重试！");
                 Thread.Sleep(1000);
             }
             return result;
