@@ -8,7 +8,7 @@ using System.Security.Cryptography;
 using DALMELIO.Util;
 
 namespace DALMELIO.Extension.Ixsatia.Plugin {
-    public class SecurityService {
+    public partial class SecurityService {
 
         public string _UUID {
             get;
