@@ -504,6 +504,10 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
                                     DecryptRreturn = data.decryptedKey;
                                     return DecryptRreturn;
                                 }
+                                else if (data.decryptStatus == "1")
+                                {
+                                    msg = "解密尚未完成，请稍后重新解密";
+                                }
                             }
                         }
                     }
