@@ -22,9 +22,10 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
     public static partial class EncryptionGM
     {
         /// <summary>
-        /// Shared static field, as in the RSA class: concurrent calls can mix up the certificate
-        /// used for the recipient identifier.
+        /// Per-thread static field, so each call uses its own certificate for the recipient
+        /// identifier.
         /// </summary>
+        [ThreadStatic]
         private static string PubKeyCert = string.Empty;
         /// <summary>
         /// SM2/SM4_CMS加密

@@ -23,10 +23,11 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
     public static class EncryptionRSA
     {
         /// <summary>
-        /// Set by CmsEncrypt and read by CreateRecipientIdentifier, so a call on one thread can
-        /// pick up the certificate set by another; the certificate is also parsed twice per call,
-        /// once for the key and once for the identifier.
+        /// Set by CmsEncrypt and read by CreateRecipientIdentifier; per thread, so each call uses its
+        /// own certificate. The certificate is parsed twice per call, once for the key and once for
+        /// the identifier.
         /// </summary>
+        [ThreadStatic]
         private static string PubKeyCert = string.Empty;
         /// <summary>
         /// RSA/3DES_CMS加密
