@@ -72,7 +72,6 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
             {
                 using (MemoryStream postMS = new MemoryStream())
                 {
-                    postMS.Write(itemBoundaryBytes, 0, itemBoundaryBytes.Length);
                     // The blank line separates the part header from the value. The CRLF after the
                     // value puts the next delimiter on its own line, for example
                     // name="businessData", a blank line, then the JSON.
@@ -328,7 +327,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
 
                 postReturn = JsonConvert.DeserializeObject<PostReturn_GetDecryptInfo>(respStr);
                 // A successful answer with an empty data list keeps polling until the timeout.
-                if (postReturn.data.Count > 0)
+                if (postReturn != null && postReturn.data != null && postReturn.data.Count > 0)
                 {
                     if (postReturn != null)
                     {
