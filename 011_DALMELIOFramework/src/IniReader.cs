@@ -9,9 +9,9 @@ namespace DALMELIO.Framework
 
         public IniReader([CallerFilePath] string caller = "")
         {
-            // CallerFilePath is the compile-time source path, e.g. C:\src\Form1.cs becomes
-            // C:\src\Form1.ini.
-            file = Path.ChangeExtension(caller, "ini");
+            // CallerFilePath is the compile-time source path; only its file name is kept, e.g.
+            // C:\src\Form1.cs becomes Form1.ini in the application's base directory.
+            file = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, Path.ChangeExtension(Path.GetFileName(caller), "ini"));
         }
     }
 }

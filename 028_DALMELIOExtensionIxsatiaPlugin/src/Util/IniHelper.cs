@@ -95,9 +95,9 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
         private string file = "";
         public IniReader([CallerFilePath] string caller = "")
         {
-            // CallerFilePath is the caller's source path at compile time, so C:\src\Form1.cs
-            // becomes C:\src\Form1.ini.
-            this.file = Path.ChangeExtension(caller, "ini");
+            // CallerFilePath is the caller's source path at compile time; only its file name is kept,
+            // so C:\src\Form1.cs becomes Form1.ini in the application's base directory.
+            this.file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.ChangeExtension(Path.GetFileName(caller), "ini"));
         }
     }
 }
