@@ -460,7 +460,7 @@ namespace DALMELIO.Html
                                 sb.Append("'");
                                 sb.Append(":");
                                 sb.Append("'");
-                                sb.Append(rowValue);
+                                sb.Append((rowValue ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'"));
                                 sb.Append("'");
                                 if (j < headerNode.ChildNodes.Count - 1)
                                 {
@@ -482,10 +482,11 @@ namespace DALMELIO.Html
                         var defaultNodeChildNode = tableNode.GetExtensionNode("Controls").SelectSingleNode("Default").ChildNodes;
                         StringBuilder defaultJsonStr = new StringBuilder();
 
-                        // defaultJsonStr is never cleared, so each pass appends the whole builder
-                        // again and earlier rows are repeated.
+                        // defaultJsonStr is cleared at the start of each pass, so it holds one row.
+                        jsonstr.Append("[");
                         for (int i = 0; i < defaultNodeChildNode.Count; i++)
                         {
+                            defaultJsonStr.Clear();
                             defaultJsonStr.AppendLine("{");
                             var n = defaultNodeChildNode[i] as XmlElement;
 
@@ -496,13 +497,22 @@ namespace DALMELIO.Html
                                 rowValue = n.GetValue(controlNode.Name);
 
 
-                                defaultJsonStr.AppendLine(controlNode.Name);
-                                defaultJsonStr.AppendLine(rowValue);
+                                defaultJsonStr.Append("'" + controlNode.Name + "':");
+                                defaultJsonStr.Append("'" + (rowValue ?? string.Empty).Replace("\\", "\\\\").Replace("'", "\\'") + "'");
+                                if (j < headerNode.ChildNodes.Count - 1)
+                                {
+                                    defaultJsonStr.Append(",");
+                                }
 
                             }
                             defaultJsonStr.AppendLine("}");
+                            if (i < defaultNodeChildNode.Count - 1)
+                            {
+                                defaultJsonStr.Append(",");
+                            }
                             jsonstr.Append(defaultJsonStr.ToSafeString());
                         }
+                        jsonstr.Append("]");
 
                         result = jsonstr.ToSafeString();
                     }
