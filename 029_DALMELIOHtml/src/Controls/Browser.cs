@@ -782,7 +782,7 @@ namespace DALMELIO.Html.Controls
                     strBuilder.Append("'");
                     strBuilder.Append(showValue);
                     strBuilder.Append("':'");
-                    strBuilder.Append(showValue2);
+                    strBuilder.Append(EscapeQuotedValue(showValue2));
                     strBuilder.Append("'");
                 }
                 else
@@ -800,7 +800,7 @@ namespace DALMELIO.Html.Controls
                     strBuilder.Append("'");
                     strBuilder.Append(tableheader.Name);
                     strBuilder.Append("':'");
-                    strBuilder.Append(showValue2);
+                    strBuilder.Append(EscapeQuotedValue(showValue2));
                     strBuilder.Append("'");
                 }
                 XmlNode esrtmp=item.SelectSingleNode(tableheader.Name);
@@ -850,7 +850,7 @@ namespace DALMELIO.Html.Controls
                             strBuilder.Append("'");
                             strBuilder.Append(tableheader.Name);
                             strBuilder.Append("':'");
-                            strBuilder.Append(showValue2);
+                            strBuilder.Append(EscapeQuotedValue(showValue2));
                             strBuilder.Append("'");
                             if (j < tableHeader.ChildNodes.Count - 1)
                             {
@@ -874,6 +874,14 @@ namespace DALMELIO.Html.Controls
                 strBuilder.Append(",");
             }
             return strBuilder.ToString();
+        }
+
+        /// <summary>
+        /// Escapes backslashes and single quotes for a single-quoted JSON string value.
+        /// </summary>
+        private static string EscapeQuotedValue(string value)
+        {
+            return value == null ? value : value.Replace("\\", "\\\\").Replace("'", "\\'");
         }
 
         /// <summary>
@@ -940,9 +948,9 @@ namespace DALMELIO.Html.Controls
                             
                             itemElement.SetAttribute("Validated", IsValidated);
 
-                        // ErrorCount is reset to 0 on the control's parent and on the model in the
-                        // background. A failure on the model is ignored.
-                        AsyncHelper.RunAsync(() =>
+                        // ErrorCount is reset to 0 on the control's parent and on the model. A
+                        // failure on the model is ignored.
+                        new Action(() =>
                         {
                             new DataModel(((XmlNode)item).ParentNode).SetValue("ErrorCount", 0, true);
                             try
@@ -954,7 +962,7 @@ namespace DALMELIO.Html.Controls
 
                                 
                             }
-                            });
+                            }).Invoke();
                         }
                 }
             }
