@@ -50,6 +50,10 @@ namespace DALMELIO.Html.Controls
                         {
                             xmlData = root.SelectSingleNode(controlName) as XmlElement;
                         }//if控件不存在 为字段校验
+                        if (xmlData == null)
+                        {
+                            continue;
+                        }
 
                         var val = new DataModel(xmlData).GetValueAsString("Value");
                         //是否为空的值
@@ -79,12 +83,9 @@ namespace DALMELIO.Html.Controls
                             }
                         }
                         element.SetAttribute("Validated", validated);
-                        // Each control resets its parent's error count in the background,
+                        // Each control resets its parent's error count within the walk,
                         // separately from the form-wide reset.
-                        AsyncHelper.RunAsync(() =>
-                        {
-                            new DataModel(item.ParentNode).SetValue("ErrorCount", 0);
-                        });
+                        new DataModel(item.ParentNode).SetValue("ErrorCount", 0);
                     }
                 }
             }
