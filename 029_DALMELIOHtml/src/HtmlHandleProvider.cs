@@ -135,7 +135,7 @@ namespace DALMELIO.Html
     {
         public IDocumentHandler CreateHandler()
         {
-            return new HtmlHandle();
+            return new HtmlHandle2();
         }
     }
 }
