@@ -24,6 +24,7 @@ namespace DALMELIO.Html
                 {
                     Browser.ExecuteScriptAsync(jsString);
                 }
+                result = true;
             }
             catch (System.Exception ex)
             {
@@ -160,14 +161,17 @@ namespace DALMELIO.Html
             bool result = false;
             try
             {
-                Browser.LoadingStateChanged += (sender, args) =>
+                EventHandler<LoadingStateChangedEventArgs> handler = null;
+                handler = (sender, args) =>
                 {
                     //Wait for the Page to finish loading
                     if (args.IsLoading == false)
                     {
+                        Browser.LoadingStateChanged -= handler;
                         Browser.ExecuteScriptAsync(jsString);
                     }
                 };
+                Browser.LoadingStateChanged += handler;
                 result = true;
             }
             catch (System.Exception ex)
