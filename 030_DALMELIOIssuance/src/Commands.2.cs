@@ -391,7 +391,7 @@ namespace DALMELIO.Issuance
                         List<string> ErrorList = new List<string>();
                         foreach (XmlNode item in KzjList)
                         {
-                            string KzjFilePath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, (item as XmlElement).GetAttribute("filePath"));
+                            string KzjFilePath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, (item as XmlElement).GetAttribute("filePath").Trim(new char[] { '\\' }));
                             if (!File.Exists(KzjFilePath))
                             {
                                 ErrorList.Add((item as XmlElement).GetAttribute("Name"));
@@ -417,7 +417,7 @@ namespace DALMELIO.Issuance
                                 MessageInfo.ShowFailInfo(strError + " 文件没有盖章或数字签名！不能生成控制价文件");
                                 return;
                             }
-                            CreateBidFile(sender, BidType.BidKZJ);
+                            if (!CreateBidFile(sender, BidType.BidKZJ)) { return; }
                         }
                     }
                 }
@@ -429,7 +429,7 @@ namespace DALMELIO.Issuance
                         return;
                     }
 
-                    CreateBidFile(sender, BidType.BidKZJ);
+                    if (!CreateBidFile(sender, BidType.BidKZJ)) { return; }
                 }
 
                 // Reached only when the main document succeeded. It marks the project as generated
@@ -464,7 +464,7 @@ namespace DALMELIO.Issuance
                             List<string> ErrorList = new List<string>();
                             foreach (XmlNode item in KzjList)
                             {
-                                string KzjFilePath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, (item as XmlElement).GetAttribute("filePath"));
+                                string KzjFilePath = Path.Combine(GEB7ServiceManager.SlnService.CurrentSln.WordDir, (item as XmlElement).GetAttribute("filePath").Trim(new char[] { '\\' }));
                                 if (!File.Exists(KzjFilePath))
                                 {
                                     ErrorList.Add((item as XmlElement).GetAttribute("Name"));
@@ -489,7 +489,7 @@ namespace DALMELIO.Issuance
                                     return;
                                 }
 
-                                CreateBidFile(sender, BidType.BidKZJ);
+                                if (!CreateBidFile(sender, BidType.BidKZJ)) { return; }
                             }
                         }
                     }
@@ -501,7 +501,7 @@ namespace DALMELIO.Issuance
                             return;
                         }
 
-                        CreateBidFile(sender, BidType.BidKZJ);
+                        if (!CreateBidFile(sender, BidType.BidKZJ)) { return; }
                     }
 
                     new DataModel("发布标书").SetValue("是否已生成标书", true.ToSafeString());
