@@ -108,14 +108,20 @@ public class WordHandle
                 object aa = WdSaveOptions.wdSaveChanges;
                 object missing = Type.Missing;
                 object missing2 = Type.Missing;
-                _wordApp.Documents.Close(aa, missing, missing2);
-                // Reparents the window to its original parent before it is destroyed.
-                WindowsHelper.SetParent(_appWnd, _parentWnd);
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(_doc);
-                // 0x0010 is WM_CLOSE, which asks the application window itself to close.
-                WindowsHelper.SendMessage(_appWnd, 0x0010, IntPtr.Zero, IntPtr.Zero);
+                try
+                {
+                    _wordApp.Documents.Close(aa, missing, missing2);
+                }
+                finally
+                {
+                    // Reparents the window to its original parent before it is destroyed.
+                    WindowsHelper.SetParent(_appWnd, _parentWnd);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(_doc);
+                    // 0x0010 is WM_CLOSE, which asks the application window itself to close.
+                    WindowsHelper.SendMessage(_appWnd, 0x0010, IntPtr.Zero, IntPtr.Zero);
 
-                _curFilePath = string.Empty;
+                    _curFilePath = string.Empty;
+                }
             }
         }
         catch (Exception)
@@ -150,6 +156,7 @@ public class WordHandle
         catch (Exception ex)
         {
             Console.WriteLine(ex.Message + "     " + ex.InnerException);
+            return;
         }
 
         // 设置 Word 窗口到相应位置
