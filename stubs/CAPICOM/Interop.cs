@@ -191,12 +191,13 @@ namespace CAPICOM
             return Convert.ToBase64String(cms.Encode());
         }
 
-        /// <summary>An attached signature, checked without the certificate chain (CAPICOM_VERIFY_SIGNATURE_ONLY).</summary>
+        /// <summary>An attached signature; with CAPICOM_VERIFY_SIGNATURE_AND_CERTIFICATE (1) the signer's certificate
+        /// chain is checked too, with CAPICOM_VERIFY_SIGNATURE_ONLY (0) it is not.</summary>
         public void Verify(string SignedMessage, bool bDetached, object VerifyFlag)
         {
             var cms = new SignedCms();
             cms.Decode(Convert.FromBase64String(SignedMessage));
-            cms.CheckSignature(true);
+            cms.CheckSignature(Convert.ToInt32(VerifyFlag) == 0);
             Content = Encoding.Unicode.GetString(cms.ContentInfo.Content);
         }
     }

@@ -22,10 +22,15 @@ namespace DALMELIO.Plugins2.Tests
     /// 027 SyncDataHandler on a tender package: unpack, check its files and the CA signature of GEFile.zip, with
     /// 032's security provider as 027's LaunchCmd sets it.
     /// </summary>
-    public class SyncDataHandlerTests
+    public class SyncDataHandlerTests : IDisposable
     {
-        /// <summary>A tender package signed as the tender side signs it: CMS over the MD5 (hex, UTF-16) of GEFile.zip.</summary>
-        static string MakePackage(string dir, bool tamper, bool withCaInfo = true)
+        System.Security.Cryptography.X509Certificates.X509Certificate2 trustedRoot;
+
+        /// <summary>
+        /// A tender package signed as the tender side signs it: CMS over the MD5 (hex, UTF-16) of GEFile.zip. The
+        /// signer's certificate is trusted, as a CA's root is on a bidder's machine, unless trusted is false.
+        /// </summary>
+        string MakePackage(string dir, bool tamper, bool withCaInfo = true, bool trusted = true)
         {
             var src = Path.Combine(dir, "pkg");
             var gefile = Path.Combine(src, "GEFile");
@@ -43,7 +48,7 @@ namespace DALMELIO.Plugins2.Tests
             var certGen = new X509V3CertificateGenerator();
             certGen.SetSerialNumber(BigInteger.Two);
             certGen.SetIssuerDN(new X509Name("CN=Tender CA"));
-            certGen.SetSubjectDN(new X509Name("CN=Tenderer"));
+            certGen.SetSubjectDN(new X509Name("CN=Tender CA"));
             certGen.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             certGen.SetNotAfter(DateTime.UtcNow.AddDays(1));
             certGen.SetPublicKey(pair.Public);
@@ -53,6 +58,11 @@ namespace DALMELIO.Plugins2.Tests
             cms.AddCertificates(CollectionUtilities.CreateStore(new[] { cert }));
             var content = Encoding.Unicode.GetBytes(FileHelper.GetMD5HashFromFile(geZip));
             var signature = Convert.ToBase64String(cms.Generate(new CmsProcessableByteArray(content), true).GetEncoded());
+            if (trusted)
+            {
+                trustedRoot = new System.Security.Cryptography.X509Certificates.X509Certificate2(cert.GetEncoded());
+                RootStore(store => store.Add(trustedRoot));
+            }
             if (withCaInfo)
             {
                 File.WriteAllText(Path.Combine(src, "CAInfo.xml"), "<CAInfo><文件数字信息><数字签名>" + signature + "</数字签名></文件数字信息></CAInfo>");
@@ -65,6 +75,19 @@ namespace DALMELIO.Plugins2.Tests
             var package = Path.Combine(dir, "招标文件.GZB7");
             Assert.True(ZipHelper.ZipFileFolderToPath(src, package, ""));
             return package;
+        }
+
+        static void RootStore(Action<System.Security.Cryptography.X509Certificates.X509Store> change)
+        {
+            var store = new System.Security.Cryptography.X509Certificates.X509Store(System.Security.Cryptography.X509Certificates.StoreName.Root, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
+            store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadWrite);
+            change(store);
+            store.Close();
+        }
+
+        public void Dispose()
+        {
+            if (trustedRoot != null) RootStore(store => store.Remove(trustedRoot));
         }
 
         const string Project =
@@ -110,6 +133,18 @@ namespace DALMELIO.Plugins2.Tests
                 var ex = Assert.Throws<Exception>(() => GEB7SyncDataService.SyncData());
                 Assert.Equal("招标文件校验签名失败！", ex.Message);
                 Assert.False(Directory.Exists(Path.Combine(sln.Dir, "招标书")));
+            }
+        }
+
+        [Fact]
+        public void Package_signed_with_an_untrusted_certificate_fails_the_signature_check()
+        {
+            using (var sln = new Solution(Project, "房建市政", "施工"))
+            {
+                SecurityHelper.SetProvider(new DALMELIO.Security.Command.SecurityProvider());
+                var handler = new SyncDataProvider().CreateHandler();
+                handler.Init(MakePackage(sln.Dir, false, trusted: false));
+                Assert.Equal("招标文件校验签名失败！", Assert.Throws<Exception>(() => handler.Verify()).Message);
             }
         }
 

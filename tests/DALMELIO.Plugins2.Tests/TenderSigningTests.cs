@@ -29,11 +29,11 @@ namespace DALMELIO.Plugins2.Tests
         /// <summary>
         /// A throwaway certificate of the template's CA颁发者 with its key, put in the current user's "my" store (under
         /// a temporary XDG_CONFIG_HOME on Mono, whose store keeps no key: the key goes into the container Mono looks
-        /// it up by); Dispose removes both.
+        /// it up by) and trusted as a root, as the CA's is on a user's machine; Dispose removes them.
         /// </summary>
         sealed class TestCertificate : IDisposable
         {
-            readonly X509Certificate2 cert;
+            readonly X509Certificate2 cert, root;
             readonly RSACryptoServiceProvider monoKey;
 
             public TestCertificate(string issuer)
@@ -64,6 +64,11 @@ namespace DALMELIO.Plugins2.Tests
                 store.Open(OpenFlags.ReadWrite);
                 store.Add(cert);
                 store.Close();
+                root = new X509Certificate2(cert.RawData);
+                var roots = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+                roots.Open(OpenFlags.ReadWrite);
+                roots.Add(root);
+                roots.Close();
                 if (Type.GetType("Mono.Runtime") != null)
                 {
                     string container;
@@ -81,6 +86,10 @@ namespace DALMELIO.Plugins2.Tests
                 store.Open(OpenFlags.ReadWrite);
                 store.Remove(cert);
                 store.Close();
+                var roots = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+                roots.Open(OpenFlags.ReadWrite);
+                roots.Remove(root);
+                roots.Close();
                 if (monoKey != null)
                 {
                     monoKey.PersistKeyInCsp = false;
@@ -147,14 +156,14 @@ namespace DALMELIO.Plugins2.Tests
                     bytes[10] ^= 1; // the first entry's time in its local header: the zip still opens
                     File.WriteAllBytes(zip, bytes);
                     Assert.True(ZipHelper.ZipFileFolderToPath(Path.Combine(tender.Dir, "标书"), tampered, ""));
-                }
-                using (new Solution(File.ReadAllText(Path.Combine(template, "Data.xml")), "房建市政", "施工"))
-                {
-                    var handler = new SyncDataProvider().CreateHandler();
-                    handler.Init(signed);
-                    handler.Verify();
-                    handler.Init(tampered);
-                    Assert.Equal("招标文件校验签名失败！", Assert.Throws<Exception>(() => handler.Verify()).Message);
+                    using (new Solution(File.ReadAllText(Path.Combine(template, "Data.xml")), "房建市政", "施工"))
+                    {
+                        var handler = new SyncDataProvider().CreateHandler();
+                        handler.Init(signed);
+                        handler.Verify();
+                        handler.Init(tampered);
+                        Assert.Equal("招标文件校验签名失败！", Assert.Throws<Exception>(() => handler.Verify()).Message);
+                    }
                 }
             }
             finally
@@ -168,6 +177,21 @@ namespace DALMELIO.Plugins2.Tests
         /// 创建答疑 (020) copies each folder of the project into the answer folder, so the answer round keeps the
         /// template's folders; the answer steps then write CAInfo.xml from 标书生成/模板.
         /// </summary>
+        /// <summary>A 公钥加密 step for a CA with no certificate in the store fails and leaves no empty key behind.</summary>
+        [Fact]
+        public void Encrypting_the_key_for_a_CA_without_a_certificate_fails()
+        {
+            using (new Solution("<DALMELIO><接口信息><CA颁发者 Value='No Such CA'/><密钥 Value='k'/><加密密钥 Value='unset'/></接口信息></DALMELIO>"))
+            {
+                var step = new XmlDocument();
+                step.LoadXml("<Security Type='公钥加密' Source='密钥' Dest='加密密钥'/>");
+                var model = new DataModel("接口信息");
+                string msg = "";
+                Assert.False(new DALMELIO.Security.Command.SecurityHandler(step.DocumentElement, model, Path.GetTempPath()).Execute(ref msg));
+                Assert.Equal("unset", model.GetValue("加密密钥").ToString());
+            }
+        }
+
         [Fact]
         public void Answer_round_keeps_the_project_folders_under_the_answer_folder()
         {

@@ -155,6 +155,7 @@ namespace DALMELIO.Security.Util
             }
             catch
             {
+                throw;
             }
             return retVal;
         }
@@ -220,7 +221,7 @@ namespace DALMELIO.Security.Util
                     cnt = FileHelper.GetMD5HashFromFile(file);
                 }
                 SignedData objSignedData = new SignedData();
-                objSignedData.Verify(key, false, CAPICOM_SIGNED_DATA_VERIFY_FLAG.CAPICOM_VERIFY_SIGNATURE_ONLY);
+                objSignedData.Verify(key, false, CAPICOM_SIGNED_DATA_VERIFY_FLAG.CAPICOM_VERIFY_SIGNATURE_AND_CERTIFICATE);
                 if (cnt == objSignedData.Content)
                 {
                     verified = true;
