@@ -61,9 +61,9 @@ namespace DALMELIO.Solution
                     DialogResult = true;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // ignored
+                Core.Controls.MessageBox.MessageInfo.ShowWarningInfo("保存失败！原因：" + ex.Message);
             }
         }
 
