@@ -145,7 +145,7 @@ namespace DALMELIO.ViewModels
             if (Industrys.Count > 0)
             {
                 var selected = Industrys.Find(s => (s.Enable).ToSafeBoolean(true));
-                Industry = selected.Name;
+                Industry = selected?.Name;
             }
         }
 
@@ -180,7 +180,7 @@ namespace DALMELIO.ViewModels
             if (Professions.Count > 0)
             {
                 var selected = Professions.Find(s => (s.Enable).ToSafeBoolean(true));
-                Profession = selected.Name;
+                Profession = selected?.Name;
             }
         }
 
@@ -669,8 +669,8 @@ namespace DALMELIO.ViewModels
                         //开始检测标书文件是否真实存在，条件是签章控制文件为true
                         string szzjk = xmlDoc.SelectSingleNode("DALMELIO").SelectSingleNode("签章").SelectSingleNode("签章文件目录").SelectSingleNode("招标").SelectSingleNode("工程量清单").GetValue("Value");
                         bool hasmust = false;
-                        if (xmlDoc.SelectSingleNode("签章/签章文件目录/招标/工程量清单") != null)
-                            hasmust = new DataModel("签章/签章文件目录/招标/工程量清单").GetValue("MustHave").ToSafeBoolean(true);
+                        if (xmlDoc.SelectSingleNode("DALMELIO/签章/签章文件目录/招标/工程量清单") != null)
+                            hasmust = xmlDoc.SelectSingleNode("DALMELIO/签章/签章文件目录/招标/工程量清单").GetValue("MustHave").ToSafeBoolean(true);
                         if (szzjk.ToSafeBoolean() & hasmust)
                         {
                             {
@@ -929,7 +929,8 @@ namespace DALMELIO.ViewModels
                                     checkresult = false;
                                     foreach (var item in Directory.GetFiles(answerfiledir))
                                     {
-                                        if (int.Parse(Path.GetFileNameWithoutExtension(item).Replace("答疑文件", "").Trim()).Equals(j) || j.Equals(answerNo))
+                                        int fileNo;
+                                        if ((int.TryParse(Path.GetFileNameWithoutExtension(item).Replace("答疑文件", "").Trim(), out fileNo) && fileNo.Equals(j)) || j.Equals(answerNo))
                                         {
                                             checkresult = true;
                                             break;
@@ -1239,7 +1240,10 @@ namespace DALMELIO.ViewModels
                         File.Delete(saveFileDialog.FileName);
                     }
                     catch
-                    { }
+                    {
+                        MessageInfo.ShowFailInfo("无法覆盖已存在的文件，请检查文件是否被占用或只读！");
+                        return;
+                    }
                 }
 
                 if (GEB7ServiceManager.SlnService.CurrentSln != null)
