@@ -135,6 +135,7 @@ namespace DALMELIO.Signature.WorkPad
                 string node_Type = string.Empty;
                 foreach (XmlNode nodeItem in nodes)
                 {
+                    node_Type = string.Empty;
                     if (nodeItem.GetValue("Value").Equals(bool.TrueString))
                     {
                         node_Type = "";
