@@ -881,7 +881,7 @@ namespace DALMELIO.Template.WorkPad
 							// bookmarks pointed into the old file.
 							while (ChildrenNodes.Count > 0)
 							{
-								for (int index = 0; index <= ChildrenNodes.Count; ++index)
+								for (int index = 0; index < ChildrenNodes.Count; ++index)
 								{
 									Node.DeleteSonNodeWithNoUpdate(ChildrenNodes[index]);
 								}
@@ -963,7 +963,7 @@ namespace DALMELIO.Template.WorkPad
 							XmlNodeList ChildrenNodes = Node.Node.ChildNodes;
 							while (ChildrenNodes.Count > 0)
 							{
-								for (int index = 0; index <= ChildrenNodes.Count; ++index)
+								for (int index = 0; index < ChildrenNodes.Count; ++index)
 								{
 									Node.DeleteSonNodeWithNoUpdate(ChildrenNodes[index]);
 								}
