@@ -10,7 +10,8 @@
  *   src64 is the plaintext in Base64;
  * - QRSign(in src, out cert, out sign): SM2 signature (SM3, default ID, DER, Base64) over src's bytes, and the
  *   signing certificate;
- * - Pkcs7VerifyOnLine(in sign, in src): checks such a signature against the token's certificate (here: offline).
+ * - Pkcs7VerifyOnLine(in sign, in src64): checks such a signature over src64's decoded bytes against the token's
+ *   certificate (here: offline).
  */
 #include <string.h>
 #include <openssl/evp.h>
@@ -104,12 +105,12 @@ EXPORT short QRSign(char *sourceData, char *signCert, char *signData)
 
 EXPORT short Pkcs7VerifyOnLine(char *signedData, char *sourceData64)
 {
-    unsigned char sig[BUF];
-    int siglen;
-    if (!ensure_token() || !from_b64(signedData, sig, &siglen)) return 0;
+    unsigned char sig[BUF], src[BUF];
+    int siglen, srclen;
+    if (!ensure_token() || !from_b64(signedData, sig, &siglen) || !from_b64(sourceData64, src, &srclen)) return 0;
     EVP_MD_CTX *md = EVP_MD_CTX_new();
     int ok = md != NULL && EVP_DigestVerifyInit(md, NULL, EVP_sm3(), NULL, X509_get0_pubkey(cert)) > 0
-        && EVP_DigestVerify(md, sig, (size_t)siglen, (const unsigned char *)sourceData64, strlen(sourceData64)) == 1;
+        && EVP_DigestVerify(md, sig, (size_t)siglen, src, (size_t)srclen) == 1;
     EVP_MD_CTX_free(md);
     return (short)ok;
 }

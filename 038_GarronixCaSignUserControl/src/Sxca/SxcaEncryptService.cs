@@ -77,7 +77,8 @@ namespace Garronix.Ca.SignUserControl.Sxca
         {
             bool retCode = false; 
             string msg = string.Empty;
-            retCode = p11helper.Pkcs7VerifyOnLine(sourcedata, signData, ref msg);
+            var temp64 = Convert.ToBase64String(Encoding.UTF8.GetBytes(sourcedata));
+            retCode = p11helper.Pkcs7VerifyOnLine(temp64, signData, ref msg);
             return retCode;
         }
     }
