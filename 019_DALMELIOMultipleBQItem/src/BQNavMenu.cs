@@ -1,7 +1,15 @@
+using DALMELIO.Framework;
+
 namespace DALMELIO.MultipleBQItem
 {
     /// <summary>
-    /// Handler receives the BQNavMenu that raised the command as sender.
+    /// Menu item of a bill-of-quantities page; its commands are BQMenuCommand handlers that receive it.
     /// </summary>
-    public delegate void BQMenuCommand(BQNavMenu sender);
+    public class BQNavMenu : NavMenu
+    {
+        public BQNavMenu(string path, PageModelBase pagemodel = null, string header = "")
+            : base(path, pagemodel, header)
+        {
+        }
+    }
 }
