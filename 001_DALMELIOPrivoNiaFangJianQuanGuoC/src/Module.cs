@@ -422,8 +422,8 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             XmlDocument m_xmlDoc = new System.Xml.XmlDocument();
             m_xmlDoc.XmlResolver = null;
             m_xmlDoc.Load(filename);
-            XmlNode vhtypeSetNodes = m_xmlDoc.SelectSingleNode("//XiangMuInfo");
-            if (vhtypeSetNodes == null)
+            XmlNode xiangMuInfoNode = m_xmlDoc.SelectSingleNode("//XiangMuInfo");
+            if (xiangMuInfoNode == null)
             {
                 GMessageHelper.ShowFailInfo("招标文件损坏,无法解析！");
                 return;
@@ -436,39 +436,39 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             DataModel<Model>.Current.项目信息.创建工程GUID = Guid.NewGuid().ToString();
 
             //项目用户与招标单位
-            if (vhtypeSetNodes.Attributes["ZhaoBiaoDL"] != null)
+            if (xiangMuInfoNode.Attributes["ZhaoBiaoDL"] != null)
             {
-                DataModel<Model>.Current.项目信息.招标代理 = vhtypeSetNodes.Attributes["ZhaoBiaoDL"].Value;
+                DataModel<Model>.Current.项目信息.招标代理 = xiangMuInfoNode.Attributes["ZhaoBiaoDL"].Value;
             }
-            if (vhtypeSetNodes.Attributes["JianSheDW"] != null)
+            if (xiangMuInfoNode.Attributes["JianSheDW"] != null)
             {
-                DataModel<Model>.Current.项目信息.招标单位 = vhtypeSetNodes.Attributes["JianSheDW"].Value;
+                DataModel<Model>.Current.项目信息.招标单位 = xiangMuInfoNode.Attributes["JianSheDW"].Value;
             }
 
             //项目名称
-            if (vhtypeSetNodes.Attributes["XiangMuMC"] != null)
+            if (xiangMuInfoNode.Attributes["XiangMuMC"] != null)
             {
-                DataModel<Model>.Current.项目信息.项目名称 = vhtypeSetNodes.Attributes["XiangMuMC"].Value;
+                DataModel<Model>.Current.项目信息.项目名称 = xiangMuInfoNode.Attributes["XiangMuMC"].Value;
             }
             //标段编号 和 标段名称
-            if (vhtypeSetNodes.Attributes["BiaoDuanBM"] != null)
+            if (xiangMuInfoNode.Attributes["BiaoDuanBM"] != null)
             {
-                DataModel<Model>.Current.投标信息.标段编号 = vhtypeSetNodes.Attributes["BiaoDuanBM"].Value;
+                DataModel<Model>.Current.投标信息.标段编号 = xiangMuInfoNode.Attributes["BiaoDuanBM"].Value;
             }
-            if (vhtypeSetNodes.Attributes["BiaoDuanMC"] != null)
+            if (xiangMuInfoNode.Attributes["BiaoDuanMC"] != null)
             {
-                DataModel<Model>.Current.投标信息.标段名称 = vhtypeSetNodes.Attributes["BiaoDuanMC"].Value;
+                DataModel<Model>.Current.投标信息.标段名称 = xiangMuInfoNode.Attributes["BiaoDuanMC"].Value;
             }
             //招标人名称
-            if (vhtypeSetNodes.Attributes["JianSheDW"] != null)
+            if (xiangMuInfoNode.Attributes["JianSheDW"] != null)
             {
-                DataModel<Model>.Current.项目信息.招标人名称 = vhtypeSetNodes.Attributes["JianSheDW"].Value;
+                DataModel<Model>.Current.项目信息.招标人名称 = xiangMuInfoNode.Attributes["JianSheDW"].Value;
             }
 
             // The path starts with "//", so it searches the whole document, not only under
             // XiangMuInfo. SelectNodes returns an empty list rather than null when nothing
             // matches, so an empty list simply skips the loop.
-            XmlNodeList zbInfoNodes = vhtypeSetNodes.SelectNodes("//BiaoShu//ZBInfo//ZBInfoMx");
+            XmlNodeList zbInfoNodes = xiangMuInfoNode.SelectNodes("//BiaoShu//ZBInfo//ZBInfoMx");
             if (zbInfoNodes == null)
             {
                 GMessageHelper.ShowFailInfo("招标文件损坏,无法解析！");
@@ -476,29 +476,29 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
             }
 
             #region A1项目信息（从书签中获取）
-            foreach (System.Xml.XmlElement abigVhtypeSetNode in zbInfoNodes)
+            foreach (System.Xml.XmlElement zbInfoItem in zbInfoNodes)
             {
-                var strBookMarkName = abigVhtypeSetNode.GetAttribute("BookMarkName");
+                var strBookMarkName = zbInfoItem.GetAttribute("BookMarkName");
                 if (strBookMarkName == "是否接受联合体投标")
                 {
                     // Any value other than "否", including a missing attribute, counts as accepting
                     // a joint bid.
-                    DataModel<Model>.Current.项目信息.是否接受联合体投标 = abigVhtypeSetNode.GetAttribute("MarkValue") == "否" ? "不接受" : "接受";
+                    DataModel<Model>.Current.项目信息.是否接受联合体投标 = zbInfoItem.GetAttribute("MarkValue") == "否" ? "不接受" : "接受";
                 }
                 else if (strBookMarkName == "招标方式")
                 {
                     // Any value other than "G" is treated as invitation bidding.
-                    DataModel<Model>.Current.项目信息.招标方式 = abigVhtypeSetNode.GetAttribute("MarkValue") == "G" ? "公开招标" : "邀请招标";
+                    DataModel<Model>.Current.项目信息.招标方式 = zbInfoItem.GetAttribute("MarkValue") == "G" ? "公开招标" : "邀请招标";
                 }
                 else if (strBookMarkName == "服务期")
                 {
                     // Seeing the service-period bookmark is what marks the bid as newly created.
                     DataModel<Model>.Current.投标信息.是否新建=true;
-                    DataModel<Model>.Current.项目信息.全过程工程咨询服务期 = abigVhtypeSetNode.GetAttribute("MarkValue");
+                    DataModel<Model>.Current.项目信息.全过程工程咨询服务期 = zbInfoItem.GetAttribute("MarkValue");
                 }
                 else if (strBookMarkName == "需要缴纳的保证金")
                 {
-                    DataModel<Model>.Current.项目信息.投标保证金 = abigVhtypeSetNode.GetAttribute("MarkValue");
+                    DataModel<Model>.Current.项目信息.投标保证金 = zbInfoItem.GetAttribute("MarkValue");
                 }
                 else if (strBookMarkName == "质量要求")
                 {
@@ -514,20 +514,20 @@ namespace DALMELIO.PrivoNia.FangJian.QuanGuoChengZiXun.TB
                     // optional business sections on or off. If any of these bookmarks is missing
                     // from the business template, the lookup returns null and setting IsVisible
                     // throws.
-                    string[] strBookMarkValues = abigVhtypeSetNode.GetAttribute("MarkValue").Split(',');
-                    TemplateNode testNode4 = DataModel<Model>.Current.商务文件.FirstOrDefault(p => p.BookMark == "九、业绩资料表");
-                    testNode4.IsVisible = strBookMarkValues.Contains("7");
-                    TemplateNode testNode5 = DataModel<Model>.Current.商务文件.FirstOrDefault(p => p.BookMark == "十、荣誉、信用等级资料表");
-                    testNode5.IsVisible = strBookMarkValues.Contains("8");
-                    TemplateNode testNode7 = DataModel<Model>.Current.商务文件.FirstOrDefault(p => p.BookMark == "十一、拟分包计划表");
-                    testNode7.IsVisible = strBookMarkValues.Contains("9");
+                    string[] strBookMarkValues = zbInfoItem.GetAttribute("MarkValue").Split(',');
+                    TemplateNode 业绩资料表Node = DataModel<Model>.Current.商务文件.FirstOrDefault(p => p.BookMark == "九、业绩资料表");
+                    业绩资料表Node.IsVisible = strBookMarkValues.Contains("7");
+                    TemplateNode 荣誉信用等级Node = DataModel<Model>.Current.商务文件.FirstOrDefault(p => p.BookMark == "十、荣誉、信用等级资料表");
+                    荣誉信用等级Node.IsVisible = strBookMarkValues.Contains("8");
+                    TemplateNode 拟分包计划表Node = DataModel<Model>.Current.商务文件.FirstOrDefault(p => p.BookMark == "十一、拟分包计划表");
+                    拟分包计划表Node.IsVisible = strBookMarkValues.Contains("9");
 
                 }
 
             }
             // The path starts with "//", so this also searches the whole document rather than only
             // under the project node.
-            XmlNode ZBSetNode = vhtypeSetNodes.SelectSingleNode("//BiaoShu//PFMethod//PBBFSet");
+            XmlNode ZBSetNode = xiangMuInfoNode.SelectSingleNode("//BiaoShu//PFMethod//PBBFSet");
             if (ZBSetNode == null)
             {
                 GMessageHelper.ShowFailInfo("招标文件损坏,无法解析！");

@@ -87,8 +87,8 @@ namespace DALMELIO.Framework
                             var value = properyInfo2.GetValue(this);
                             // Reference and nullable types take null; other value types take
                             // their default. The finally still clears the mark.
-                            var nouse = properyInfo2.PropertyType.IsValueType && Nullable.GetUnderlyingType(properyInfo2.PropertyType) == null ? Activator.CreateInstance(properyInfo2.PropertyType) : null;
-                            properyInfo2.SetValue(this, nouse, null);
+                            var resetValue = properyInfo2.PropertyType.IsValueType && Nullable.GetUnderlyingType(properyInfo2.PropertyType) == null ? Activator.CreateInstance(properyInfo2.PropertyType) : null;
+                            properyInfo2.SetValue(this, resetValue, null);
                             properyInfo2.SetValue(this, value, null);
                         }
                         finally 
@@ -205,17 +205,17 @@ namespace DALMELIO.Framework
             try
             {
                 var pi = GetType()?.GetProperty(columnName);
-                object enterpriseExt = pi?.GetValue(this);
+                object propertyValue = pi?.GetValue(this);
 
                 if (pi == null) return string.Empty;
 
                 string result;
-                if (enterpriseExt is g7xml && TryDoValidateOverrideFunc(enterpriseExt as g7xml, out result))
+                if (propertyValue is g7xml && TryDoValidateOverrideFunc(propertyValue as g7xml, out result))
                 {
                     return result;
                 }
 
-                result = ValidateCommon(pi, enterpriseExt);
+                result = ValidateCommon(pi, propertyValue);
                 // ValidateExpr runs only when every attribute validator passed.
                 if (string.IsNullOrEmpty(result)) result = ValidateExpr(columnName);
                 return result;

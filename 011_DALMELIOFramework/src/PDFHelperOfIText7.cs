@@ -83,17 +83,17 @@ namespace DALMELIO.Framework
             //获取原始文件的目录结构
             PdfDocument sourcePdfDoc = new PdfDocument(new PdfReader(sourceCopyFile));//pdfDoc为准备制作目录的文件
 
-            // Outline entries are collected into the static TheRevenantNominations list, which is
+            // Outline entries are collected into the static CatalogOutlines list, which is
             // cleared first so the catalog holds only this file's entries.
             PdfOutline SourceOutLine= sourcePdfDoc.GetOutlines(true);
             PdfNameTree SourcenameTree = sourcePdfDoc.GetCatalog().GetNameTree(PdfName.Dests);
-            TheRevenantNominations.Clear();
+            CatalogOutlines.Clear();
             InitListOutLines(SourceOutLine, sourcePdfDoc, SourcenameTree);
 
             // The catalog file has a fixed name in the same folder, so two calls on files in one
             // folder share it.
             var catalogPdfFile = targetFilePath + "\\" + "catalogPdf.pdf";
-            CreateCatalogPdfOnly(catalogPdfFile, TheRevenantNominations);
+            CreateCatalogPdfOnly(catalogPdfFile, CatalogOutlines);
 
             PdfDocument resultWriterTo = new PdfDocument(new PdfWriter(sourcePDfFile));
             PdfMerger pdfMerge = new PdfMerger(resultWriterTo);
@@ -203,7 +203,7 @@ namespace DALMELIO.Framework
         /// <summary>
         /// Shared static collector filled by InitListOutLines and read by CreateCatalogPdfOnly.
         /// </summary>
-        public static List<OutLineForCol> TheRevenantNominations = new List<OutLineForCol>();
+        public static List<OutLineForCol> CatalogOutlines = new List<OutLineForCol>();
         /// <summary>
         /// 将指定集合合并成目标PDF文件
         /// </summary>
@@ -293,7 +293,7 @@ namespace DALMELIO.Framework
             if (!nameOfTheRootTitle.Equals("Outlines")) {
                 // totalPage offsets every page number; recursive calls pass it unchanged.
                 var pageOfRoot = sourcePdf.GetPageNumber(root.GetDestination().GetDestinationPage(destsTree.GetNames())) + totalPage;
-                TheRevenantNominations.Add(new OutLineForCol { Title = nameOfTheRootTitle, PageNum = pageOfRoot });
+                CatalogOutlines.Add(new OutLineForCol { Title = nameOfTheRootTitle, PageNum = pageOfRoot });
             }
                 
             foreach (PdfOutline page in root.GetAllChildren())

@@ -108,10 +108,10 @@ namespace DALMELIO.Framework
                         //获取嵌套模型
                         filePath = _matchInclude[i].Value.Replace(")", string.Empty).Replace("@Include(", string.Empty).Replace("\"", string.Empty).Replace("'", string.Empty);
                         filePath = Path.Combine(path, filePath);
-                        string foocontent = File.ReadAllText(filePath, encoding);
+                        string includedContent = File.ReadAllText(filePath, encoding);
                         // Replace swaps every identical directive at once; a later duplicate match
                         // then finds nothing, but its file hash is still appended.
-                        content = content.Replace(_matchInclude[i].Value, foocontent);
+                        content = content.Replace(_matchInclude[i].Value, includedContent);
                         modeKeys.Add(GetMD5HashFromFile(filePath));
                     }
                 }

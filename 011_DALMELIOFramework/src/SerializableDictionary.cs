@@ -21,8 +21,8 @@ namespace DALMELIO.Framework {
                 keyValueBuffer.Add(new Pair<TKey, TValue>(pair));
             }
 
-            XmlSerializer kebBufferSerializer = new XmlSerializer(keyValueBuffer.GetType());
-            kebBufferSerializer.Serialize(writer, keyValueBuffer);
+            XmlSerializer keyValueBufferSerializer = new XmlSerializer(keyValueBuffer.GetType());
+            keyValueBufferSerializer.Serialize(writer, keyValueBuffer);
         }
 
         /// <summary>

@@ -102,13 +102,13 @@ namespace DALMELIO.Framework
             }
             ServiceManager.InitModule(module);
             // The open below requires the module to be a GEBViewerBase. Any other type leaves
-            // materialService null.
-            var materialService = ServiceManager.RModule as GEBViewerBase;
+            // viewerModule null.
+            var viewerModule = ServiceManager.RModule as GEBViewerBase;
 
             ServiceManager.RModule.InitWorkBench();
             Application.Current.Dispatcher.Invoke(() =>
             {
-                WpfPageModel page = materialService.AcceptAndOpen(filepath);
+                WpfPageModel page = viewerModule.AcceptAndOpen(filepath);
                 if (page == null)
                 {
                     RecentlyLogHelper.Viewer.RemoveRecently(filepath);

@@ -360,18 +360,18 @@ namespace DALMELIO.Core{
             return result;
         }
 
-        private bool CheckGreaterCompatible(string smailVersion,string largeVersion) {
+        private bool CheckGreaterCompatible(string smallVersion,string largeVersion) {
             bool result = false;
             try {
                 // '*' means 0 on the lower side and int.MaxValue on the upper side, so an upper
                 // bound of "1.2.*" admits 1.2.5.
-                smailVersion = smailVersion.Replace("*","0");
+                smallVersion = smallVersion.Replace("*","0");
                 largeVersion = largeVersion.Replace("*", int.MaxValue.ToSafeString());
                 // System.Version needs two to four numeric parts, so "3" throws and counts as not
                 // compatible. "1.0" sorts below "1.0.0" because a missing part is -1.
-                System.Version versionSmail = new System.Version(smailVersion);
+                System.Version versionSmall = new System.Version(smallVersion);
                 System.Version versionLarge = new System.Version(largeVersion);
-                if(versionSmail <= versionLarge) {
+                if(versionSmall <= versionLarge) {
                     result = true;
                 }
 
@@ -385,14 +385,14 @@ namespace DALMELIO.Core{
         /// '*' becomes 0 on both sides, so "1.*" equals "1.0" but not "1.0.0", which has an extra
         /// part.
         /// </summary>
-        private bool CheckEqualCompatible(string smailVersion, string largeVersion) {
+        private bool CheckEqualCompatible(string smallVersion, string largeVersion) {
             bool result = false;
             try {
-                smailVersion = smailVersion.Replace("*", "0");
+                smallVersion = smallVersion.Replace("*", "0");
                 largeVersion = largeVersion.Replace("*", "0");
-                System.Version versionSmail = new System.Version(smailVersion);
+                System.Version versionSmall = new System.Version(smallVersion);
                 System.Version versionLarge = new System.Version(largeVersion);
-                if(versionSmail == versionLarge) {
+                if(versionSmall == versionLarge) {
                     result = true;
                 }
 

@@ -96,7 +96,7 @@ namespace DALMELIO.BidDocument.WorkPad
                 List<Outline> outline = new List<Outline>();
                 var type = GEB7ServiceManager.SlnService.SlnType.ToString();
                 var dataModel = new DataModel(string.Concat("签章/签章文件目录/", type));
-                XmlNodeList nodeSing = dataModel.Node.ChildNodes;
+                XmlNodeList signFileNodes = dataModel.Node.ChildNodes;
 
                 string filename = string.Empty;
                 string dataPath = string.Empty;
@@ -106,7 +106,7 @@ namespace DALMELIO.BidDocument.WorkPad
                     // Only one Outline instance is created for all loop iterations. Only the 答疑
                     // branch adds it, so that branch contributes at most one distinct node.
                     Outline navBar = new Outline();
-                foreach (XmlNode node in nodeSing)
+                foreach (XmlNode node in signFileNodes)
                 {
                     filename = "";
                     dataPath = "";

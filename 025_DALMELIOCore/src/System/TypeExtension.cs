@@ -1237,7 +1237,7 @@ namespace System
         [SuppressMessage("Microsoft.Design", "CA1709:标识符应当区分大小写", Justification = "<挂起>")]
         [SuppressMessage(
             "Microsoft.Naming", "CA1700:不要将枚举值命名为保留词", Justification = "<挂起>")]
-        public static string To16Bland(this byte value)
+        public static string ToHex(this byte value)
         {
             // Always two uppercase hex digits, so 10 gives "0A".
             return value.ToString("X2");
@@ -1249,7 +1249,7 @@ namespace System
         /// <param name="values"></param>
         /// <param name="separator"></param>
         [SuppressMessage("Microsoft.Design", "CA1062:验证公共方法的参数", Justification = "<挂起>")]
-        public static string To16Bland(this byte[] values, string separator = " ")
+        public static string ToHex(this byte[] values, string separator = " ")
         {
             if (values == null || values.Length == 0)
             {
@@ -1263,7 +1263,7 @@ namespace System
 #pragma warning restore IDE0007 // 使用隐式类型
             {
                 // The separator is also written after the last byte, so the result ends with it.
-                _ = builder.Append(num.To16Bland()).Append(separator);
+                _ = builder.Append(num.ToHex()).Append(separator);
             }
 
             return builder.ToString();
@@ -1309,7 +1309,7 @@ namespace System
 #pragma warning restore IDE0007 // 使用隐式类型
             {
 #pragma warning disable CA1806 // 不要忽略方法结果
-                // The separator is also written after the last byte, the same as To16Bland.
+                // The separator is also written after the last byte, the same as ToHex.
                 builder.Append(num.ToBinary()).Append(separator);
 #pragma warning restore CA1806 // 不要忽略方法结果
             }

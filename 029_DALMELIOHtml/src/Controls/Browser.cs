@@ -803,22 +803,22 @@ namespace DALMELIO.Html.Controls
                     strBuilder.Append(EscapeQuotedValue(showValue2));
                     strBuilder.Append("'");
                 }
-                XmlNode esrtmp=item.SelectSingleNode(tableheader.Name);
+                XmlNode cellNode=item.SelectSingleNode(tableheader.Name);
                 // A changed cell adds a "<column>-Style" key. For example, a foreground of red and
                 // a font weight of bold give 'color:red;font-weight:bold', with the last ';'
                 // trimmed.
-                if (!string.IsNullOrEmpty(esrtmp.GetValue("ValueChanged"))&& esrtmp.GetValue("ValueChanged").ToSafeBoolean(false))
+                if (!string.IsNullOrEmpty(cellNode.GetValue("ValueChanged"))&& cellNode.GetValue("ValueChanged").ToSafeBoolean(false))
                 {
-                    StringBuilder esrstyle = new StringBuilder();
-                    if (!string.IsNullOrEmpty(esrtmp.GetValue("ValueChangedForeground")))
+                    StringBuilder changedStyle = new StringBuilder();
+                    if (!string.IsNullOrEmpty(cellNode.GetValue("ValueChangedForeground")))
                     {
-                        esrstyle.Append(String.Format("color:{0};", esrtmp.GetValue("ValueChangedForeground")));
+                        changedStyle.Append(String.Format("color:{0};", cellNode.GetValue("ValueChangedForeground")));
                     }
-                    if (!string.IsNullOrEmpty(esrtmp.GetValue("ValueChangedFontWeight")))
+                    if (!string.IsNullOrEmpty(cellNode.GetValue("ValueChangedFontWeight")))
                     {
-                        esrstyle.Append(String.Format("font-weight:{0};", esrtmp.GetValue("ValueChangedFontWeight")));
+                        changedStyle.Append(String.Format("font-weight:{0};", cellNode.GetValue("ValueChangedFontWeight")));
                     }
-                    strBuilder.Append(String.Format(",'{0}-Style':'{1}'", tableheader.Name, esrstyle.ToString().TrimEnd(';')));
+                    strBuilder.Append(String.Format(",'{0}-Style':'{1}'", tableheader.Name, changedStyle.ToString().TrimEnd(';')));
                 }
 
 
