@@ -571,7 +571,7 @@ namespace DALMELIO.ZhengCai.TongYong.TB
                 {
                     if (大写 != null)
                     {
-                        大写.内容 = (string)GConverter.ToBigRMB(strBrief);
+                        大写.内容 = GConverter.ToBigRMB(strBrief);
                     }
                 }
             }

@@ -246,8 +246,8 @@ namespace DALMELIO.Framework
             string sql = "select * from 标段结构 order by PID, ID";
             DataTable tb = SQLiteHelper.ExecuteQuery(tbconn, sql, null);
             int result = 0;
-            var trant = (SQLiteTransaction)tbconn.BeginTransaction();
-            var tranz = (SQLiteTransaction)zbconn.BeginTransaction();
+            var trant = tbconn.BeginTransaction();
+            var tranz = zbconn.BeginTransaction();
             try
             {
                 foreach (DataRow row in tb.Rows)

@@ -576,7 +576,7 @@ namespace DALMELIO.Html
                 {
                     ChangeControlValidated(ControlName, node.ChildNodes, IsValidated);
                 }
-                else if (node.Name == "Control" && (node as XmlElement).GetAttribute("ControlName").ToString() == ControlName)
+                else if (node.Name == "Control" && (node as XmlElement).GetAttribute("ControlName") == ControlName)
                 {
                     (node as XmlElement).SetAttribute("Validated", IsValidated);
                     // Resets ErrorCount on the control's parent and then on the whole model; a

@@ -102,7 +102,7 @@ namespace DALMELIO.Html
                 }
                 else
                 {
-                    if (node.Name == "Control" && (node as XmlElement).GetAttribute("ControlName").ToString() == ControlName)
+                    if (node.Name == "Control" && (node as XmlElement).GetAttribute("ControlName") == ControlName)
                     {
                         XmlElement node_element = (XmlElement)node;
                         if (IsValidated.Equals(node_element.GetAttribute("Validated")))

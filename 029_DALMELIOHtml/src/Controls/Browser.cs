@@ -890,16 +890,16 @@ namespace DALMELIO.Html.Controls
         /// </summary>
         private void ChangeControlValidated(string ControlName, XmlNodeList nodes, String IsValidated,String currentValue)
         {
-            foreach (var item in nodes)
+            foreach (XmlNode item in nodes)
             {
-                if(((XmlNode)item).HasChildNodes)
+                if(item.HasChildNodes)
                 { 
-                    ChangeControlValidated(ControlName, ((XmlNode)item).ChildNodes, IsValidated,currentValue);
+                    ChangeControlValidated(ControlName, item.ChildNodes, IsValidated,currentValue);
                 }
                 else
                 {
 
-                    if (((XmlNode)item).Name == "Control" && (((XmlNode)item) as XmlElement).GetAttribute("ControlName").ToString() == ControlName)
+                    if (item.Name == "Control" && (item as XmlElement).GetAttribute("ControlName") == ControlName)
                     {
                         XmlElement itemElement = (XmlElement)item;
                             XmlElement nodeElement = (XmlElement)_Model.Node.SelectSingleNode(ControlName);

@@ -41,7 +41,7 @@ namespace DALMELIO.Html.Controls
                 {
                     if (item.Name == "Control")
                     {
-                        string controlName = (item as XmlElement).GetAttribute("ControlName").ToString();
+                        string controlName = (item as XmlElement).GetAttribute("ControlName");
                         XmlElement element = item as XmlElement;
                         XmlElement xmlData = dsource?.SelectSingleNode(controlName) as XmlElement;
                         // Falls back to looking the control name up from the root when the data

@@ -117,8 +117,8 @@ public class WordHandle
                     // Reparents the window to its original parent before it is destroyed.
                     WindowsHelper.SetParent(_appWnd, _parentWnd);
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(_doc);
-                    // 0x0010 is WM_CLOSE, which asks the application window itself to close.
-                    WindowsHelper.SendMessage(_appWnd, 0x0010, IntPtr.Zero, IntPtr.Zero);
+                    // WM_CLOSE asks the application window itself to close.
+                    WindowsHelper.SendMessage(_appWnd, WindowsHelper.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
 
                     _curFilePath = string.Empty;
                 }
