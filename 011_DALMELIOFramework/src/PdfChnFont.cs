@@ -27,15 +27,13 @@ namespace DALMELIO.Framework
 
             // NOT_EMBEDDED leaves the font out of the PDF, so readers need SimSun installed.
             BaseFont baseFont = BaseFont.CreateFont(FONT, BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED);
-            Font resultFont = new Font(baseFont, fontSize, fontStyle, fontColor);
-            return resultFont;
+            return new Font(baseFont, fontSize, fontStyle, fontColor);
         }
 
         public static iTextSharp.text.pdf.BaseFont GetiTextPdfBaseFont()
         {
             string FONT = Path.Combine(GetBinaryPath(), "simsun.ttf");
-            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(FONT, iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
-            return baseFont;
+            return iTextSharp.text.pdf.BaseFont.CreateFont(FONT, iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
         }
 
         public static Font GetChnFont()
@@ -43,8 +41,7 @@ namespace DALMELIO.Framework
             string FONT = Path.Combine(GetBinaryPath(), "simsun.ttf");
 
             BaseFont baseFont = BaseFont.CreateFont(FONT, BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED);
-            Font resultFont = new Font(baseFont);
-            return resultFont;
+            return new Font(baseFont);
         }
 
         public static iText.Kernel.Font.PdfFont GetChnFontForItext7()

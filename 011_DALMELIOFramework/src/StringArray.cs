@@ -6,8 +6,7 @@ namespace DALMELIO.Framework
     {
         public static string[] GetParameters(string inParam)
         {
-            string[] ret = inParam.Split(';');             
-            return ret;
+            return inParam.Split(';');
         }
 
         public static float[] GetWidths(string widths)

@@ -11,16 +11,14 @@ namespace DALMELIO.Framework
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Wraps the text at 80 through WrappingOver.
-            var re = (value as string).WrappingOver(80);
-            return re;
+            return (value as string).WrappingOver(80);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,
             System.Globalization.CultureInfo culture)
         {
             // Removes every "\r\n" pair, so a lone "\n" stays. Null gives null.
-            var gxValue = (value as string)?.Replace("\r\n", "");
-            return gxValue;
+            return (value as string)?.Replace("\r\n", "");
         }
 
         #endregion

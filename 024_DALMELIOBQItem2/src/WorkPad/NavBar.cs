@@ -141,8 +141,7 @@ namespace DALMELIO.BQItem2.WorkPad
             {
                 String cmd= "支持导入文件格式：";
                 String s = GetValueAsString("Ext");
-                String result =cmd + s; 
-                return result;
+                return cmd + s;
             }
         }
 

@@ -70,8 +70,7 @@ namespace DALMELIO.Core.Util
 
             public object GetValue(string item)
             {
-                var val = string.Empty;             
-                return val;
+                return string.Empty;
             }
 
             public DataModelWrap(T obj)

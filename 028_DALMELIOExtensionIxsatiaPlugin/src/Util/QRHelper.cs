@@ -30,8 +30,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
                 Margin = 0,             //设置二维码的边距，单位不是固定像素  
             };
             barcodeWriter.Options = opts;
-            Bitmap map = barcodeWriter.Write(qrcode);
-            return map;
+            return barcodeWriter.Write(qrcode);
         }
 
         /// <summary>
@@ -43,8 +42,7 @@ namespace DALMELIO.Extension.Ixsatia.Plugin.Util
             byte[] arr = Convert.FromBase64String(qrCodeImageBase64);
             MemoryStream ms = new MemoryStream(arr);
             System.Drawing.Image image = System.Drawing.Image.FromStream(ms);
-            System.Drawing.Bitmap bmp = new Bitmap(image, 255, 255);
-            return bmp;
+            return new Bitmap(image, 255, 255);
         }
     }
 }
