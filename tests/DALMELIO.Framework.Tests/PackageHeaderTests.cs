@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A3: the project file is a zip whose comment is the Project header with its FileMark; bid files carry a
+    // The project file is a zip whose comment is the Project header with its FileMark; bid files carry a
     // ZipComment with its BuildMark.
     public class PackageHeaderTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A4 签章 (006/001 ConvertFilesHelper): the node PDFs are merged into one file, then PDFHelper.AddWordWatermark2PDF
+    // 签章 (006/001 ConvertFilesHelper): the node PDFs are merged into one file, then PDFHelper.AddWordWatermark2PDF
     // stamps the fingerprint and the header (WatermarkAndPageNumberEventHandler). 签章's own merge call,
     // PDFHelper.MergePdfFilesInsertFileName, copies its result through GFileHelper, which Mono cannot load (it logs
     // through ServiceManager); the merge here is iText7's with page numbers (PDFHelperOfIText7). PdfChnFont takes

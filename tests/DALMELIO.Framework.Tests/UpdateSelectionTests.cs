@@ -3,7 +3,7 @@ using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A9: the packages AutoUpdater found go to the select-update page: it lists the region packages (the framework
+    // The packages AutoUpdater found go to the select-update page: it lists the region packages (the framework
     // package is installed without asking), lets them be chosen only when none is a must, and enables 立即更新
     // (是否已选更新) while at least one is chosen.
     public class UpdateSelectionTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A10: the auto-save interval of the settings page is checked by its [IntegerNum], [Compare] and [Required]
+    // The auto-save interval of the settings page is checked by its [IntegerNum], [Compare] and [Required]
     // attributes, run in Order by NotifyModel. (The page model itself reads system.ini through ServiceManager, whose
     // static Window property cannot load under Mono, so its attributes are run on a plain model here.)
     public class ValidationTests

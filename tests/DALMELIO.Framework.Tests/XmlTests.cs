@@ -4,7 +4,7 @@ using Xunit;
 
 namespace DALMELIO.Framework.Tests
 {
-    // A4: the data-interface XML comes from a template (XmlEngineHelper): v-for loops, v-if conditions, {path} values.
+    // The data-interface XML comes from a template (XmlEngineHelper): v-for loops, v-if conditions, {path} values.
     public class XmlTests
     {
         public class Item { public string Name { get; set; } public decimal Price { get; set; } }

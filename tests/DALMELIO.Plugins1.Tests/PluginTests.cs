@@ -75,7 +75,7 @@ namespace DALMELIO.Plugins1.Tests
         static string Bq(string second) =>
             "<工程 名称='示例工程' 总价='15'><清单项 编码='01' 金额='10'/><清单项 编码='" + second + "' 金额='5'/></工程>";
 
-        /// <summary>B7: an XML bill passes XSD and the checks, becomes SQLite, syncs 总价 and renders its PDF report.</summary>
+        /// <summary>An XML bill passes XSD and the checks, becomes SQLite, syncs 总价 and renders its PDF report.</summary>
         [Fact]
         public void XmlImport_ChecksConvertsSyncsAndRendersReport()
         {
@@ -123,7 +123,7 @@ namespace DALMELIO.Plugins1.Tests
         }
 
         /// <summary>
-        /// B3/B7: the add-in's launch command (run by the shell from DALMELIO.BQItem2.addin) registers the
+        /// The add-in's launch command (run by the shell from DALMELIO.BQItem2.addin) registers the
         /// import handlers; the XML handler it registers refuses a bill with a repeated 编码 (XSD unique
         /// key); the close command removes them again.
         /// </summary>

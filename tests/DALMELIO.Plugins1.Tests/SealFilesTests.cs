@@ -24,7 +24,7 @@ namespace DALMELIO.Plugins1.Tests
         }
 
         /// <summary>
-        /// B11 签章 (034): once the Word files are converted, the bid's 响应文件 tab file joins the visible
+        /// 签章 (034): once the Word files are converted, the bid's 响应文件 tab file joins the visible
         /// chapters in their order, each found where 036 keeps it (common subfolder included; a hidden chapter
         /// drops with its attachment, one without a file is passed over); an imported bill gets the copy its
         /// seal tab opens, a bill not imported none.

@@ -20,7 +20,7 @@ using Xunit;
 namespace DALMELIO.Plugins2.Tests
 {
     /// <summary>
-    /// B10 生成招标书 on a project made from the sample template (033 Template/福建/房建市政/施工), signed by 032 through
+    /// 生成招标书 on a project made from the sample template (033 Template/福建/房建市政/施工), signed by 032 through
     /// the CAPICOM stand-in with a certificate of the template's CA颁发者 in the user's store, then checked by 027 as a
     /// new bid project checks its tender file; and the answer round's copy of the project.
     /// </summary>

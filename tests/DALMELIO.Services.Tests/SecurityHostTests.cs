@@ -8,7 +8,7 @@ using Xunit;
 
 namespace DALMELIO.Services.Tests
 {
-    // A8: the security host (DALMELIO.SecurityService.exe) started as ProcessLinkerManager starts it
+    // The security host (DALMELIO.SecurityService.exe) started as ProcessLinkerManager starts it
     // (<pid> <url> <name>) on a loopback port of the test's choosing, called through IpcLinker as
     // SecurityAtom / GIssuance call it.
     public sealed class SecurityHostTests : IDisposable
