@@ -77,7 +77,7 @@ namespace DALMELIO.Plugins2.Tests
             return package;
         }
 
-        static void RootStore(Action<System.Security.Cryptography.X509Certificates.X509Store> change)
+        internal static void RootStore(Action<System.Security.Cryptography.X509Certificates.X509Store> change)
         {
             var store = new System.Security.Cryptography.X509Certificates.X509Store(System.Security.Cryptography.X509Certificates.StoreName.Root, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
             store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadWrite);

@@ -39,9 +39,10 @@ namespace DALMELIO.Plugins2.Tests
             public TestCertificate(string issuer)
             {
                 var random = new SecureRandom();
-                var gen = new RsaKeyPairGenerator();
-                gen.Init(new KeyGenerationParameters(random, 2048));
-                var pair = gen.GenerateKeyPair();
+                // The runtime makes the key, so the parameters it later reads back are in its own form.
+                RSAParameters key;
+                using (var rsa = new RSACryptoServiceProvider(2048)) key = rsa.ExportParameters(true);
+                var pair = DotNetUtilities.GetRsaKeyPair(key);
                 var certGen = new X509V3CertificateGenerator();
                 certGen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
                 certGen.SetIssuerDN(new X509Name("CN=" + issuer));
@@ -65,17 +66,14 @@ namespace DALMELIO.Plugins2.Tests
                 store.Add(cert);
                 store.Close();
                 root = new X509Certificate2(cert.RawData);
-                var roots = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
-                roots.Open(OpenFlags.ReadWrite);
-                roots.Add(root);
-                roots.Close();
+                SyncDataHandlerTests.RootStore(roots => roots.Add(root));
                 if (Type.GetType("Mono.Runtime") != null)
                 {
                     string container;
                     using (var sha = SHA256.Create())
                         container = BitConverter.ToString(sha.ComputeHash(bcCert.GetTbsCertificate())).Replace("-", "");
                     monoKey = new RSACryptoServiceProvider(new CspParameters { KeyContainerName = container });
-                    monoKey.ImportParameters(((RSA)cert.PrivateKey).ExportParameters(true));
+                    monoKey.ImportParameters(key);
                     monoKey.PersistKeyInCsp = true;
                 }
             }
@@ -86,10 +84,7 @@ namespace DALMELIO.Plugins2.Tests
                 store.Open(OpenFlags.ReadWrite);
                 store.Remove(cert);
                 store.Close();
-                var roots = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
-                roots.Open(OpenFlags.ReadWrite);
-                roots.Remove(root);
-                roots.Close();
+                SyncDataHandlerTests.RootStore(roots => roots.Remove(root));
                 if (monoKey != null)
                 {
                     monoKey.PersistKeyInCsp = false;
