@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml;
@@ -27,9 +28,8 @@ namespace DALMELIO.Plugins2.Tests
     public class TenderSigningTests
     {
         /// <summary>
-        /// A throwaway certificate of the template's CA颁发者 with its key, put in the current user's "my" store (under
-        /// a temporary XDG_CONFIG_HOME on Mono, whose store keeps no key: the key goes into the container Mono looks
-        /// it up by) and trusted as a root, as the CA's is on a user's machine; Dispose removes them.
+        /// A throwaway certificate of the template's CA颁发者 with its key, put in the current user's "my" store (on
+        /// Mono, whose store keeps no key, the key goes into the container Mono looks it up by) and trusted as a root, as the CA's is on a user's machine; Dispose removes them.
         /// </summary>
         sealed class TestCertificate : IDisposable
         {
@@ -39,9 +39,12 @@ namespace DALMELIO.Plugins2.Tests
             public TestCertificate(string issuer)
             {
                 var random = new SecureRandom();
-                // The runtime makes the key, so the parameters it later reads back are in its own form.
+                // The runtime makes the key, so the parameters it later reads back are in its own form. Mono's store
+                // drops a key one of whose private numbers starts with a zero byte, so such a key is made again.
                 RSAParameters key;
-                using (var rsa = new RSACryptoServiceProvider(2048)) key = rsa.ExportParameters(true);
+                do
+                    using (var rsa = new RSACryptoServiceProvider(2048)) key = rsa.ExportParameters(true);
+                while (new[] { key.D, key.DP, key.DQ, key.InverseQ }.Any(n => n[0] == 0));
                 var pair = DotNetUtilities.GetRsaKeyPair(key);
                 var certGen = new X509V3CertificateGenerator();
                 certGen.SetSerialNumber(BigInteger.ValueOf(DateTime.UtcNow.Ticks));
@@ -122,8 +125,6 @@ namespace DALMELIO.Plugins2.Tests
         public void Tender_from_the_sample_template_is_signed_and_its_signature_checked_by_the_bid_side()
         {
             var template = TenderTemplateTests.SampleTemplate();
-            var config = Path.Combine(Path.GetTempPath(), "xdg-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
             var packages = Path.Combine(Path.GetTempPath(), "packages-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(packages);
             var signed = Path.Combine(packages, "招标.GZBS");
@@ -164,7 +165,6 @@ namespace DALMELIO.Plugins2.Tests
             finally
             {
                 Directory.Delete(packages, true);
-                if (Directory.Exists(config)) Directory.Delete(config, true);
             }
         }
 
