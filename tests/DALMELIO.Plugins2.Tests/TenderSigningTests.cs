@@ -29,7 +29,8 @@ namespace DALMELIO.Plugins2.Tests
     {
         /// <summary>
         /// A throwaway certificate of the template's CA颁发者 with its key, put in the current user's "my" store (on
-        /// Mono, whose store keeps no key, the key goes into the container Mono looks it up by) and trusted as a root, as the CA's is on a user's machine; Dispose removes them.
+        /// Mono, whose store keeps no key, the key goes into the container Mono looks it up by) and trusted as a root,
+        /// as the CA's is on a user's machine; Dispose removes them.
         /// </summary>
         sealed class TestCertificate : IDisposable
         {
