@@ -149,9 +149,15 @@ namespace DALMELIO.Plugins2.Tests
                     Assert.NotEqual("", caInfo.SelectSingleNode("CAInfo/文件数字信息/数字签名").InnerText.Trim());
                     File.Copy(Path.Combine(tender.Dir, "标书.zip"), signed);
                     var zip = Path.Combine(tender.Dir, "标书", "GEFile.zip");
+                    // 007 BidViewer's check (BVService.Check) of an unpacked package's GEFile.zip against its CAInfo.xml.
+                    var caInfoFile = Path.Combine(tender.Dir, "标书", "CAInfo.xml");
+                    var message = "";
+                    Assert.True(DALMELIO.Core.Util.SecurityHelper.VerifySign(zip, caInfoFile, ref message));
                     var bytes = File.ReadAllBytes(zip);
                     bytes[10] ^= 1; // the first entry's time in its local header: the zip still opens
                     File.WriteAllBytes(zip, bytes);
+                    Assert.False(DALMELIO.Core.Util.SecurityHelper.VerifySign(zip, caInfoFile, ref message));
+                    Assert.Equal("校验签名失败！", message);
                     Assert.True(ZipHelper.ZipFileFolderToPath(Path.Combine(tender.Dir, "标书"), tampered, ""));
                     using (new Solution(File.ReadAllText(Path.Combine(template, "Data.xml")), "房建市政", "施工"))
                     {

@@ -120,7 +120,12 @@ namespace DALMELIO.Security.Command
 
         public virtual bool VerifySign(string verifyFile, string caInfoXMLFile, ref string message)
         {
-            return true;
+            var caInfo = new XmlDocument();
+            caInfo.Load(caInfoXMLFile);
+            if (VerifySign(verifyFile, caInfo.DocumentElement.SelectSingleNode("文件数字信息/数字签名")?.InnerText))
+                return true;
+            message = "校验签名失败！";
+            return false;
         }
     }
 }
