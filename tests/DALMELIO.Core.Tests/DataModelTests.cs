@@ -55,5 +55,17 @@ namespace DALMELIO.Core.Tests
                 Assert.Equal("7", saved.SelectSingleNode("DALMELIO/清单/Item[2]/@Value").Value);
             }
         }
+
+        /// <summary>A required column left empty fails with the message its ErrorMsg_Expr gives.</summary>
+        [Fact]
+        public void FailedCheckGivesTheMessageOfItsExpression()
+        {
+            using (var dir = new TempDir())
+            {
+                OpenSolutionFolder(dir.Path,
+                    "<DALMELIO><设置><提示 Value='请填写单价'/><单价 Value='' Required='True' ErrorMsg='' ErrorMsg_Expr='{../提示}'/></设置></DALMELIO>");
+                Assert.Equal("请填写单价", new DataModel("设置")["单价"]);
+            }
+        }
     }
 }

@@ -954,7 +954,7 @@ namespace DALMELIO.Core.ViewModels
                     if (element.HasAttribute("ErrorMsg_Expr") && !string.IsNullOrEmpty(element.GetAttribute("ErrorMsg_Expr").ToSafeString()))
                     {
                         var expr = element.GetAttribute("ErrorMsg_Expr");
-                        error = GetValue("ErrorMsg").ToString();
+                        error = Calucate(element, expr, propertyName, this);
                         element.SetAttribute("ErrorMsg", error);
                     }
 
