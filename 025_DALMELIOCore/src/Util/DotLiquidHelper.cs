@@ -94,7 +94,7 @@ namespace DALMELIO.Core.Util
             var wrap = new DataModelWrap<ViewModel>(model);
             // Template.Parse takes template source text. FromAnonymousObject exposes wrap's public
             // properties, so the template sees one "Model" key.
-            return Template.Parse(filePath).Render(Hash.FromAnonymousObject(wrap));
+            return Template.Parse(File.ReadAllText(filePath)).Render(Hash.FromAnonymousObject(wrap));
         }
 
 
