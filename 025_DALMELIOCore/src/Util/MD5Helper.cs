@@ -50,7 +50,7 @@ namespace DALMELIO.Core.Util
             //因为获取的资源是数组形式，所以可以使用for循环遍历
             for (int i = 0; i < resultData.Length; i++)
             {
-                s += resultData[i].ToString("x");
+                s += resultData[i].ToString("x2");
             }
             return s;
         }
