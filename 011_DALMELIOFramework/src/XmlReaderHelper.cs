@@ -146,6 +146,9 @@ namespace DALMELIO.Framework
                 var reader = item.Reader;
                 // Index counts position among consecutive siblings with the same name. Example:
                 // for a, a, b the indexes are 0, 1, 0.
+                if (!item.Name.Equals(pname))
+                    i = 0;
+                pname = item.Name;
                 item.Index = i;
                 item.SimpleXPath = simpleXPath + "/" + reader.Name;
                 item.XPath = XPath + "/" + reader.Name + "[" + item.Index + "]";
@@ -154,12 +157,6 @@ namespace DALMELIO.Framework
                 // The action sees every element below the root along with its path.
                 ForEach(reader.ReadChildElements(), action, item.SimpleXPath, item.XPath);
                 i++;
-                // The counter is reset after the item has been used, so it counts runs of equal
-                // names, not every occurrence. After a, b, b, b the indexes come out as 0, 0, 1,
-                // 0.
-                if (!item.Name.Equals(pname))
-                    i = 0;
-                pname = item.Name;
             }
         }
 

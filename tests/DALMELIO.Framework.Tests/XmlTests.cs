@@ -37,5 +37,15 @@ namespace DALMELIO.Framework.Tests
                 Assert.Contains("<unit code=\"m2\">m2</unit>", xml);
             }
         }
+
+        /// <summary>XmlReaderHelper.ForEach numbers each run of same-named siblings from 0 in the paths it gives.</summary>
+        [Fact]
+        public void ReaderPathsNumberSameNamedSiblings()
+        {
+            var paths = new List<string>();
+            using (var reader = System.Xml.XmlReader.Create(new System.IO.StringReader("<r><a/><a><c/></a><b/></r>")))
+                reader.ForEach(x => paths.Add(x.XPath));
+            Assert.Equal(new[] { "/r[0]", "/r[0]/a[0]", "/r[0]/a[1]", "/r[0]/a[1]/c[0]", "/r[0]/b[0]" }, paths);
+        }
     }
 }
