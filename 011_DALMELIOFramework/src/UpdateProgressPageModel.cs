@@ -213,7 +213,7 @@ namespace DALMELIO.Framework
             File.WriteAllText(Path.Combine(dest, "install_cache.log"), string.Format("{0}|{1}|{2}|{3}", System.Diagnostics.Process.GetCurrentProcess().Id,
                 System.Diagnostics.Process.GetCurrentProcess().ProcessName, ServiceManager.ESlnSort, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")));
             int result = -1;
-            GTasker.Run(() =>
+            var install = GTasker.Run(() =>
             {
                 if (local.EndsWith(".exe"))
                 {
@@ -224,7 +224,7 @@ namespace DALMELIO.Framework
                     result = DoGIPAppInstall(local);
                 }
             }, true);
-            while (result < 0)
+            while (!install.IsCompleted)
             {
                 if (Percent < max - 0.8)
                     SetPercent(Percent + 0.8);
