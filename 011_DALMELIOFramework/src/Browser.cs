@@ -175,8 +175,11 @@ namespace DALMELIO.Framework
                 //取标签内容
                 jsAdapter.JsDatas.bookmarks = "";
                 HtmlHelper.ExecuteJavaScript(browser, "jsCreateBookMarks();");
+                var timeout = DateTime.Now.AddSeconds(30);
                 while (string.IsNullOrEmpty(jsAdapter.JsDatas.bookmarks))
                 {
+                    if (DateTime.Now > timeout)
+                        throw new Exception("取书签超时");
                     Thread.Sleep(20);
                 }
                 //转换为对象结构
