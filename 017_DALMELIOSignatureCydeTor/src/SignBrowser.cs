@@ -92,9 +92,10 @@ namespace DALMELIO.Signature.CydeTor
             bool returnValue = false;
             try
             {
-                // Pending seals are written before the document closes. Because Save's result is
-                // ignored here, a failed save still lets the close go ahead.
-                this.Save();
+                // Pending seals are written before the document closes. A failed save leaves the
+                // document open.
+                if (!this.Save())
+                    return false;
 
                 axCamViewOCX1.closeFile();
                 returnValue = true;
