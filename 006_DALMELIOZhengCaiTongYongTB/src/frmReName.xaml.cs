@@ -9,8 +9,7 @@ namespace DALMELIO.ZhengCai.TongYong.TB
     public partial class frmReName : Window
     {
         /// <summary>
-        /// Set before validation, so pressing OK with an empty name still makes a later close
-        /// report DialogResult true.
+        /// Set only when OK is pressed with a name, so a later close reports DialogResult true.
         /// </summary>
         bool Result = false;
         public frmReName(string msg, string oldName)
@@ -24,7 +23,6 @@ namespace DALMELIO.ZhengCai.TongYong.TB
 
         private void btn_OK_Click(object sender, RoutedEventArgs e)
         {
-            Result = true;
             // Only null or empty is rejected; whitespace-only or path-invalid names pass.
             if (string.IsNullOrEmpty(txt_NewName.Text))
             {
@@ -32,6 +30,7 @@ namespace DALMELIO.ZhengCai.TongYong.TB
             }
             else
             {
+                Result = true;
                 _NewName = txt_NewName.Text;
                 if (OnSaved != null)
                 {
