@@ -360,10 +360,10 @@ namespace DALMELIO.Core.Controls
         {
             #region 投标拟定时默认可以编辑
             // For bidding projects the header rules are skipped, and this converter always returns
-            // false.
+            // true.
             if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
             {
-                return false;
+                return true;
             }
             #endregion
             #region 原来的代码
@@ -434,8 +434,8 @@ namespace DALMELIO.Core.Controls
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             #region 投标拟定时默认可以编辑
-            // For bidding projects this converter also returns false, so the same project type
-            // yields false from both converters.
+            // For bidding projects this converter returns false, the negation of what
+            // HeaderToEditableConverter returns for them.
             if (GEB7ServiceManager.SlnService.SlnType == SlnEnum.投标)
             {
                 return false;
@@ -682,7 +682,7 @@ namespace DALMELIO.Core.Controls
                 }
                 return value;
             }
-            set { SetValue("Value", Value); }
+            set { SetValue(GetValue("Path").ToSafeString(), value); }
         }
 
         public string Name
