@@ -104,6 +104,30 @@ namespace DALMELIO.Core.Tests
             }
         }
 
+        /// <summary>A bid row is compared with the tender row of its keys; a key the rows lack fails the comparison, as no row is matched by it.</summary>
+        [Fact]
+        public void BidRowsAreComparedWithTheTenderRowOfTheirKeys()
+        {
+            var tender = BillTable();
+            tender.Rows.Add("一号楼", "010101", "清单1", "10");
+            tender.Rows.Add("一号楼", "010102", "清单1", "20");
+            var bid = BillTable();
+            bid.Rows.Add("一号楼", "010102", "清单1", "20");
+            var errors = tender.Clone();
+            string msg = string.Empty;
+            Assert.True(XmlHelper.CompareTable(tender, bid, "数量", "项目编码", "所属清单", "清单项", ref errors, ref msg), msg);
+            Assert.False(XmlHelper.CompareTable(tender, bid, "数量", "项目编码", "", "清单项", ref errors, ref msg));
+            Assert.DoesNotContain("未匹配", msg);
+        }
+
+        static DataTable BillTable()
+        {
+            var t = new DataTable();
+            foreach (var c in new[] { "单项工程名称", "项目编码", "所属清单", "数量" })
+                t.Columns.Add(c);
+            return t;
+        }
+
         static DataTable ErrorTable()
         {
             var t = new DataTable();

@@ -655,9 +655,8 @@ namespace DALMELIO.Core.Util
       }
       catch (Exception)
       {
-        // If any key column is missing, the clause is empty. The caller's filter then becomes "1=1
-        // " and matches every row.
-        result = string.Empty;
+        // A missing key column fails the comparison: an empty clause would match every row.
+        throw;
       }
       return result;
     }
