@@ -1,4 +1,5 @@
 using DALMELIO.Core.ViewModels;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using Xunit;
@@ -43,6 +44,11 @@ namespace DALMELIO.Core.Tests
                 var item = new DataModel(second);
                 Assert.Equal("/DALMELIO/清单/Item[2]", item.XPath);
                 Assert.Equal("b", item.GetValue("GUID"));
+                // A path that matches nothing leaves a model without a node, which reads empty.
+                var none = new DataModel();
+                none.XPath = "清单/Item[3]";
+                Assert.Null(none.Node);
+                Assert.Equal("", none.GetValue("GUID"));
 
                 model.SetValue("地区", "厦门");
                 item.SetValue("Value", "7");
@@ -53,6 +59,26 @@ namespace DALMELIO.Core.Tests
                 Assert.Equal("厦门", saved.SelectSingleNode("DALMELIO/设置/地区/@Value").Value);
                 Assert.Equal("50", saved.SelectSingleNode("DALMELIO/设置/合价/@Value").Value);
                 Assert.Equal("7", saved.SelectSingleNode("DALMELIO/清单/Item[2]/@Value").Value);
+            }
+        }
+
+        /// <summary>A change is told to the views bound to the value, also to one that checks a column of its parent node.</summary>
+        [Fact]
+        public void BoundViewsAreToldOfChanges()
+        {
+            using (var dir = new TempDir())
+            {
+                OpenSolutionFolder(dir.Path, "<DALMELIO><投标><单价 Value='' Required='True' ErrorMsg='请填写单价'/><报价 Value='1'/><明细/></投标></DALMELIO>");
+                var bid = new DataModel("投标");
+                var detail = new DataModel("投标/明细");
+                bid.GetValue("报价", "报价");
+                Assert.Equal("请填写单价", detail["单价"]);
+                var told = new List<string>();
+                bid.PropertyChanged += (s, e) => told.Add("投标." + e.PropertyName);
+                detail.PropertyChanged += (s, e) => told.Add("明细." + e.PropertyName);
+                bid.SetValue("报价", "2");
+                bid.SetValue("单价", "5");
+                Assert.Equal(new[] { "投标.报价", "明细.单价" }, told);
             }
         }
 

@@ -47,12 +47,14 @@ namespace DALMELIO.Core.ViewModels
             set
             {
                 // Selection is relative to GNode(). The stored path is the absolute path of the
-                // found node, not the given expression; an empty value is ignored.
+                // found node, not the given expression; an empty value is ignored. As in the
+                // constructor, a path that matches nothing leaves Node null and the navigator on
+                // the root.
                 if (!string.IsNullOrEmpty(value))
                 {
                     _node = GNode().SelectSingleNode(value);
                     path = GetXMLAbsolutePath(_node);
-                    _navigator = _node.CreateNavigator();
+                    _navigator = _node != null ? _node.CreateNavigator() : GNavigator();
                 }
             }
         }
@@ -715,14 +717,8 @@ namespace DALMELIO.Core.ViewModels
                         && element.ParentNode.Name != "接口信息")
                     {
                         DataModel graph_list = new DataModel(@"编制答疑/答疑列表");
-                        if (graph_list == null || graph_list.Node == null)
-                        {
-                            // When the clarification list is absent the whole method returns here,
-                            // so the list-import step, AfterSetValue and PostPropertyChanged below
-                            // do not run for this edit.
-                            return;
-                        }
-                        var count = graph_list.Node.SelectNodes("Item").Count;
+                        // Without a clarification list the count is 0 and the edit is not logged.
+                        var count = graph_list == null || graph_list.Node == null ? 0 : graph_list.Node.SelectNodes("Item").Count;
                         if (count > 0)
                         {
                             DataModel datamodel = new DataModel(string.Format(@"编制答疑/答疑列表/Item[{0}]/答疑对比表/修改变更列表", count));
@@ -940,7 +936,7 @@ namespace DALMELIO.Core.ViewModels
             {
 
                 element = Node.ParentNode.SelectSingleNode(columnName) as XmlElement;
-                columnValue = new DataModel(Node.ParentNode).GetValue(columnName, propertyName).ToString();
+                columnValue = new DataModel(Node.ParentNode).GetValue(columnName, propertyName, this).ToString();
             }
 
             if (element != null)
