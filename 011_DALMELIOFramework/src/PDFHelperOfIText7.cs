@@ -288,9 +288,9 @@ namespace DALMELIO.Framework
         private static void InitListOutLines(PdfOutline root,PdfDocument sourcePdf,PdfNameTree destsTree, int totalPage = 0)
         {
             var nameOfTheRootTitle = root.GetTitle();
-            // The root outline node is titled "Outlines" and has no destination, so it is skipped
-            // and only its children are listed.
-            if (!nameOfTheRootTitle.Equals("Outlines")) {
+            // The root outline node is titled "Outlines" and has no destination, nor has a bookmark
+            // that opens a link: these are skipped and only their children are listed.
+            if (!nameOfTheRootTitle.Equals("Outlines") && root.GetDestination() != null) {
                 // totalPage offsets every page number; recursive calls pass it unchanged.
                 var pageOfRoot = sourcePdf.GetPageNumber(root.GetDestination().GetDestinationPage(destsTree.GetNames())) + totalPage;
                 CatalogOutlines.Add(new OutLineForCol { Title = nameOfTheRootTitle, PageNum = pageOfRoot });

@@ -80,5 +80,44 @@ namespace DALMELIO.Framework.Tests
                 }
             }
         }
+
+        /// <summary>InsertCatalogToPDF puts a catalog page first that lists the bookmarks leading to a page; one that opens a link has no page.</summary>
+        [Fact]
+        public void CatalogListsTheBookmarksThatLeadToAPage()
+        {
+            var framework = Assembly.LoadFile(Path.Combine(AppFolder, "DALMELIO.Framework.dll"));
+            using (var dir = new TempDir())
+            {
+                // Its work files go beside the file's folder, joined with a backslash, so the file is one folder down.
+                var file = dir.File(Path.Combine("work", "bid.pdf"));
+                using (var stream = new FileStream(file, FileMode.Create))
+                {
+                    var doc = new iTextSharp.text.Document();
+                    var writer = PdfWriter.GetInstance(doc, stream);
+                    doc.Open();
+                    doc.Add(new iTextSharp.text.Paragraph("Bid letter"));
+                    new PdfOutline(writer.RootOutline, PdfAction.GotoLocalPage(1, new PdfDestination(PdfDestination.FIT), writer), "Letter");
+                    new PdfOutline(writer.RootOutline, new PdfAction("http://localhost/"), "Website");
+                    doc.Close();
+                }
+                var cwd = Environment.CurrentDirectory;
+                try
+                {
+                    Environment.CurrentDirectory = "/";
+                    framework.GetType("DALMELIO.Framework.PDFHelperOfIText7").GetMethod("InsertCatalogToPDF").Invoke(null, new object[] { file });
+                }
+                finally
+                {
+                    Environment.CurrentDirectory = cwd;
+                }
+
+                using (var pdf = UglyToad.PdfPig.PdfDocument.Open(file))
+                {
+                    Assert.Equal(2, pdf.NumberOfPages);
+                    Assert.Contains("Letter", pdf.GetPage(1).Text);
+                    Assert.DoesNotContain("Website", pdf.GetPage(1).Text);
+                }
+            }
+        }
     }
 }
