@@ -387,8 +387,9 @@ namespace DALMELIO.Framework
                         if (match.Success && !string.IsNullOrEmpty(match.Groups[1].Value))
                         {
                             // The argument is itself a path and is resolved recursively, for
-                            // example Fmt(x) reads M.x or a loop variable x.
-                            object pvalue = ReflectionValue(match.Groups[1].Value, models);//参数值
+                            // example Fmt(x) reads M.x or a loop variable x. A null value is
+                            // passed as "", as it is written out.
+                            object pvalue = ReflectionValue(match.Groups[1].Value, models) ?? "";//参数值
                             // Methods are looked up in this order: a static method (value, arg) on
                             // the extension type, then on GDataInterface, then an instance method
                             // on the value's own type.

@@ -8,7 +8,7 @@ namespace DALMELIO.Framework.Tests
     public class XmlTests
     {
         public class Item { public string Name { get; set; } public decimal Price { get; set; } }
-        public class Model { public List<Item> Items { get; set; } public string Title { get; set; } }
+        public class Model { public List<Item> Items { get; set; } public string Title { get; set; } public string Unit { get; set; } }
 
         [Fact]
         public void TemplateLoopsAndConditions()
@@ -20,6 +20,7 @@ namespace DALMELIO.Framework.Tests
                     "<item v-for=\"x in {M.Items}\" v-if=\"{x.Price} &gt; 10 &amp;&amp; {x.Name} != 'b'\" name=\"{x.Name}\" no=\"{x.@idx}\"/>" +
                     "<none v-if=\"!({M.Title} == 'T')\"/>" +
                     "<unit code=\"m2\">m2</unit>" +
+                    "<title unit=\"{M.Title.Contains(Unit)}\"/>" +
                     "</root>");
                 var model = new Model
                 {
@@ -35,6 +36,8 @@ namespace DALMELIO.Framework.Tests
                 Assert.DoesNotContain("<none", xml);
                 // An attribute holding the same text as the element keeps it.
                 Assert.Contains("<unit code=\"m2\">m2</unit>", xml);
+                // A method's argument without a value is passed as "".
+                Assert.Contains("<title unit=\"True\" />", xml);
             }
         }
 
