@@ -130,8 +130,8 @@ namespace DALMELIO.Framework
         public virtual void Sign(string file)
         {
             // The record sits beside the file with a .xml extension, so "a.doc" and "a.pdf" in one
-            // folder share "a.xml".
-            var caxml = Path.ChangeExtension(file, ".xml");
+            // folder share "a.xml"; the record of "a.xml" is "a.xml.xml".
+            var caxml = CAXmlOf(file);
             CreateCAInfoXml(caxml, DoSign(file));
             // The signature is verified against the record just written. On failure the exception
             // propagates and the .xml file stays on disk.
@@ -143,7 +143,7 @@ namespace DALMELIO.Framework
         /// <param name="file">文件路径</param>
         public virtual void VerifySign(string file)
         {
-            var caxml = Path.ChangeExtension(file, ".xml");
+            var caxml = CAXmlOf(file);
             VerifySign(file, caxml);
         }
 
@@ -173,7 +173,7 @@ namespace DALMELIO.Framework
             sign.加密信封.Add(new 信封信息(envelope, envelopeItems));
 
             //4、创建XML信息文件
-            var caxml = Path.ChangeExtension(source, ".xml");
+            var caxml = CAXmlOf(source);
             // The record is named after source, while DecryptAndVerifySign derives it from the
             // encrypted file's name. Later decryption finds it only if dest shares source's folder
             // and base name.
@@ -204,7 +204,7 @@ namespace DALMELIO.Framework
         public virtual void DecryptAndVerifySign(string source, string dest)
         {
             // No MD5 is passed here, so only the signature check confirms the decrypted content.
-            var caxml = Path.ChangeExtension(source, ".xml");
+            var caxml = CAXmlOf(source);
             Decrypt(source, dest, caxml);
             VerifySign(dest, caxml);
         }
@@ -236,6 +236,15 @@ namespace DALMELIO.Framework
             {
                 throw new Exception($"验证不通过[{ex.Message}]", ex);
             }
+        }
+
+        /// <summary>
+        /// The CA record beside a file: its name with the extension .xml, or with .xml added when
+        /// it is an .xml file, so the record never overwrites the file.
+        /// </summary>
+        private static string CAXmlOf(string file)
+        {
+            return string.Equals(Path.GetExtension(file), ".xml", StringComparison.OrdinalIgnoreCase) ? file + ".xml" : Path.ChangeExtension(file, ".xml");
         }
 
         private CAInfoXmlModel DoSign(string file)
