@@ -162,15 +162,24 @@ namespace DALMELIO.Framework
                             }
                             var value = e.Row.GetIndex() + 1 - ok;
                             e.Row.Header = value;
-                            if (!parents.ContainsKey(id as string))
-                                parents.Add(id as string, new int[] { value, 0 });
+                            parents[id as string] = new int[] { value, 0 };
                         }
                         else
                         {
-                            // A child gets parent.n, numbered by a counter that grows on every
-                            // load, so recycled rows get new numbers; a parent not yet seen throws
-                            // and is logged.
-                            e.Row.Header = $"{parents[(pid as string)][0]}.{++parents[(pid as string)][1]}";
+                            // A child gets parent.n, n counting the parent's rows up to it, so a
+                            // row loaded again keeps its number; a parent not yet seen throws and
+                            // is logged.
+                            int n = 1;
+                            foreach (var item in ItemsSource)
+                            {
+                                if (item == e.Row.Item)
+                                {
+                                    break;
+                                }
+                                if (Equals(item.GetType()?.GetProperty(PID)?.GetValue(item), pid))
+                                    n++;
+                            }
+                            e.Row.Header = $"{parents[(pid as string)][0]}.{n}";
                         }
                     }
                     else
