@@ -1492,8 +1492,8 @@ namespace DALMELIO.Framework
             }
             catch
             {
-                result = string.Empty;
-                parameters.Clear();
+                // A missing key column fails the check: an empty clause would match every row.
+                throw;
             }
             return result;
         }
