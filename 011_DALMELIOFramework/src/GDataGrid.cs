@@ -101,7 +101,7 @@ namespace DALMELIO.Framework
 
 
         // 存储当前行的父节点
-        private Dictionary<string, int[]> parents = new Dictionary<string, int[]>();
+        private Dictionary<string, int> parents = new Dictionary<string, int>();
         public GDataGrid()
         {
             BorderBrush = System.Windows.Media.Brushes.Transparent;
@@ -162,7 +162,7 @@ namespace DALMELIO.Framework
                             }
                             var value = e.Row.GetIndex() + 1 - ok;
                             e.Row.Header = value;
-                            parents[id as string] = new int[] { value, 0 };
+                            parents[id as string] = value;
                         }
                         else
                         {
@@ -179,7 +179,7 @@ namespace DALMELIO.Framework
                                 if (Equals(item.GetType()?.GetProperty(PID)?.GetValue(item), pid))
                                     n++;
                             }
-                            e.Row.Header = $"{parents[(pid as string)][0]}.{n}";
+                            e.Row.Header = $"{parents[(pid as string)]}.{n}";
                         }
                     }
                     else
